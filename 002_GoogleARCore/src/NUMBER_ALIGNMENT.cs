@@ -1,0 +1,9 @@
+/// <summary>
+/// LEFT is 0 and so is the default alignment.
+/// </summary>
+public enum NUMBER_ALIGNMENT
+{
+	LEFT,
+	RIGHT,
+	CENTER
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Uses the base list entry unchanged.
+/// </summary>
+public class NormalChallengeSelectListItem : ChallengeSelectListItem
+{
+}

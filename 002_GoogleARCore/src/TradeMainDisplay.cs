@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TradeMainDisplay : MonoBehaviour
+{
+    public GameObject prefabScrollItem;
+    public GameObject objScrollContent;
+}
