@@ -4,7 +4,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using SocialConnector;
 using System.Diagnostics;
 using System;
 using UnityEngine.XR.iOS;

@@ -3,11 +3,8 @@ using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.XR.iOS;
-using EvraNixSDK;
 using UnityEngine.UI;
-using SocialConnector;
 using System;
-using SceneTool;
 
 public class ARKitManager : SceneRoot
 {

@@ -7,9 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using PrideTor;
-using NodeData;
-using NodeData.Request;
-using SceneLink;
 
 public class AdventurerSceneManager : SceneRoot
 {

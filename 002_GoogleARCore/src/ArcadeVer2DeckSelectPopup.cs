@@ -1,4 +1,3 @@
-using EvraNixSDK;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

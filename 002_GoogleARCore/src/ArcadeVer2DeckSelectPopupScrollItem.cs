@@ -1,6 +1,4 @@
-using EvraNixSDK;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using EvraNixSDK;
 using UnityEngine;
 using UnityEngine.UI;
 

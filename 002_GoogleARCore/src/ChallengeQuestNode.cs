@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 
 using System;
 
-using NodeData;
 
 // クエスト毎
 public class ChallengeQuestNode : EpisodeNode

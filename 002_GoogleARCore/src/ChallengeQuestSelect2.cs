@@ -1,13 +1,11 @@
 using System.Collections;
 using System;
-using CrystalFlow;
 
 
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using NodeData.Request;
 using PrideTor;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using FORK;
 
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using PrideTor;
-using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.UI;
 

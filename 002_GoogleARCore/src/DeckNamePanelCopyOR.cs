@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using PrideTor;
-using Google.Protobuf;
 
 /// <summary>
 /// One entry in the copy-source popup; DeckID is the deck copied when the entry is tapped.

@@ -1,6 +1,5 @@
 using System.Linq;
 using PrideTor;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,4 @@
 using PrideTor;
-using GoEase;
-using ModestTree;
-using Stores;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using UniRx;
 using System;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

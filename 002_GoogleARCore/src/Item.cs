@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
-using BestHTTP;
 
 /// <summary>
 /// Itemの使用

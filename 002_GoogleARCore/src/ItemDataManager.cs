@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
-using ServerCommon;
 using System.Collections.Generic;
 using System;
 

@@ -8,13 +8,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-using BestHTTP;
-using SimpleJSON;
 using UniRx;
-using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 
-using GameAnalyticsSDK;
 
 // 現在の認証結果のMessage
 [Serializable]

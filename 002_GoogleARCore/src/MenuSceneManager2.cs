@@ -5,7 +5,6 @@ using System.Text;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Prime31;
 using PrideTor;
 using System.Runtime.CompilerServices;
 using System.Linq;

@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using PrideTor;
-using EvraNixSDK;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Feature.UserMemory.API.AddStoryContentUnreadList;
 
 public class QuestMainController : SceneRoot {
 

@@ -1,7 +1,5 @@
-using CrossPlatformUnity.Core;
 using UnityEngine;
 using UnityEngine.UI;
-using GameBattle;
 using System.Collections.Generic;
 
 /// <summary>

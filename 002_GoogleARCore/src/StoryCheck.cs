@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CrossPlatformUnity.Core;
 using UnityEngine.UI;
 
 /// <summary>

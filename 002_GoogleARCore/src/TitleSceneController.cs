@@ -153,7 +153,7 @@ public class TitleSceneController : SceneRoot
 		UserData.Instance.LoginInfoWeb = true;
 
 		//Login
-		SceneController.Instance.GotoNextScene(SceneName.LOGIN, _backScene: false);
+		SceneController.Instance.GotoNextScene(SceneName.LOGIN);
 		yield break;
 	}
 

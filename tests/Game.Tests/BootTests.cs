@@ -1,0 +1,18 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	public class BootTests
+	{
+		[Fact]
+		public void MainSceneBootsThroughTheLogoToTheTitleWithItsVersion()
+		{
+			using (var world = new World())
+			{
+				world.RunUntil(() => World.Find<TitleSceneController>() != null, 15);
+				Assert.Equal(SceneName.TITLE, SceneController.Instance.CurrentScene);
+				Assert.Contains("verText text=\"ver" + Config.APP_BUILD + "\"", Player.GameConsole.Show());
+			}
+		}
+	}
+}
