@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using BattleMain;
+using static BattleMain;
 using UnityEngine.UI;
 
 

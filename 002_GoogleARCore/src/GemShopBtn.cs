@@ -16,7 +16,7 @@ public class GemShopBtn : MonoBehaviour {
     public GradationText txtColor;
 
     IConnectableObservable<int> _countDownObservable;
-    UniRx.IObservable<int> CountDownObservable {
+    System.IObservable<int> CountDownObservable {
         get { return _countDownObservable; }
     }
 
@@ -69,7 +69,7 @@ public class GemShopBtn : MonoBehaviour {
     /// Emits CountTime, CountTime-1 … 1 once per second, starting at once, then completes; it never
     /// emits 0.
     /// </summary>
-    UniRx.IObservable<int> CreateCountDownObservable(int CountTime) {
+    System.IObservable<int> CreateCountDownObservable(int CountTime) {
         return Observable.Timer(TimeSpan.FromSeconds(0), TimeSpan.FromSeconds(1))
                .Select(x => (int)(CountTime - x))
                .TakeWhile(x => x > 0);

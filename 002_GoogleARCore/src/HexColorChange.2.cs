@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 
 //色を16進数で指定する関数がないので拡張
-public static class HexColorChange
+public static partial class HexColorChange
 {
     public static Color ToColor(string self)
     {

@@ -10,7 +10,7 @@ using UnityEngine.Events;
 /// <remarks>
 /// ShopScenの時は0.7fを渡す　それ以外の場合は1fを渡す。
 /// </remarks>
-public class HexColorChange:MonoBehaviour
+public static partial class HexColorChange
 {
     /// <summary>
     /// Colour is always the fixed blue #00ABFFFF. alfer sets the normal and pressed alpha, and

@@ -490,28 +490,28 @@ public class LoginSystem : MonoBehaviour {
         StartModeSelectModal modalScript = modal.GetComponent<StartModeSelectModal>();
 
         modalScript.TextSetting(
-            someTitleText: "ゲームスタート",
-            someDescriptionText: "他端末からデータを連携してプレイする場合は\n「連携ID」を選択して下さい\n\n「新規登録」を選択した後に連携IDしたい場合は\n再度アプリをインストールする必要があります",
-            someIDLinkButtonText: "連携ID",
-            someIDEntryButtonTest: "新規登録",
-            someDefaultButtonText: "連携ID",
-            someCommentText: "※新規登録を選択した場合、データ連携はできません。\nデータ連携が行えるのは初回登録時のみですので、\nご注意ください"
+            someTitle: "ゲームスタート",
+            someMain: "他端末からデータを連携してプレイする場合は\n「連携ID」を選択して下さい\n\n「新規登録」を選択した後に連携IDしたい場合は\n再度アプリをインストールする必要があります",
+            someTakeOver: "連携ID",
+            someNewUser: "新規登録",
+            someIdLink: "連携ID",
+            evranixText: "※新規登録を選択した場合、データ連携はできません。\nデータ連携が行えるのは初回登録時のみですので、\nご注意ください"
         );
 
         modalScript.EventSetting(
-            someCancelAction: delegate {
+            someTakeOverAction: delegate {
                 // buttonEventStop is set while a request is in flight, so these handlers ignore
                 // taps until the response arrives.
                 if (buttonEventStop == true) return;
                 ModalWindow.SetClose(modal);
             },
-            someDefaultAction: delegate {
+            someNewUserAction: delegate {
                 if (buttonEventStop == true) return;
                 //モーダルオブジェクトを削除
                 ModalWindow.SetClose(modal);
                 AgreementConfirmModalSetUp();
             },
-            someIDLinkAction: delegate {
+            someIdLinkAction: delegate {
                 // The ID-link button does not check buttonEventStop or close this modal before
                 // opening the link modal.
                 IdLinkInputModalSetUp();
@@ -526,10 +526,10 @@ public class LoginSystem : MonoBehaviour {
         IdLinkInputModal modalScript = modal.GetComponent<IdLinkInputModal>();
 
         modalScript.TextSetting(
-            someTitleText: "連携ID",
-            someDescriptionText: "連携IDを入力したあとに\nＯＫボタンを押してください\n※文字は半角英数大文字と-(ハイフン)になります",
-            someCancelButtonText: "キャンセル",
-            someDefaultButtonText: "OK"
+            title: "連携ID",
+            main: "連携IDを入力したあとに\nＯＫボタンを押してください\n※文字は半角英数大文字と-(ハイフン)になります",
+            cancel: "キャンセル",
+            ok: "OK"
         );
 
         modalScript.EventSetting(
@@ -539,7 +539,7 @@ public class LoginSystem : MonoBehaviour {
                 Debug.Log(modalScript.passInputField.text);
                 StartModeSelectModalSetUp();
             },
-            someDefaultAction: delegate {
+            someOkAction: delegate {
                 // Blocks the other modal buttons until the USR1242 response clears the flag. On
                 // result 1 it is cleared later, in SucceededIdLink.
                 buttonEventStop = true;
@@ -626,10 +626,10 @@ public class LoginSystem : MonoBehaviour {
         PlayerNameInputModal modalScript = modal.GetComponent<PlayerNameInputModal>();
 
         modalScript.GetComponent<PlayerNameInputModal>().TextSetting(
-            someTitleText: "プレイヤー名",
-            someDescriptionText: "プレイヤー名を入力したあとに\nＯＫボタンを押してください\n※プレイヤー名はプレイ中でも変更できます",
-            someCancelButtonText: "キャンセル",
-            someDefaultButtonText: "OK"
+            someTitle: "プレイヤー名",
+            someMain: "プレイヤー名を入力したあとに\nＯＫボタンを押してください\n※プレイヤー名はプレイ中でも変更できます",
+            someCancel: "キャンセル",
+            someOk: "OK"
         );
 
         var names = DefaultNames.Values;
@@ -650,7 +650,7 @@ public class LoginSystem : MonoBehaviour {
                 ModalWindow.SetClose(modal);
                 AgreementConfirmModalSetUp();
             },
-            someDefaultAction: delegate {
+            someOkAction: delegate {
                 if (buttonEventStop == true) return;
                 //プレイヤー名未入力
                 if (modalScript.nameInputField.text == string.Empty) {

@@ -85,7 +85,7 @@ public class MenuShopNormalScrollItemPrefab : MonoBehaviour
     /// <summary>
     /// カウント値の監視
     /// </summary>
-    UniRx.IObservable<int> CountDownObservable
+    System.IObservable<int> CountDownObservable
     {
         get
         {
@@ -98,7 +98,7 @@ public class MenuShopNormalScrollItemPrefab : MonoBehaviour
     /// </summary>
     /// <param name="CountTime">カウント開始値</param>
     /// <returns>作成したObservable</returns>
-    UniRx.IObservable<int> CreateCountDownObservable(Int32 CountTime)
+    System.IObservable<int> CreateCountDownObservable(Int32 CountTime)
     {
         var Count = CountTime;
 

@@ -57,7 +57,7 @@ public class ShopGemDisplay : MonoBehaviour
             gemBG.localPosition = position;
         }
         // Alpha 1 gives an opaque blue button that drops to 0.75 alpha when highlighted.
-        HexColorChange.ButtonAddListener(btnFeeCheck, () => OnClickFeeCheck(), 1f);
+        HexColorChange.ButtonAddListener(btnFeeCheck, (UnityEngine.Events.UnityAction)(() => OnClickFeeCheck()), 1f);
         gemuCount[0].SetText("有償:{0}", SingletonMonoBehaviour<UserData>.Instance.Nodehead.crystal);
         gemuCount[1].SetText("無償:{0}", SingletonMonoBehaviour<UserData>.Instance.Nodehead.crystal_free);
 
