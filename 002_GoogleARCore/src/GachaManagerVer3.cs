@@ -1347,11 +1347,11 @@ public class GachaManagerVer3 : SceneRoot
                 if (somePopupType == PopupType.Detail)
                 {
                     // Detail is opened with ModalObjectLoad; every other popup uses ModalObject.
-                    createModalList.Add(somePopupType, ModalWindow.ModalObjectLoad(popupObjectList[tempListNum]));
+                    createModalList.Add(somePopupType, ModalWindow.ModalObjectLoad(popupObjectList[tempListNum], "Modal BG", "Modal Main"));
                 }
                 else
                 {
-                    createModalList.Add(somePopupType, ModalWindow.ModalObject(popupObjectList[tempListNum]));
+                    createModalList.Add(somePopupType, ModalWindow.ModalObject(popupObjectList[tempListNum], "Modal BG", "Modal Main"));
                 }
                 
             }

@@ -366,7 +366,7 @@ public class ProfileModal : MonoBehaviour
   /// </summary>
   private void ButtonEventOpenDetail(MainDeckInCardData someCardData)
   {
-    GameObject modal = ModalWindow.ModalObjectLoad(this.cardDetailModal);
+    GameObject modal = ModalWindow.ModalObjectLoad(this.cardDetailModal, "Modal BG", "Modal Main");
     int cardId = someCardData == null ? this.nodeDataPrf1110.favorite_card_id : someCardData.card_id;
     CardStatus cardStatus1 = SingletonMonoBehaviour<UserData>.Instance.Usercarddata.Find((Predicate<CardStatus>) (data => data.cardId == cardId));
     int index = cardStatus1 != null ? cardStatus1.index : 0;

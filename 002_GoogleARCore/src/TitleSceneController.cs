@@ -159,6 +159,6 @@ public class TitleSceneController : SceneRoot
 
 	public void OnClickMenuButton()
 	{
-		ModalWindow.ModalObject(modalPrefab);
+		ModalWindow.ModalObject(modalPrefab, "Modal BG", "Modal Main");
 	}
 }

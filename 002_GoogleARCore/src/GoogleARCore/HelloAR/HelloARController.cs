@@ -790,7 +790,7 @@ namespace GoogleARCore.HelloAR
         /// </summary>
         void ModeChangeModal()
         {
-            var modalObj = ModalWindow.ModalObject(ARModeSelectModal);
+            var modalObj = ModalWindow.ModalObject(ARModeSelectModal, "Modal BG", "Modal Main");
             ARModeSelectModal arModal = modalObj.GetComponent<ARModeSelectModal>();
 
             arModal.TextSetting
