@@ -64,7 +64,7 @@ namespace Player
 		public static string Show()
 		{
 			var text = new System.Text.StringBuilder();
-			foreach (GameObject root in StandIn.Engine.RootObjects.Where(o => o != null && o.activeSelf && o.GetComponent<SceneController>() != null))
+			foreach (GameObject root in StandIn.Engine.RootObjects.Where(o => o != null && o.activeSelf && o.name == "SceneController"))
 			{
 				Show(root.transform, 0, text);
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -38,6 +39,9 @@ namespace Player
 			"EffectController", "PerticleEffectController", "ItemDataManager", "ZalrovelPurchaseManager", "Receiver",
 		};
 
+		// The particle prefabs PerticleEffectController plays by name
+		static readonly string[] Effects = { "TitleEffect", "title_anim", "BluePageEffect" };
+
 		static readonly Assembly Game = typeof(SceneController).Assembly;
 
 		public static void Build()
@@ -58,6 +62,12 @@ namespace Player
 				field.SetValue(controller, template);
 			}
 
+			// The footer prefab holds its six buttons with their images and titles; the header prefab its Header.
+			GameObject footer = (GameObject)typeof(SceneController).GetField("footerPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+			FillLists(footer.AddComponent<FooterVer2>(), (int)FooterVer2.ButtonType.EnumEnd);
+			GameObject header = (GameObject)typeof(SceneController).GetField("headerPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+			header.AddComponent<Header>();
+
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -66,7 +76,42 @@ namespace Player
 					new GameObject(type.Name).AddComponent(type);
 				}
 			}
+			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+			new GameObject("EffectCanvas");
+			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
+			typeof(PerticleEffectController).GetField("EffectPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			holder.SetActive(true);
+		}
+
+		// Fills the component's empty lists of scene objects with `count` placeholders each, as the prefab held them.
+		static void FillLists(Component component, int count)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				var list = field.GetValue(component) as System.Collections.IList;
+				Type element = field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
+				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element))
+				{
+					continue;
+				}
+				for (int i = 0; i < count; i++)
+				{
+					string name = field.Name + i;
+					if (element == typeof(Sprite))
+					{
+						list.Add(Resources.Load<Sprite>("image/" + name));
+						continue;
+					}
+					var go = new GameObject(name);
+					go.transform.SetParent(component.transform, false);
+					if (element == typeof(UnityEngine.UI.Button))
+					{
+						go.AddComponent<UnityEngine.UI.Image>();
+					}
+					list.Add(element == typeof(GameObject) ? (object)go : go.AddComponent(element));
+				}
+			}
 		}
 	}
 }

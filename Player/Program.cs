@@ -1,4 +1,5 @@
 using System;
+using System.Net.Sockets;
 
 namespace Player
 {
@@ -6,6 +7,7 @@ namespace Player
 	{
 		public static int Main(string[] args)
 		{
+			GameServer.Server server = StartServerIfNone();
 			MainScene.Build();
 			StandIn.Engine.Frame();
 			string line;
@@ -16,7 +18,31 @@ namespace Player
 					break;
 				}
 			}
+			if (server != null)
+			{
+				server.Stop();
+			}
 			return 0;
+		}
+
+		// The server stand-in runs in this process when nothing answers at GAME_SERVER.
+		static GameServer.Server StartServerIfNone()
+		{
+			Uri address = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8080");
+			try
+			{
+				using (var client = new TcpClient())
+				{
+					client.Connect(address.Host, address.Port);
+					return null;
+				}
+			}
+			catch (SocketException)
+			{
+				var server = new GameServer.Server(address.Port, null);
+				server.Start();
+				return server;
+			}
 		}
 	}
 }

@@ -3565,7 +3565,6 @@ public class BattleInstance : MonoBehaviour
                                     checkTargetCards.Add(newCard);
                               }
                               break;
-                        case SKILL_TARGET.NONE:
                         default:
                               break;
                   }

@@ -298,7 +298,7 @@ public class BattlePlayerStrategy : IBattlePlayerStrategy
                             if (selectIndex == 0)
                                 return null;
                         }
-                        else if (skill.target == SKILL_TARGET.SELECT_FRIEND)
+                        else if (skill.target == SKILL_TARGET.SELECT)
                         {
                             // 対象が味方なら味方フィールド上にいるカードを全て選択対象とする
                             var tmpList = new List<int>();
@@ -496,7 +496,7 @@ public class BattlePlayerStrategy : IBattlePlayerStrategy
 
                 if (con == false) continue;
             }
-            else if (skill.target == SKILL_TARGET.SELECT_FRIEND)
+            else if (skill.target == SKILL_TARGET.SELECT)
             {
                 var con = false;
                 foreach (var friendcard in friendCards)
@@ -653,7 +653,7 @@ public class BattlePlayerStrategy : IBattlePlayerStrategy
                 // Only the first selecting skill decides, and the method returns right away.
                 return SelectRandom(tmpList);
             }
-            else if (skill.target == SKILL_TARGET.SELECT_FRIEND)
+            else if (skill.target == SKILL_TARGET.SELECT)
             {
                 // 対象が味方なら味方フィールド上にいるカードを全て選択対象とする
                 var tmpList = new List<int>();

@@ -80,7 +80,7 @@ public class BattleStampUI : MonoBehaviour, IPointerClick
 		// Only this side's player gets clickable stamps; the opponent's list keeps its scene
 		// sprites and handlers.
 		if ( player.isThisSide == false ) { return; }
-		if (player.jobType == JOB_TYPE.NONE) { return; }
+		if (player.jobType == JOB_TYPE.COMMON) { return; }
 	
 
 		// Reuses an existing click component rather than adding a second one each time SetPlayer

@@ -51,7 +51,7 @@ public class BattleVSEffect : MonoBehaviour
 
         // Enemies use the vs_image from their enemy data. Every other job type loads "job_im_vs"
         // with the job card's idNum appended.
-        if (player.jobType != BattleMain.BattlePlayer.JOB_TYPE.ENEMY)
+        if (player.jobType != Battle.JobType.ENEMY)
         {
             image.sprite = SingletonMonoBehaviour<AssetBundleManager>.Instance.GetDataFromAssetBundle<Sprite>("job", ("job_im_vs" + player.jobCard.idNum));
         }

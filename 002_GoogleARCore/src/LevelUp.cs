@@ -61,7 +61,7 @@ public class LevelUp : MonoBehaviour
 		lvUpLogo.gameObject.SetActive(true);
 		GameObject effect = EffectController.Instance.PlayEffect("effect300", 1f, 0f, new Vector3(0f, 3.8f, 0f));
 		effect.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("se102", 0f, isLoop: false);
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("se102", 0f, someLoopFlag: false);
 	}
 
 	public void OnClickOKButton()

@@ -299,7 +299,7 @@ public class RewardConfirmation : MonoBehaviour
         if(getItemdata.type == "CARD") {
             img.sprite = Card;
             ClearCardImage[index].gameObject.SetActive(true);
-            ClearCardImage[index].cardStatus = new CardStatus(getItemdata.id,1);
+            ClearCardImage[index].cardStatus = new CardStatus(getItemdata.id, 1, 0);
         } else {
             img.sprite = SingletonMonoBehaviour<ItemDataManager>.Instance.GetImage(getItemdata.type, getItemdata.id);
         }
