@@ -76,12 +76,54 @@ namespace Player
 					new GameObject(type.Name).AddComponent(type);
 				}
 			}
+			// The dialogs' prefabs: ModalWindow's own (BG, Base, title, message, buttons) and the login modals.
+			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));
+			foreach (string name in new[] { "modal1ButtonPrefab", "modal2ButtonPrefab", "modalOnetimePrefab" })
+			{
+				GameObject modal = (GameObject)typeof(ModalWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(modals);
+				Transform window = Dialog(modal, "BG", "Base");
+				Child(window, "Title").AddComponent<UnityEngine.UI.Text>();
+				Child(window, "Message").AddComponent<UnityEngine.UI.Text>();
+				Child(Button(Child(window, "Right")).transform, "Label").AddComponent<UnityEngine.UI.Text>();
+				Child(Button(Child(window, "Left")).transform, "Label").AddComponent<UnityEngine.UI.Text>();
+			}
+			LoginSystem login = ((GameObject)typeof(SceneController).GetField("LoginScene", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller))
+				.GetComponent<LoginSceneController>().loginSystem;
+			foreach (FieldInfo field in typeof(LoginSystem).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Modal")))
+			{
+				UnityEngine.Object.DestroyImmediate((GameObject)field.GetValue(login));
+				GameObject modal = StandIn.Engine.Template(field.Name);
+				Dialog(modal, "Modal BG", "Modal Main");
+				field.SetValue(login, modal);
+			}
+
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
 			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
 			typeof(PerticleEffectController).GetField("EffectPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			holder.SetActive(true);
+		}
+
+		static GameObject Child(Transform parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			return go;
+		}
+
+		static GameObject Button(GameObject go)
+		{
+			go.AddComponent<UnityEngine.UI.Image>();
+			go.AddComponent<UnityEngine.UI.Button>();
+			return go;
+		}
+
+		// A dialog prefab: a background that closes it when tapped, and the window.
+		static Transform Dialog(GameObject prefab, string background, string window)
+		{
+			Button(Child(prefab.transform, background));
+			return Child(prefab.transform, window).transform;
 		}
 
 		// Fills the component's empty lists of scene objects with `count` placeholders each, as the prefab held them.
