@@ -96,6 +96,7 @@ namespace Player
 				Dialog(modal, "Modal BG", "Modal Main");
 				field.SetValue(login, modal);
 			}
+			Dialog((GameObject)typeof(LoginSystem).GetField("downloadManagerPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(login), "Img Popup BG", "Popup Main");
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");

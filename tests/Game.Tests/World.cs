@@ -9,13 +9,42 @@ namespace Game.Tests
 	/// <summary>A fresh world for one test: its own prefs folder, the main scene as the start builds it.</summary>
 	public sealed class World : IDisposable
 	{
-		public readonly string Home = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		public readonly string Home;
+		public readonly GameServer.Server Server;
+		readonly bool ownServer;
 
-		public World()
+		/// <summary>A new device (its own prefs folder) on a new server, or on the given server and device.</summary>
+		public World(GameServer.Server server = null, string home = null)
 		{
+			Home = home ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			ownServer = server == null;
+			Server = server ?? new GameServer.Server();
+			if (ownServer)
+			{
+				Server.Start();
+			}
 			Environment.SetEnvironmentVariable("UNITY_HOME", Home);
+			Environment.SetEnvironmentVariable("GAME_SERVER", Server.Url.TrimEnd('/'));
 			Player.MainScene.Build();
 		}
+
+		/// <summary>Runs console lines as a player types them.</summary>
+		public void Do(params string[] lines)
+		{
+			foreach (string line in lines)
+			{
+				Player.GameConsole.Run(line, TextWriter.Null);
+			}
+		}
+
+		/// <summary>From the start to the title screen, then a tap to start.</summary>
+		public void TapToStart()
+		{
+			RunUntil(() => Player.GameConsole.Show().Contains("verText"), 15);
+			Do("call SceneController/SceneRootObject/Title TitleSceneController.OnClickThisObject");
+		}
+
+		public const string Modals = "SceneController/SceneControllerCanvas/";
 
 		/// <summary>Runs frames until the condition holds, or fails after the given seconds of the stand-in clock.</summary>
 		public void RunUntil(Func<bool> done, float seconds = 30)
@@ -39,7 +68,10 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			StandIn.Engine.Reset();
-			try { Directory.Delete(Home, true); } catch (IOException) { }
+			if (ownServer)
+			{
+				Server.Stop();
+			}
 		}
 	}
 }
