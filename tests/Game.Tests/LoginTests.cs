@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -69,6 +70,49 @@ namespace Game.Tests
 				}
 				using (var second = new World(server, home))
 				{
+					second.TapToStart();
+					second.RunUntil(() => Showing("downloadManagerPrefab(Clone)"));
+					Assert.Contains(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey), server.Players.Single().Sids);
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+	
+		[Fact]
+		public void LinkingANewDeviceWithTheAccountsCodeLogsInAsThatAccount()
+		{
+			var server = new GameServer.Server();
+			server.Start();
+			try
+			{
+				NodeDataUSR1231 issued = null;
+				using (var first = new World(server))
+				{
+					Register(first);
+					first.RunUntil(() => Showing("100.00%"));
+					first.Do("wait 3");
+					first.Do("tap " + World.Modals + "downloadManagerPrefab(Clone)/btnOk");
+					first.RunUntil(() => !string.IsNullOrEmpty(UserData.Instance.UserID));
+					// The menu's data-transfer page sends usr1231 so
+					var request = new Dictionary<string, object> { { "node_param", new Dictionary<string, object> { { "code", "usr1231" }, { "guid", UserData.Instance.UserID } } } };
+					PrideTor.NetworkManager.Instance.Connect<NodeDataUSR1231>(ConnectionCode.usr1231, request, data => issued = data);
+					first.RunUntil(() => issued != null);
+				}
+				using (var second = new World(server))
+				{
+					second.TapToStart();
+					second.RunUntil(() => Showing("startModeSelectModal(Clone)"));
+					second.Do("tap " + World.Modals + "startModeSelectModal(Clone)/btnIdLink");
+					second.RunUntil(() => Showing("IdLinkInputModal(Clone)"));
+					second.Do("type " + World.Modals + "IdLinkInputModal(Clone)/passInputField WRONG-CODE", "tap " + World.Modals + "IdLinkInputModal(Clone)/btnOk");
+					second.RunUntil(() => Showing("入力期限切れの可能性があります"));
+					second.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
+					second.Do("type " + World.Modals + "IdLinkInputModal(Clone)/passInputField " + issued.password_info.password, "tap " + World.Modals + "IdLinkInputModal(Clone)/btnOk");
+					second.RunUntil(() => Showing("連携用IDの入力が完了しました"));
+					second.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
 					second.TapToStart();
 					second.RunUntil(() => Showing("downloadManagerPrefab(Clone)"));
 					Assert.Contains(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey), server.Players.Single().Sids);
