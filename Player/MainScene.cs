@@ -56,17 +56,12 @@ namespace Player
 			for (int i = 0; i < ScenePrefabs.GetLength(0); i++)
 			{
 				Type root = Game.GetType(ScenePrefabs[i, 1]);
-				GameObject template = root == null ? StandIn.Engine.Template(ScenePrefabs[i, 0]) : StandIn.Engine.Template(ScenePrefabs[i, 0], root);
-				FieldInfo field = typeof(SceneController).GetField(ScenePrefabs[i, 0], BindingFlags.Instance | BindingFlags.NonPublic);
-				UnityEngine.Object.DestroyImmediate((GameObject)field.GetValue(controller));
-				field.SetValue(controller, template);
+				SetTemplate(controller, ScenePrefabs[i, 0], root == null ? new Type[0] : new[] { root });
 			}
 
 			// The footer prefab holds its six buttons with their images and titles; the header prefab its Header.
-			GameObject footer = (GameObject)typeof(SceneController).GetField("footerPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
-			FillLists(footer.AddComponent<FooterVer2>(), (int)FooterVer2.ButtonType.EnumEnd);
-			GameObject header = (GameObject)typeof(SceneController).GetField("headerPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
-			header.AddComponent<Header>();
+			FillLists(Prefab(controller, "footerPrefab").AddComponent<FooterVer2>(), (int)FooterVer2.ButtonType.EnumEnd);
+			Prefab(controller, "headerPrefab").AddComponent<Header>();
 
 			foreach (string name in Managers)
 			{
@@ -80,30 +75,42 @@ namespace Player
 			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));
 			foreach (string name in new[] { "modal1ButtonPrefab", "modal2ButtonPrefab", "modalOnetimePrefab" })
 			{
-				GameObject modal = (GameObject)typeof(ModalWindow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(modals);
-				Transform window = Dialog(modal, "BG", "Base");
+				Transform window = Dialog(Prefab(modals, name), "BG", "Base");
 				Child(window, "Title").AddComponent<UnityEngine.UI.Text>();
 				Child(window, "Message").AddComponent<UnityEngine.UI.Text>();
 				Child(Button(Child(window, "Right")).transform, "Label").AddComponent<UnityEngine.UI.Text>();
 				Child(Button(Child(window, "Left")).transform, "Label").AddComponent<UnityEngine.UI.Text>();
 			}
-			LoginSystem login = ((GameObject)typeof(SceneController).GetField("LoginScene", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller))
-				.GetComponent<LoginSceneController>().loginSystem;
-			foreach (FieldInfo field in typeof(LoginSystem).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Modal")))
+			LoginSystem login = Prefab(controller, "LoginScene").GetComponent<LoginSceneController>().loginSystem;
+			foreach (FieldInfo field in typeof(LoginSystem).GetFields(Private).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Modal")))
 			{
-				UnityEngine.Object.DestroyImmediate((GameObject)field.GetValue(login));
-				GameObject modal = StandIn.Engine.Template(field.Name);
-				Dialog(modal, "Modal BG", "Modal Main");
-				field.SetValue(login, modal);
+				Dialog(SetTemplate(login, field.Name), "Modal BG", "Modal Main");
 			}
-			Dialog((GameObject)typeof(LoginSystem).GetField("downloadManagerPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(login), "Img Popup BG", "Popup Main");
+			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
 			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
-			typeof(PerticleEffectController).GetField("EffectPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			holder.SetActive(true);
+		}
+
+		const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+		// The prefab object a component's private field holds.
+		static GameObject Prefab(object owner, string field)
+		{
+			return (GameObject)owner.GetType().GetField(field, Private).GetValue(owner);
+		}
+
+		// Puts a prefab template with these components in place of the placeholder child the field was filled with.
+		static GameObject SetTemplate(object owner, string field, params Type[] components)
+		{
+			UnityEngine.Object.DestroyImmediate(Prefab(owner, field));
+			GameObject template = StandIn.Engine.Template(field, components);
+			owner.GetType().GetField(field, Private).SetValue(owner, template);
+			return template;
 		}
 
 		static GameObject Child(Transform parent, string name)

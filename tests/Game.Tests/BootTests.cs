@@ -9,7 +9,7 @@ namespace Game.Tests
 		{
 			using (var world = new World())
 			{
-				world.RunUntil(() => Player.GameConsole.Show().Contains("verText text=\"ver"), 15);
+				world.RunUntil(() => World.Showing("verText text=\"ver"), 15);
 				Assert.Equal(SceneName.TITLE, SceneController.Instance.CurrentScene);
 				Assert.Contains("verText text=\"ver" + Config.APP_BUILD + "\"", Player.GameConsole.Show());
 			}

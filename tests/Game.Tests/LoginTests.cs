@@ -6,24 +6,19 @@ namespace Game.Tests
 {
 	public class LoginTests
 	{
-		static bool Showing(string text)
-		{
-			return Player.GameConsole.Show().Contains(text);
-		}
-
 		// Title -> start mode -> terms -> name -> usr1210 -> usr1110 -> the download modal
 		static void Register(World world)
 		{
 			world.TapToStart();
-			world.RunUntil(() => Showing("startModeSelectModal(Clone)"));
+			world.RunUntil(() => World.Showing("startModeSelectModal(Clone)"));
 			world.Do("tap " + World.Modals + "startModeSelectModal(Clone)/btnNewUser");
-			world.RunUntil(() => Showing("第1条"));
+			world.RunUntil(() => World.Showing("第1条"));
 			world.Do("tap " + World.Modals + "agreementConfirmModal(Clone)/btnYes");
-			world.RunUntil(() => Showing("playerNameInputModal(Clone)"));
+			world.RunUntil(() => World.Showing("playerNameInputModal(Clone)"));
 			world.Do("tap " + World.Modals + "playerNameInputModal(Clone)/btnOk");
-			world.RunUntil(() => Showing("ユーザー登録に成功しました"));
+			world.RunUntil(() => World.Showing("ユーザー登録に成功しました"));
 			world.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
-			world.RunUntil(() => Showing("downloadManagerPrefab(Clone)"));
+			world.RunUntil(() => World.Showing("downloadManagerPrefab(Clone)"));
 		}
 
 		[Fact]
@@ -44,13 +39,13 @@ namespace Game.Tests
 			using (var world = new World())
 			{
 				world.TapToStart();
-				world.RunUntil(() => Showing("startModeSelectModal(Clone)"));
+				world.RunUntil(() => World.Showing("startModeSelectModal(Clone)"));
 				world.Do("tap " + World.Modals + "startModeSelectModal(Clone)/btnNewUser");
-				world.RunUntil(() => Showing("第1条"));
+				world.RunUntil(() => World.Showing("第1条"));
 				world.Do("tap " + World.Modals + "agreementConfirmModal(Clone)/btnYes");
-				world.RunUntil(() => Showing("playerNameInputModal(Clone)"));
+				world.RunUntil(() => World.Showing("playerNameInputModal(Clone)"));
 				world.Do("type " + World.Modals + "playerNameInputModal(Clone)/nameInputField ", "tap " + World.Modals + "playerNameInputModal(Clone)/btnOk");
-				world.RunUntil(() => Showing("プレイヤー名を入力してください"));
+				world.RunUntil(() => World.Showing("プレイヤー名を入力してください"));
 				Assert.Empty(world.Server.Players);
 			}
 		}
@@ -71,7 +66,7 @@ namespace Game.Tests
 				using (var second = new World(server, home))
 				{
 					second.TapToStart();
-					second.RunUntil(() => Showing("downloadManagerPrefab(Clone)"));
+					second.RunUntil(() => World.Showing("downloadManagerPrefab(Clone)"));
 					Assert.Contains(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey), server.Players.Single().Sids);
 				}
 			}
@@ -92,7 +87,7 @@ namespace Game.Tests
 				using (var first = new World(server))
 				{
 					Register(first);
-					first.RunUntil(() => Showing("100.00%"));
+					first.RunUntil(() => World.Showing("100.00%"));
 					first.Do("wait 3");
 					first.Do("tap " + World.Modals + "downloadManagerPrefab(Clone)/btnOk");
 					first.RunUntil(() => !string.IsNullOrEmpty(UserData.Instance.UserID));
@@ -104,17 +99,17 @@ namespace Game.Tests
 				using (var second = new World(server))
 				{
 					second.TapToStart();
-					second.RunUntil(() => Showing("startModeSelectModal(Clone)"));
+					second.RunUntil(() => World.Showing("startModeSelectModal(Clone)"));
 					second.Do("tap " + World.Modals + "startModeSelectModal(Clone)/btnIdLink");
-					second.RunUntil(() => Showing("IdLinkInputModal(Clone)"));
+					second.RunUntil(() => World.Showing("IdLinkInputModal(Clone)"));
 					second.Do("type " + World.Modals + "IdLinkInputModal(Clone)/passInputField WRONG-CODE", "tap " + World.Modals + "IdLinkInputModal(Clone)/btnOk");
-					second.RunUntil(() => Showing("入力期限切れの可能性があります"));
+					second.RunUntil(() => World.Showing("入力期限切れの可能性があります"));
 					second.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
 					second.Do("type " + World.Modals + "IdLinkInputModal(Clone)/passInputField " + issued.password_info.password, "tap " + World.Modals + "IdLinkInputModal(Clone)/btnOk");
-					second.RunUntil(() => Showing("連携用IDの入力が完了しました"));
+					second.RunUntil(() => World.Showing("連携用IDの入力が完了しました"));
 					second.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
 					second.TapToStart();
-					second.RunUntil(() => Showing("downloadManagerPrefab(Clone)"));
+					second.RunUntil(() => World.Showing("downloadManagerPrefab(Clone)"));
 					Assert.Contains(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey), server.Players.Single().Sids);
 				}
 			}

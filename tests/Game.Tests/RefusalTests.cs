@@ -4,16 +4,11 @@ namespace Game.Tests
 {
 	public class RefusalTests
 	{
-		static bool Showing(string text)
-		{
-			return Player.GameConsole.Show().Contains(text);
-		}
-
 		// The popup's OK returns the game to the title.
 		static void BackToTitle(World world)
 		{
 			world.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.TITLE && Showing("verText"));
+			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.TITLE && World.Showing("verText"));
 		}
 
 		[Fact]
@@ -23,7 +18,7 @@ namespace Game.Tests
 			{
 				world.Server.Settings.Maintenance = true;
 				world.TapToStart();
-				world.RunUntil(() => Showing("現在メンテナンス中です"));
+				world.RunUntil(() => World.Showing("現在メンテナンス中です"));
 				BackToTitle(world);
 			}
 		}
@@ -35,7 +30,7 @@ namespace Game.Tests
 			{
 				world.Server.Settings.ErrorCodes = "usr1110";
 				world.TapToStart();
-				world.RunUntil(() => Showing("通信エラーが発生したため"));
+				world.RunUntil(() => World.Showing("通信エラーが発生したため"));
 				BackToTitle(world);
 			}
 		}
@@ -47,13 +42,13 @@ namespace Game.Tests
 			{
 				world.Server.Stop();
 				world.TapToStart();
-				world.RunUntil(() => Showing("リトライします"));
+				world.RunUntil(() => World.Showing("リトライします"));
 				var back = new GameServer.Server(world.Server.Port);
 				back.Start();
 				try
 				{
 					world.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
-					world.RunUntil(() => Showing("startModeSelectModal(Clone)"));
+					world.RunUntil(() => World.Showing("startModeSelectModal(Clone)"));
 				}
 				finally
 				{

@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 
 namespace Game.Tests
 {
@@ -40,7 +37,7 @@ namespace Game.Tests
 		/// <summary>From the start to the title screen, then a tap to start.</summary>
 		public void TapToStart()
 		{
-			RunUntil(() => Player.GameConsole.Show().Contains("verText"), 15);
+			RunUntil(() => Showing("verText"), 15);
 			Do("call SceneController/SceneRootObject/Title TitleSceneController.OnClickThisObject");
 		}
 
@@ -60,9 +57,10 @@ namespace Game.Tests
 			throw new TimeoutException("the screen did not settle in " + seconds + " s:\n" + Player.GameConsole.Show());
 		}
 
-		public static T Find<T>() where T : Component
+		/// <summary>Whether the current screen shows this text (or object name).</summary>
+		public static bool Showing(string text)
 		{
-			return StandIn.Engine.RootObjects.Where(o => o != null).SelectMany(o => o.GetComponentsInChildren<T>(false)).FirstOrDefault();
+			return Player.GameConsole.Show().Contains(text);
 		}
 
 		public void Dispose()
