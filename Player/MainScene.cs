@@ -61,7 +61,13 @@ namespace Player
 
 			// The footer prefab holds its six buttons with their images and titles; the header prefab its Header.
 			FillLists(Prefab(controller, "footerPrefab").AddComponent<FooterVer2>(), (int)FooterVer2.ButtonType.EnumEnd);
-			Prefab(controller, "headerPrefab").AddComponent<Header>();
+			GameObject header = Prefab(controller, "headerPrefab");
+			header.AddComponent<Header>();
+			header.tag = "Header";
+			// The tutorial's line and step-row prefabs are objects of its scene: a text under the opening, a row under the root.
+			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
+			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
+			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 
 			foreach (string name in Managers)
 			{
@@ -111,6 +117,19 @@ namespace Player
 			GameObject template = StandIn.Engine.Template(field, components);
 			owner.GetType().GetField(field, Private).SetValue(owner, template);
 			return template;
+		}
+
+		// Puts a scene object under the parent, with these components, in place of the template the field was filled with.
+		static GameObject SetChild(object owner, string field, Transform parent, params Type[] components)
+		{
+			UnityEngine.Object.DestroyImmediate(Prefab(owner, field));
+			GameObject child = Child(parent, field);
+			foreach (Type type in components)
+			{
+				child.AddComponent(type);
+			}
+			owner.GetType().GetField(field, Private).SetValue(owner, child);
+			return child;
 		}
 
 		static GameObject Child(Transform parent, string name)

@@ -12,6 +12,7 @@
 //                            sees and returns to the title when a later reply names a higher one
 //   GAME_SERVER_ERROR        a code (e.g. usr1110), several separated by commas, or "all": those requests are
 //                            answered with a node_error
+//   GAME_SERVER_TUTORIAL_COUNT  the tutorial_count new players start at (default 0); 4: the tutorial is done
 // Players live in memory for the run.
 using System;
 using System.Threading;

@@ -20,7 +20,10 @@ namespace GameServer
 		/// <summary>node_head.did; raising it makes a logged-in client log in again.</summary>
 		public int Did = 1;
 
-		/// <summary>Reads GAME_SERVER_MAINTENANCE, GAME_SERVER_APP_VERSION, GAME_SERVER_RESOURCE and GAME_SERVER_ERROR.</summary>
+		/// <summary>The tutorial_count a newly registered player starts at; 4 and above: the tutorial is done.</summary>
+		public int TutorialCount;
+
+		/// <summary>Reads GAME_SERVER_MAINTENANCE, GAME_SERVER_APP_VERSION, GAME_SERVER_RESOURCE, GAME_SERVER_ERROR and GAME_SERVER_TUTORIAL_COUNT.</summary>
 		public static Settings FromEnvironment()
 		{
 			Settings settings = new Settings();
@@ -29,6 +32,7 @@ namespace GameServer
 			settings.Resource = EnvInt("GAME_SERVER_RESOURCE", settings.Resource);
 			string error = Environment.GetEnvironmentVariable("GAME_SERVER_ERROR");
 			settings.ErrorCodes = string.IsNullOrEmpty(error) ? null : error;
+			settings.TutorialCount = EnvInt("GAME_SERVER_TUTORIAL_COUNT", 0);
 			return settings;
 		}
 

@@ -6,27 +6,12 @@ namespace Game.Tests
 {
 	public class LoginTests
 	{
-		// Title -> start mode -> terms -> name -> usr1210 -> usr1110 -> the download modal
-		static void Register(World world)
-		{
-			world.TapToStart();
-			world.RunUntil(() => World.Showing("startModeSelectModal(Clone)"));
-			world.Do("tap " + World.Modals + "startModeSelectModal(Clone)/btnNewUser");
-			world.RunUntil(() => World.Showing("第1条"));
-			world.Do("tap " + World.Modals + "agreementConfirmModal(Clone)/btnYes");
-			world.RunUntil(() => World.Showing("playerNameInputModal(Clone)"));
-			world.Do("tap " + World.Modals + "playerNameInputModal(Clone)/btnOk");
-			world.RunUntil(() => World.Showing("ユーザー登録に成功しました"));
-			world.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right");
-			world.RunUntil(() => World.Showing("downloadManagerPrefab(Clone)"));
-		}
-
 		[Fact]
 		public void NewDeviceRegistersWithADefaultNameAndGoesOnToTheDownload()
 		{
 			using (var world = new World())
 			{
-				Register(world);
+				world.Register();
 				GameServer.PlayerState player = world.Server.Players.Single();
 				Assert.Contains(player.Name, DefaultNames.Values);
 				Assert.Contains(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey), player.Sids);
@@ -60,7 +45,7 @@ namespace Game.Tests
 				string home;
 				using (var first = new World(server))
 				{
-					Register(first);
+					first.Register();
 					home = first.Home;
 				}
 				using (var second = new World(server, home))
@@ -86,10 +71,8 @@ namespace Game.Tests
 				NodeDataUSR1231 issued = null;
 				using (var first = new World(server))
 				{
-					Register(first);
-					first.RunUntil(() => World.Showing("100.00%"));
-					first.Do("wait 3");
-					first.Do("tap " + World.Modals + "downloadManagerPrefab(Clone)/btnOk");
+					first.Register();
+					first.FinishDownload();
 					first.RunUntil(() => !string.IsNullOrEmpty(UserData.Instance.UserID));
 					// The menu's data-transfer page sends usr1231 so
 					var request = new Dictionary<string, object> { { "node_param", new Dictionary<string, object> { { "code", "usr1231" }, { "guid", UserData.Instance.UserID } } } };

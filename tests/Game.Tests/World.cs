@@ -43,6 +43,28 @@ namespace Game.Tests
 
 		public const string Modals = "SceneController/SceneControllerCanvas/";
 
+		/// <summary>From the title: the start mode, the terms, a default name, usr1210, then the download modal.</summary>
+		public void Register()
+		{
+			TapToStart();
+			RunUntil(() => Showing("startModeSelectModal(Clone)"));
+			Do("tap " + Modals + "startModeSelectModal(Clone)/btnNewUser");
+			RunUntil(() => Showing("第1条"));
+			Do("tap " + Modals + "agreementConfirmModal(Clone)/btnYes");
+			RunUntil(() => Showing("playerNameInputModal(Clone)"));
+			Do("tap " + Modals + "playerNameInputModal(Clone)/btnOk");
+			RunUntil(() => Showing("ユーザー登録に成功しました"));
+			Do("tap " + Modals + "modal1ButtonPrefab(Clone)/Base/Right");
+			RunUntil(() => Showing("downloadManagerPrefab(Clone)"));
+		}
+
+		/// <summary>Waits for the download modal to count up to the end, then taps its OK.</summary>
+		public void FinishDownload()
+		{
+			RunUntil(() => Showing("100.00%"));
+			Do("wait 3", "tap " + Modals + "downloadManagerPrefab(Clone)/btnOk");
+		}
+
 		/// <summary>Runs frames until the condition holds, or fails after the given seconds of the stand-in clock.</summary>
 		public void RunUntil(Func<bool> done, float seconds = 30)
 		{
