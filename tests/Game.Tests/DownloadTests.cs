@@ -47,7 +47,7 @@ namespace Game.Tests
 					world.Register();
 					world.FinishDownload();
 					Assert.Equal(Directory.GetFiles(Path.Combine(server.DataDir, "bundles")).Length, AssetBundleManager.Instance.DLFileNum);
-					world.RunUntil(() => World.Showing("SceneRootObject\n    LoginBonus"));
+					world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
 				}
 			}
 			finally
