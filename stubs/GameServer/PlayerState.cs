@@ -60,8 +60,7 @@ namespace GameServer
 
 	/// <summary>
 	/// What a newly registered player holds. Every id here must exist in the master data
-	/// (data/bundles/csv.json: cardstatus); they are kept in this one place. A new player holds
-	/// no items.
+	/// (data/bundles/csv.json: cardstatus, item); they are kept in this one place.
 	/// </summary>
 	public static class StarterKit
 	{
@@ -81,6 +80,9 @@ namespace GameServer
 		public const int ActionPointMax = 20;
 		public const int ArcadePointMax = 5;
 		public const int GachaTicket = 1;
+		/// <summary>A few LP potions (item 1).</summary>
+		public const int PotionId = 1;
+		public const int Potions = 3;
 
 		public static PlayerState NewPlayer(string guid, string name, string userCode, string supportCode)
 		{
@@ -119,6 +121,13 @@ namespace GameServer
 			deck.leader_id = cardMap[0];
 			p.Decks.Add(deck);
 			p.DeckDisplay = DeckId;
+
+			UserItemData potion = new UserItemData();
+			potion.item_id = PotionId;
+			potion.num = Potions;
+			potion.name = "LPポーション";
+			potion.image = "item_im_001";
+			p.Items.Add(potion);
 
 			foreach (string jobType in JobTypes)
 			{

@@ -74,6 +74,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewPlayersCardsDeckAndItemsAreThoseOfTheMasterData()
+		{
+			using (LoggedInPastTheTutorial())
+			{
+				UserData user = UserData.Instance;
+				Assert.NotEmpty(user.Usercarddata);
+				Assert.All(user.Usercarddata, card => Assert.True(CardStatus.CardStatusDic.ContainsKey(card.cardId), card.cardId + " is no card"));
+				UserDeckData deck = user.Userdeckdata.Single(d => d.deck_id == user.NowSelectDeckID);
+				Assert.All(deck.card_map, index => Assert.Contains(user.Usercarddata, card => card.index == index));
+				Assert.NotEmpty(user.Useritemdata);
+				Assert.All(user.Useritemdata, item => Assert.True(Item.ItemDic.ContainsKey(item.item_id), item.item_id + " is no item"));
+				Assert.True(user.Gold > 0);
+			}
+		}
+
+		[Fact]
 		public void BundlesAreFoundByTheirGroupAndByTheirNumber()
 		{
 			using (var world = LoggedInPastTheTutorial())
@@ -82,6 +98,9 @@ namespace Game.Tests
 				Assert.NotNull(bundles.GetDataFromAssetBundle<Sprite>("card", "card02001"));
 				Assert.NotNull(bundles.GetDataFromAssetBundle<Sprite>("card02", "card02001"));
 				Assert.Null(bundles.GetDataFromAssetBundle<Sprite>("card01", "card02001"));
+				List<string> voices = bundles.GetDataListFromAssetBundle<AudioClip>("voice").Select(clip => clip.name).ToList();
+				Assert.Contains("voice_op_001", voices);
+				Assert.Contains("voice_tu_001", voices);
 				// The text bundle reaches the game encoded and is read through its own decode.
 				string script = bundles.GetDataFromAssetBundle<TextAsset>("text", "tutorial_battle_01").text;
 				using (JsonDocument text = JsonDocument.Parse(File.ReadAllText(Path.Combine(world.Server.DataDir, "bundles", "text.json"))))
