@@ -113,23 +113,26 @@ namespace Player
 		// Puts a prefab template with these components in place of the placeholder child the field was filled with.
 		static GameObject SetTemplate(object owner, string field, params Type[] components)
 		{
-			UnityEngine.Object.DestroyImmediate(Prefab(owner, field));
-			GameObject template = StandIn.Engine.Template(field, components);
-			owner.GetType().GetField(field, Private).SetValue(owner, template);
-			return template;
+			return Replace(owner, field, StandIn.Engine.Template(field, components));
 		}
 
 		// Puts a scene object under the parent, with these components, in place of the template the field was filled with.
 		static GameObject SetChild(object owner, string field, Transform parent, params Type[] components)
 		{
-			UnityEngine.Object.DestroyImmediate(Prefab(owner, field));
 			GameObject child = Child(parent, field);
 			foreach (Type type in components)
 			{
 				child.AddComponent(type);
 			}
-			owner.GetType().GetField(field, Private).SetValue(owner, child);
-			return child;
+			return Replace(owner, field, child);
+		}
+
+		// Destroys the object the field holds and sets the replacement in its place.
+		static GameObject Replace(object owner, string field, GameObject replacement)
+		{
+			UnityEngine.Object.DestroyImmediate(Prefab(owner, field));
+			owner.GetType().GetField(field, Private).SetValue(owner, replacement);
+			return replacement;
 		}
 
 		static GameObject Child(Transform parent, string name)

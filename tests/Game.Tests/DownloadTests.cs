@@ -37,22 +37,13 @@ namespace Game.Tests
 		[Fact]
 		public void APlayerPastTheTutorialDownloadsEveryBundleAndGoesOnToTheLoginBonus()
 		{
-			var server = new GameServer.Server();
-			server.Settings.TutorialCount = 4;
-			server.Start();
-			try
+			using (var world = new World())
 			{
-				using (var world = new World(server))
-				{
-					world.Register();
-					world.FinishDownload();
-					Assert.Equal(Directory.GetFiles(Path.Combine(server.DataDir, "bundles")).Length, AssetBundleManager.Instance.DLFileNum);
-					world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
-				}
-			}
-			finally
-			{
-				server.Stop();
+				world.Server.Settings.TutorialCount = 4;
+				world.Register();
+				world.FinishDownload();
+				Assert.Equal(Directory.GetFiles(Path.Combine(world.Server.DataDir, "bundles")).Length, AssetBundleManager.Instance.DLFileNum);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
 			}
 		}
 

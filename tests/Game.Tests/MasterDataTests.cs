@@ -68,7 +68,8 @@ namespace Game.Tests
 				};
 				foreach (KeyValuePair<string, int> table in read)
 				{
-					Assert.True(Rows(world, table.Key).Count == table.Value, table.Key + ": " + table.Value + " of " + Rows(world, table.Key).Count + " rows read");
+					int rows = Rows(world, table.Key).Count;
+					Assert.True(rows == table.Value, table.Key + ": " + table.Value + " of " + rows + " rows read");
 				}
 			}
 		}
