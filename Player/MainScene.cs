@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Player
 {
 	/// <summary>What the main scene file would hold: the manager objects and SceneController's scene prefabs.</summary>
-	public static class MainScene
+	public static partial class MainScene
 	{
 		// SceneController field -> the root component of that scene's prefab
 		static readonly string[,] ScenePrefabs =

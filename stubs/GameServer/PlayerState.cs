@@ -7,7 +7,7 @@ namespace GameServer
 	/// <summary>
 	/// One account. The lists hold the game's own reply classes and go out as they are in replies.
 	/// </summary>
-	public class PlayerState
+	public partial class PlayerState
 	{
 		public string Guid;
 		public string UserCode;
