@@ -69,6 +69,7 @@ namespace Player
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 
+			ShapeLoginBonus(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);

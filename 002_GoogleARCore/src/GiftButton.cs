@@ -55,7 +55,7 @@ public class GiftButton : MonoBehaviour
 
 	void OnClickGift()
 	{
-		SingletonMonoBehaviour<UserData>.Instance.mMenuDirectTransition = (int)MenuSceneController.MenuState.Gift;
+		SingletonMonoBehaviour<UserData>.Instance.mMenuDirectTransition = 1; // MenuSceneManager2.InitPage: the present page
 		SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene(SceneName.MENU, true, false);
 	}
 

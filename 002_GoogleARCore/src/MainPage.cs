@@ -268,7 +268,7 @@ public class MainPage : SceneRoot {
                 () => {
                         // The transition target must be stored before the scene change, because
                         // the menu scene reads it on arrival.
-                        SingletonMonoBehaviour<UserData>.Instance.mMenuDirectTransition = (int)EarthWarsApp.MainPageDirectTransition.LIMITED_FREE;
+                        SingletonMonoBehaviour<UserData>.Instance.mMenuDirectTransition = 7; // MenuSceneManager2.InitPage: the shop with its special-shop modal
                         SingletonMonoBehaviour<SceneController>.Instance.GotoNextScene (SceneName.MENU, true);
                     },
                 null);

@@ -398,7 +398,7 @@ public class ProfileModal : MonoBehaviour
   /// </summary>
   private void ButtonEventRename()
   {
-    this.rename_modal = ModalWindow.ModalObject(this.renameModal);
+    this.rename_modal = ModalWindow.ModalObject(this.renameModal, "Modal BG", "Modal Main");
     MenuConfigPLNameChangePopup scriptName = this.rename_modal.GetComponent<MenuConfigPLNameChangePopup>();
     scriptName.btnClose.onClick.AddListener((UnityAction) (() => this.ButtonEventAcceptance(ProfileModal.ButtonType.RenameCancel)));
     scriptName.btnOk.onClick.AddListener((UnityAction) (() => this.ButtonEventAcceptance(ProfileModal.ButtonType.RenameOK)));

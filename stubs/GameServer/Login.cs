@@ -58,7 +58,7 @@ namespace GameServer
 				return unregistered;
 			}
 			p.LoginId = NewId();
-			string today = DateTime.Now.ToString("yyyyMMdd");
+			string today = Today.ToString("yyyyMMdd");
 			int login = p.LastLoginDay == today ? 1 : 0;
 			p.LastLoginDay = today;
 

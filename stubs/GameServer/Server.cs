@@ -49,6 +49,9 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
+			AddProfileHandlers();
+			AddHeaderHandlers();
+			AddLoginBonusHandlers();
 		}
 
 		public void Start()
@@ -151,7 +154,14 @@ namespace GameServer
 			catch (Exception e)
 			{
 				WriteLog("error: " + e);
-				response.StatusCode = 500;
+				try
+				{
+					response.StatusCode = 500;
+				}
+				catch (ObjectDisposedException)
+				{
+					// The server stopped while the request was answered.
+				}
 			}
 			finally
 			{

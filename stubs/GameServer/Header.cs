@@ -1,0 +1,40 @@
+// Stand-in for the game's server: the header's LP recovery with gems (pnt1220).
+namespace GameServer
+{
+	public partial class Server
+	{
+		/// <summary>pnt1220: the gems one full LP recovery costs (Header.ShopRecoverySetting).</summary>
+		public const int LpRecoveryGems = 5;
+
+		void AddHeaderHandlers()
+		{
+			handlers["pnt1220"] = Pnt1220;
+		}
+
+		/// <summary>
+		/// Adds a full LP on top of what is left for 5 gems, free gems spent first: result 1; 3 when LP is already
+		/// full; 7 when the player holds fewer gems.
+		/// </summary>
+		object Pnt1220(Request request)
+		{
+			PlayerState p = request.Player;
+			NodeDataPNT1220 data = new NodeDataPNT1220();
+			if (p.ActionPoint >= p.ActionPointMax)
+			{
+				data.result = 3;
+				return data;
+			}
+			if (p.Crystal + p.CrystalFree < LpRecoveryGems)
+			{
+				data.result = 7;
+				return data;
+			}
+			int free = System.Math.Min(p.CrystalFree, LpRecoveryGems);
+			p.CrystalFree -= free;
+			p.Crystal -= LpRecoveryGems - free;
+			p.ActionPoint += p.ActionPointMax;
+			data.result = 1;
+			return data;
+		}
+	}
+}
