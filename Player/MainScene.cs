@@ -70,6 +70,7 @@ namespace Player
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 
 			ShapeLoginBonus(controller);
+			ShapeMainPage(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);

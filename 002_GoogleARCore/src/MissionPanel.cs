@@ -341,7 +341,7 @@ public class MissionPanel : MonoBehaviour {
 
     }
 
-    private void OnClickGetButton()
+    public void OnClickGetButton()
     {
 			// 報酬受け取り
 			if( AcceptedReward != null)

@@ -52,6 +52,8 @@ namespace GameServer
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
+			AddMainPageHandlers();
+			AddNoticesHandlers();
 		}
 
 		public void Start()
