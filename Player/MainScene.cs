@@ -71,6 +71,7 @@ namespace Player
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
+			ShapeHeader(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
