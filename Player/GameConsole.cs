@@ -35,6 +35,10 @@ namespace Player
 						}
 						StandIn.Engine.Frame();
 						break;
+					case "drag":
+						Drag(rest, output);
+						StandIn.Engine.Frame();
+						break;
 					case "call":
 						Call(rest);
 						StandIn.Engine.Frame();
@@ -156,6 +160,16 @@ namespace Player
 				values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
 			}
 			method.Invoke(component, values);
+		}
+
+		// drag FROM TO
+		static void Drag(string rest, TextWriter output)
+		{
+			string[] paths = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (!StandIn.Pointer.Drag(Find(paths[0]), Find(paths[1])))
+			{
+				output.WriteLine("nothing to drag at " + paths[0]);
+			}
 		}
 
 		// type PATH text

@@ -1,4 +1,4 @@
-// Stand-in helper (no Unity counterpart): a tap on a UI object, sent the way Unity's event system sends pointer down, up and click.
+// Stand-in helper (no Unity counterpart): a tap or a drag on a UI object, sent the way Unity's event system sends pointer down, up, click and the drag events.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,15 +18,7 @@ namespace StandIn
 			{
 				return false;
 			}
-			GameObject target = null;
-			for (Transform t = go.transform; t != null; t = t.parent)
-			{
-				if (Handlers<IPointerClickHandler>(t.gameObject).Count > 0)
-				{
-					target = t.gameObject;
-					break;
-				}
-			}
+			GameObject target = Target<IPointerClickHandler>(go);
 			if (target == null)
 			{
 				return false;
@@ -51,6 +43,60 @@ namespace StandIn
 				Send(h, () => h.OnPointerClick(data));
 			}
 			return handled;
+		}
+
+		// A drag from one object to another: pointer down and begin-drag at the first, drag to the second, then pointer
+		// up and end-drag there, in the order Unity's input module sends them; no click follows. Each event goes to the
+		// object or its nearest parent handling it. The pointer's screen position is the object's place on the screen
+		// (its position from the screen's centre). False when nothing took the drag.
+		public static bool Drag(GameObject from, GameObject to)
+		{
+			if (from == null || to == null || !from.activeInHierarchy || EventSystem.InputBlocked || !ReachesRaycast(from))
+			{
+				return false;
+			}
+			PointerEventData data = new PointerEventData(EventSystem.current);
+			data.position = ScreenPoint(from);
+			data.pressPosition = data.position;
+			GameObject pressed = Target<IPointerDownHandler>(from);
+			GameObject dragged = Target<IDragHandler>(from);
+			Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(data));
+			Send<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
+			data.position = ScreenPoint(to);
+			Send<IDragHandler>(dragged, h => h.OnDrag(data));
+			Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+			Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+			return dragged != null;
+		}
+
+		static Vector2 ScreenPoint(GameObject go)
+		{
+			Vector3 p = go.transform.position;
+			return new Vector2(p.x + Screen.width / 2f, p.y + Screen.height / 2f);
+		}
+
+		// The object itself or its nearest parent with an enabled handler of T; null if none.
+		static GameObject Target<T>(GameObject go) where T : class
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				if (Handlers<T>(t.gameObject).Count > 0)
+				{
+					return t.gameObject;
+				}
+			}
+			return null;
+		}
+
+		static void Send<T>(GameObject target, Action<T> call) where T : class
+		{
+			if (target != null)
+			{
+				foreach (T h in Handlers<T>(target))
+				{
+					Send(h, () => call(h));
+				}
+			}
 		}
 
 		// Components of this object implementing T that would receive events: behaviours must be enabled.
