@@ -77,6 +77,7 @@ namespace Player
 					new GameObject(type.Name).AddComponent(type);
 				}
 			}
+			ShapeBattle(controller);
 			// The dialogs' prefabs: ModalWindow's own (BG, Base, title, message, buttons) and the login modals.
 			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));
 			foreach (string name in new[] { "modal1ButtonPrefab", "modal2ButtonPrefab", "modalOnetimePrefab" })

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Player
+{
+	public static partial class MainScene
+	{
+		// The SpriteStudio effects the battle plays by name
+		static readonly string[] BattleEffects =
+		{
+			"effect001", "effect003", "effect031", "effect045", "effect047", "effect800", "effect801", "effect802",
+			"effect900", "effect901", "effect902", "effect903", "effect904", "effect905",
+		};
+
+		/// <summary>
+		/// The BATTLE scene: the offline engine beside BattleMain, the templates its canvases copy with the frames and
+		/// lamps they step through, and the battle's effects beside the others EffectController holds.
+		/// </summary>
+		static void ShapeBattle(SceneController controller)
+		{
+			GameObject scene = Prefab(controller, "BattleScene");
+			Child(scene.transform, "BattleInstance").AddComponent<BattleInstance>();
+			BattleMain main = scene.GetComponent<BattleMain>();
+
+			// The templates the canvases copy. The energy gauge: ten lamps (energy is capped at 10), each with its mask, fill, light and selection; the flame's frames.
+			var energy = SetTemplate(main.BattleHandCardsCanvas, "battleEnergyUI", typeof(BattleEnergyUI)).GetComponent<BattleEnergyUI>();
+			FillArray(energy, "EnergyLampObjects", 10, "mask", "float", "on", "select");
+			FillArray(energy, "energySprites", 8);
+			// The job card's SP gauge: its cool-down frames.
+			var sp = SetTemplate(main.BattleFieldCanvas, "battleJobCardUI", typeof(BattleJobCardUI)).GetComponentInChildren<BattleSPUI>(true);
+			FillArray(sp, "coolDownSprites", 10);
+			// The hand's and the field's card templates: the skill icons of their card pictures.
+			FillSkillIcons(SetTemplate(main.BattleHandCardsCanvas, "battleHandCardUIObject", typeof(BattleHandCardUI)).GetComponent<BattleHandCardUI>());
+			FillSkillIcons(SetTemplate(main.BattleFieldCanvas, "battleCardUI", typeof(BattleCardUI)).GetComponent<BattleCardUI>());
+			// The VS intro: each side's picture.
+			var vs = Prefab(main.BattleFieldCanvas, "BattleVSEffectPrefab").AddComponent<BattleVSEffect>();
+			foreach (string side in new[] { "playerRect", "enemyRect" })
+			{
+				Child(Field<RectTransform>(vs, side), "image").AddComponent<Image>();
+			}
+
+			var effects = (EffectController)Object.FindObjectOfType(typeof(EffectController));
+			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0])
+				.Concat(BattleEffects.Select(name => StandIn.Engine.Template(name, typeof(Script_SpriteStudio_Root)))).ToArray();
+		}
+
+		// A card picture shows up to five skill icons, whole and in battle, from the ten icon sprites.
+		static void FillSkillIcons(BattleCardUI card)
+		{
+			var image = SetTemplate(card, "cardImageUIObject", typeof(CardImageUI)).GetComponent<CardImageUI>();
+			FillArray(image, "skillIconObjects1", 5);
+			FillArray(image, "skillIconObjects2", 5);
+			FillArray(image, "SkillIconSprites", 10);
+		}
+
+		static T Field<T>(object owner, string field)
+		{
+			return (T)owner.GetType().GetField(field, Private).GetValue(owner);
+		}
+
+		// Fills an array field with `count` placeholders: blank sprites, or objects under the owner with an Image and these children, each with an Image.
+		static void FillArray(Component owner, string field, int count, params string[] children)
+		{
+			FieldInfo info = owner.GetType().GetField(field, Private);
+			Type element = info.FieldType.GetElementType();
+			Array array = Array.CreateInstance(element, count);
+			for (int i = 0; i < count; i++)
+			{
+				string name = field + i;
+				if (element == typeof(Sprite))
+				{
+					array.SetValue(Resources.Load<Sprite>("image/" + name), i);
+					continue;
+				}
+				GameObject go = Child(owner.transform, name);
+				go.AddComponent<Image>();
+				foreach (string child in children)
+				{
+					Child(go.transform, child).AddComponent<Image>();
+				}
+				array.SetValue(go, i);
+			}
+			info.SetValue(owner, array);
+		}
+	}
+}
