@@ -235,7 +235,7 @@ public class CardCollectionDetailPopup : PopupBase
 
         // Any job type not listed here, including values added later, falls through to the last
         // label.
-        txtJobType.SetText(cardStatus.jobType == JOB_TYPE.NONE ? "共通" :
+        txtJobType.SetText(cardStatus.jobType == JOB_TYPE.COMMON ? "共通" :
                   cardStatus.jobType == JOB_TYPE.FIGHTER ? "ファイター" :
                   cardStatus.jobType == JOB_TYPE.NINJA ? "ニンジャ" :
                   cardStatus.jobType == JOB_TYPE.ELF ? "エルフ" : "プリースト");
