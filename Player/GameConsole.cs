@@ -116,10 +116,14 @@ namespace Player
 				Transform t = root.transform;
 				for (int i = 1; i < names.Length && t != null; i++)
 				{
+					// name#n: the n-th child of that name (from 0), where several share it
+					string[] nameAndNumber = names[i].Split('#');
+					int number = nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) : -1;
+					int seen = 0;
 					Transform next = null;
 					foreach (Transform child in t)
 					{
-						if (child.name == names[i] && (next == null || child.gameObject.activeSelf))
+						if (child.name == nameAndNumber[0] && (number < 0 ? next == null || child.gameObject.activeSelf : seen++ == number))
 						{
 							next = child;
 						}

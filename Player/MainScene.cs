@@ -93,6 +93,7 @@ namespace Player
 				Dialog(SetTemplate(login, field.Name), "Modal BG", "Modal Main");
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
+			BuildCardCollection(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
@@ -156,14 +157,15 @@ namespace Player
 			return Child(prefab.transform, window).transform;
 		}
 
-		// Fills the component's empty lists of scene objects with `count` placeholders each, as the prefab held them.
+		// Fills the component's empty serialized lists of scene objects with `count` placeholders each, as the prefab held them.
 		static void FillLists(Component component, int count)
 		{
 			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				var list = field.GetValue(component) as System.Collections.IList;
 				Type element = field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element))
+				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element)
+					|| !field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
 				{
 					continue;
 				}

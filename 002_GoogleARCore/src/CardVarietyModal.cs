@@ -19,7 +19,7 @@ public class CardVarietyModal : CardCollectionControlPopup
 		this.Connect<NodeDataCFT1110>(ConnectionCode.cft1110, new Dictionary<string, object>(), (NodeDataCFT1110 someData) =>
 		{
 			NodeDataCFT1110.PickupCardData pickup = (someData.pickup_card ?? new List<NodeDataCFT1110.PickupCardData>()).Find(data => data.card_id == someCardStatus.cardId);
-			this.ViewSetting(someCardStatus, false, (pickup != null) ? pickup.point : CardStatus.CardStatusDic[someCardStatus.cardId].craft_point_1, someCloseAction);
+			this.ViewSetting(someCardStatus, false, (pickup != null) ? pickup.point : someCardStatus.craft, someCloseAction);
 		});
 	}
 

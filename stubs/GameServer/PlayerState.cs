@@ -62,7 +62,7 @@ namespace GameServer
 	/// What a newly registered player holds. Every id here must exist in the master data
 	/// (data/bundles/csv.json: cardstatus, item); they are kept in this one place.
 	/// </summary>
-	public static class StarterKit
+	public static partial class StarterKit
 	{
 		/// <summary>Starting cards, one of each, owned-card indexes 1..10 in this order.</summary>
 		public static readonly int[] CardIds = { 1001, 1002, 1003, 1004, 1005, 1006, 1007, 1008, 1009, 1010 };
@@ -136,6 +136,7 @@ namespace GameServer
 				job.lv = 1;
 				p.Jobs.Add(job);
 			}
+			AddCollection(p);
 			return p;
 		}
 	}
