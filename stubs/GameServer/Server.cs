@@ -54,6 +54,7 @@ namespace GameServer
 			AddLoginBonusHandlers();
 			AddMainPageHandlers();
 			AddNoticesHandlers();
+			AddCardCollectionHandlers();
 		}
 
 		public void Start()
@@ -225,7 +226,9 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			return Reply(request, handler(request));
+			// A handler refuses a request the player's state does not allow by answering null.
+			object data = handler(request);
+			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
 
 		Dictionary<string, object> Reply(Request request, object data)
