@@ -40,6 +40,7 @@ namespace Player
 			Button(Child(Dialog(dialog, "Modal BG", "Modal Main"), "Btn Close"));
 			var modal = dialog.GetComponent<ProfileModal>();
 			FillLists(modal, 10);
+			CardImage(modal, "cardImageUi");
 			var levels = Held<Text[]>(modal, "cardLevels");
 			for (int i = 0; i < levels.Length; i++)
 			{
