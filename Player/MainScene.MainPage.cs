@@ -24,7 +24,9 @@ namespace Player
 			items.direction = InfiniteScroll.Direction.Horizontal;
 			// Its banner manager is looked up from the parents.
 			UnityEngine.Object.DestroyImmediate(Held<CanpainBanner>(items.gameObject.AddComponent<BannerScrollItemController>(), "bannerManager").gameObject);
-			Set(items, "itemPrefab", StandIn.Engine.Template("banner", typeof(RawImage), typeof(BannerButton)).transform);
+			GameObject item = StandIn.Engine.Template("banner", typeof(RawImage), typeof(BannerButton));
+			((RectTransform)item.transform).sizeDelta = new Vector2(600, 300);
+			Set(items, "itemPrefab", item.transform);
 			scroll.content = (RectTransform)items.transform;
 
 			var missions = Held<MissionButton>(page, "m_missionButton");

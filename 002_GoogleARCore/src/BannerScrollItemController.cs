@@ -10,6 +10,7 @@ public class BannerScrollItemController : UIBehaviour, IInfiniteScrollSetup
 
     public void OnPostSetupItems()
     {
+        GetComponent<InfiniteScroll>().onUpdateItem.AddListener(OnUpdateItem);
         var ScrollRect = GetComponentInParent<ScrollRect>();
         if (ScrollRect)
         {

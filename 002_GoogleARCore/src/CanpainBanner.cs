@@ -63,8 +63,7 @@ public class CanpainBanner : MonoBehaviour
 
     void Update()
     {
-        // The timer is never reset here; after the interval it advances every frame until
-        // ResetScrollTimer is called.
+        // The arrow buttons restart the timer, so the banner moves on once per interval.
         this.m_autoScrollTimer += Time.deltaTime;
         if (this.m_autoScrollTimer > this.m_autoScrollInterval)
         {
@@ -79,6 +78,7 @@ public class CanpainBanner : MonoBehaviour
 
     public void OnClickLeftButton()
     {
+        ResetScrollTimer();
         if (this.m_fixedScroll != null && this.m_bannerList.Count >= 2)
         {
             this.m_fixedScroll.IncreasePosition();
@@ -90,6 +90,7 @@ public class CanpainBanner : MonoBehaviour
     /// </summary>
     public void OnClickRightButton()
     {
+        ResetScrollTimer();
         if (this.m_fixedScroll != null && this.m_bannerList.Count >= 2)
         {
             this.m_fixedScroll.DecreasePosition();
