@@ -170,7 +170,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheLpButtonRecoversLpForFiveGems_WithTooFewItOffersTheGemShop()
+		public void TheLpButtonRecoversLpForFiveGems_TheGoldButtonOpensTheShop_WithTooFewGemsTheGemShopIsOffered()
 		{
 			using (var world = OnMainPage(before: player => player.ActionPoint = 3))
 			{
@@ -179,13 +179,15 @@ namespace Game.Tests
 				world.Do("tap " + Notices + "Modal Main/Btn Close", "tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
 				Assert.True(World.Showing("LPを回復しました"));
 				Assert.Equal(new[] { "23 / 20", (gems - 5).ToString() }, new[] { Text(Header + "txtLpCount"), Text(Header + "txtGemCount") });
+				world.Do("tap " + Ok, "wait 1", "tap " + Header + "btnGotoShopForGold");
+				Assert.Equal(2, UserData.Instance.mMenuDirectTransition);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP);
 				player.ActionPoint = 3;
 				player.CrystalFree = 4;
-				world.Do("tap " + Ok, "wait 1", "tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
+				world.Do("wait 2", "tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
 				Assert.True(World.Showing("ジェム不足"));
 				Assert.Equal(4, player.CrystalFree);
-				world.Do("tap " + World.Modals + "modal2ButtonPrefab(Clone)/Base/Right");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP);
+				world.Do("tap " + World.Modals + "modal2ButtonPrefab(Clone)/Base/Right", "wait 1");
 				Assert.Equal(5, UserData.Instance.mMenuDirectTransition);
 			}
 		}
