@@ -26,6 +26,18 @@ namespace Player
 			Child(scene.transform, "BattleInstance").AddComponent<BattleInstance>();
 			BattleMain main = scene.GetComponent<BattleMain>();
 
+			// The field's places, where cards are dropped and targets picked: each side's three cards and hero; a card's level badge.
+			for (int i = 0; i < 8; i++)
+			{
+				string place = i < 6 ? "card" + (i + 1) : "player" + (i - 5);
+				Field<RectTransform>(main.BattleFieldCanvas, place + "Rect").localPosition = i < 6 ? new Vector3((i % 3 - 1) * 250, i < 3 ? -150 : 150, 0) : new Vector3(0, i == 6 ? -400 : 400, 0);
+				if (i < 6)
+				{
+					GameObject label = Child(Field<RectTransform>(main.BattleFieldCanvas, place + "Level"), "label");
+					label.AddComponent<Text>();
+					label.AddComponent<GradationText>();
+				}
+			}
 			// The templates the canvases copy. The energy gauge: ten lamps (energy is capped at 10), each with its mask, fill, light and selection; the flame's frames.
 			var energy = SetTemplate(main.BattleHandCardsCanvas, "battleEnergyUI", typeof(BattleEnergyUI)).GetComponent<BattleEnergyUI>();
 			FillArray(energy, "EnergyLampObjects", 10, "mask", "float", "on", "select");
@@ -44,8 +56,15 @@ namespace Player
 			}
 
 			var effects = (EffectController)Object.FindObjectOfType(typeof(EffectController));
-			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0])
-				.Concat(BattleEffects.Select(name => StandIn.Engine.Template(name, typeof(Script_SpriteStudio_Root)))).ToArray();
+			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(BattleEffects.Select(Effect)).ToArray();
+		}
+
+		// A blank effect as its prefab holds it, with its animation data.
+		static GameObject Effect(string name)
+		{
+			GameObject effect = StandIn.Engine.Template(name, typeof(Script_SpriteStudio_Root));
+			effect.GetComponent<Script_SpriteStudio_Root>().DataAnimation = new Script_SpriteStudio_DataAnimation();
+			return effect;
 		}
 
 		// A card picture shows up to five skill icons, whole and in battle, from the ten icon sprites.

@@ -1197,8 +1197,8 @@ public class BattleFieldCanvas : MonoBehaviour, IPointerClick
         
 		//resource
 		CanvasGroup cg = levelRT.GetComponent<CanvasGroup>();
-        Text text = levelRT.GetComponentInChildren<Text>();
-		GradationText gtext = levelRT.GetComponentInChildren<GradationText>();
+        Text text = levelRT.GetComponentInChildren<Text>(true);
+		GradationText gtext = levelRT.GetComponentInChildren<GradationText>(true);
 
 		// Any running badge tweens are stopped, so a repeated call restarts the animation cleanly.
 		GoKitEx.TweensDestroy(levelRT);
