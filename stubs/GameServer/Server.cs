@@ -50,6 +50,7 @@ namespace GameServer
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
 			AddCardCollectionHandlers();
+			AddTutorialHandlers();
 		}
 
 		public void Start()
