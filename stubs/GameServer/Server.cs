@@ -49,6 +49,11 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
+			AddProfileHandlers();
+			AddHeaderHandlers();
+			AddLoginBonusHandlers();
+			AddMainPageHandlers();
+			AddNoticesHandlers();
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 		}
@@ -153,7 +158,14 @@ namespace GameServer
 			catch (Exception e)
 			{
 				WriteLog("error: " + e);
-				response.StatusCode = 500;
+				try
+				{
+					response.StatusCode = 500;
+				}
+				catch (ObjectDisposedException)
+				{
+					// The server stopped while the request was answered.
+				}
 			}
 			finally
 			{
