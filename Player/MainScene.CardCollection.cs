@@ -27,7 +27,10 @@ namespace Player
 				FillLists(prefab.GetComponent(popup), 6);
 				popups.Add(prefab);
 			}
-			CardImage(popups[1].GetComponent<CardDetailModal>(), "cardImageUi");
+			var detail = popups[1].GetComponent<CardDetailModal>();
+			CardImage(detail, "cardImageUi");
+			SetTemplate(detail, "prefabTitleTextObject", typeof(UnityEngine.UI.Text));
+			SetTemplate(detail, "prefabMainTextObject", typeof(UnityEngine.UI.Text));
 			CardImage(scene, "cardImageUi");
 			var display = (List<GameObject>)typeof(CardCollectionSceneManager).GetField("displayObjectList", Private).GetValue(scene);
 			display.Add(Child(scene.transform, "CommonDisplay"));
@@ -45,7 +48,7 @@ namespace Player
 				for (int i = 0; i < items.Length; i++)
 				{
 					string name = array.Name + i;
-					items.SetValue(element == typeof(Sprite) ? (object)Resources.Load<Sprite>("image/" + name) : Button(Child(card.transform, name)), i);
+					items.SetValue(element == typeof(Sprite) ? (object)Resources.Load<Sprite>("image/" + name) : Child(card.transform, name).AddComponent<UnityEngine.UI.Image>().gameObject, i);
 				}
 				array.SetValue(card, items);
 			}

@@ -661,6 +661,7 @@ public class CardCollectionSceneManager : SceneRoot {
 					btnLeftSlide.onClick.AddListener(()		=> ButtonEventAcceptance(ButtonType.Common_ViewSlide, new object[] { Direction.Left }));
 					btnRightSlide.onClick.AddListener(()	=> ButtonEventAcceptance(ButtonType.Common_ViewSlide, new object[] { Direction.Right }));
 					btnViewModeChange.onClick.AddListener(()=> ButtonEventAcceptance(ButtonType.Common_ViewModeChange));
+					btnBulkSell.onClick.AddListener(()=> ButtonEventAcceptance(ButtonType.Common_OpenBulkSellConfirm));
 					nowMode = Mode.Normal;
 				}
 				// 画面設定 データセット
