@@ -53,6 +53,8 @@ namespace GameServer
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
+			AddMainPageHandlers();
+			AddNoticesHandlers();
 		}
 
 		public void Start()
