@@ -27,14 +27,37 @@ namespace Player
 				FillLists(prefab.GetComponent(popup), 6);
 				popups.Add(prefab);
 			}
+			var variety = popups[2].GetComponent<CardVarietyModal>();
+			Nest(variety, "btn1", "txt1");
+			Nest(variety, "btn2", "txt2");
+			Nest(variety, "btn3", "txt3");
 			var detail = popups[1].GetComponent<CardDetailModal>();
 			CardImage(detail, "cardImageUi");
 			SetTemplate(detail, "prefabTitleTextObject", typeof(UnityEngine.UI.Text));
 			SetTemplate(detail, "prefabMainTextObject", typeof(UnityEngine.UI.Text));
+			Nest(detail, "zoomCardParent", "imgZoomCard", "btnZoomCardClose");
+			Nest(detail, "objSkillDataParent", "objSkillDataContent");
+			Nest(detail, "objHistoryDataParent", "objHistoryDataContent");
 			CardImage(scene, "cardImageUi");
 			var display = (List<GameObject>)typeof(CardCollectionSceneManager).GetField("displayObjectList", Private).GetValue(scene);
 			display.Add(Child(scene.transform, "CommonDisplay"));
 			FillLists(scene, 6);
+		}
+
+		// Puts the objects of the children fields under the object of the parent field, as the prefab holds them.
+		static void Nest(object owner, string parent, params string[] children)
+		{
+			foreach (string child in children)
+			{
+				FieldObject(owner, child).transform.SetParent(FieldObject(owner, parent).transform, false);
+			}
+		}
+
+		// The object a field holds, or the object of the component it holds.
+		static GameObject FieldObject(object owner, string field)
+		{
+			object value = owner.GetType().GetField(field, Private | BindingFlags.Public).GetValue(owner);
+			return value as GameObject ?? ((Component)value).gameObject;
 		}
 
 		// A card image prefab: its CardImageUI with the skill icon slots and icon sprites (as many as the icons of the skill table) the prefab held.
