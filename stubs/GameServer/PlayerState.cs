@@ -136,6 +136,7 @@ namespace GameServer
 				job.lv = 1;
 				p.Jobs.Add(job);
 			}
+			p.GiveWelcomePresents();
 			return p;
 		}
 	}
