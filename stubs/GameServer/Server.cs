@@ -50,6 +50,9 @@ namespace GameServer
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
 			AddMenuHandlers();
+			AddProfileHandlers();
+			AddHeaderHandlers();
+			AddLoginBonusHandlers();
 		}
 
 		public void Start()
@@ -152,7 +155,14 @@ namespace GameServer
 			catch (Exception e)
 			{
 				WriteLog("error: " + e);
-				response.StatusCode = 500;
+				try
+				{
+					response.StatusCode = 500;
+				}
+				catch (ObjectDisposedException)
+				{
+					// The server stopped while the request was answered.
+				}
 			}
 			finally
 			{
