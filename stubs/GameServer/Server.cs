@@ -53,6 +53,7 @@ namespace GameServer
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
+			AddCardCollectionHandlers();
 		}
 
 		public void Start()
@@ -224,7 +225,9 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			return Reply(request, handler(request));
+			// A handler refuses a request the player's state does not allow by answering null.
+			object data = handler(request);
+			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
 
 		Dictionary<string, object> Reply(Request request, object data)
