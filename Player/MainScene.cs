@@ -64,6 +64,7 @@ namespace Player
 			GameObject header = Prefab(controller, "headerPrefab");
 			header.AddComponent<Header>();
 			header.tag = "Header";
+			BuildMenu(controller);
 			// The tutorial's line and step-row prefabs are objects of its scene: a text under the opening, a row under the root.
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
