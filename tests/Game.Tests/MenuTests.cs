@@ -18,10 +18,28 @@ namespace Game.Tests
 			world.Register();
 			world.FinishDownload();
 			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
+			Open(world, link);
+			return world;
+		}
+
+		static void Open(World world, string link)
+		{
 			world.Do("call SceneController SceneController.JumpLink " + link);
 			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MENU && World.Showing("txtSceneName text=\""));
 			world.Do("wait 2");
-			return world;
+		}
+
+		// The menu's own dispatcher: nothing in this version presses its recovery entries (the menu's shop page hands over to SHOP).
+		static void Recover(World world, string type)
+		{
+			Type menu = typeof(MenuSceneManager2);
+			const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			menu.GetMethod("ButtonEventAcceptance", Private).Invoke(UnityEngine.Object.FindObjectOfType(menu), new[]
+			{
+				Enum.Parse(menu.GetNestedType("ButtonType", Private), "Shop_Top_Recovery"),
+				new[] { Enum.Parse(menu.GetNestedType("RecoveryType", Private), type) },
+			});
+			world.Do("wait 1");
 		}
 
 		static GameServer.PlayerState Player(World world)
@@ -68,6 +86,137 @@ namespace Game.Tests
 				{
 					Assert.True(World.Showing("txtItemData text=\"" + received + "\""), received);
 				}
+			}
+		}
+
+		[Fact]
+		public void RefillsSpendGemsAndFillWhileAFullOrGemlessRefillShowsTheCodesMessage()
+		{
+			using (var world = Enter())
+			{
+				GameServer.PlayerState p = Player(world);
+				p.ArcadePoint = 1;
+				p.ActionPoint = 2;
+				int gems = p.CrystalFree;
+				Open(world, "MENU");
+				Recover(world, "Challenge");
+				world.Do("tap " + Popups + "MenuShopRecoveryPopup(Clone)/btnOk", "wait 2");
+				Assert.True(World.Showing("回復完了"));
+				Assert.Equal(p.ArcadePointMax, p.ArcadePoint);
+				world.Do("tap " + Popups + "MenuCommonOneBtnPopup(Clone)/btnOk", "wait 1");
+				Recover(world, "Challenge");
+				Assert.True(World.Showing("チャレンジポイントは最大値です"));
+				world.Do("tap " + Popups + "MenuCommonOneBtnPopup(Clone)/btnOk", "wait 1");
+				Recover(world, "Action");
+				world.Do("tap " + Popups + "MenuShopRecoveryPopup(Clone)/btnOk", "wait 2");
+				Assert.True(World.Showing("LPを全回復させました"));
+				Assert.Equal(2 + p.ActionPointMax, p.ActionPoint);
+				Assert.Equal(gems - 10, p.CrystalFree);
+				world.Do("tap " + Popups + "MenuCommonOneBtnPopup(Clone)/btnOk", "wait 1");
+				p.ArcadePoint = 0;
+				p.CrystalFree = 3;
+				Open(world, "MENU");
+				Recover(world, "Challenge");
+				world.Do("tap " + Popups + "MenuShopRecoveryPopup(Clone)/btnOk", "wait 2");
+				Assert.True(World.Showing("回復に必要なジェムを所持していません"));
+				Assert.Equal(0, p.ArcadePoint);
+				Assert.Equal(3, p.CrystalFree);
+			}
+		}
+
+		[Fact]
+		public void RenamingRefusesAnEmptyNameAndTheNotificationSwitchesOutliveARestart()
+		{
+			var server = new GameServer.Server();
+			server.Start();
+			try
+			{
+				string home;
+				using (var world = Enter("MENU:8", new World(server)))
+				{
+					world.Do("tap " + Menu + "Config/btnPlayerNameChange", "wait 1", "type " + Popups + "MenuConfigPLNameChangePopup(Clone)/nameInputField ");
+					Assert.True(World.Showing("btnOk [button disabled]"));
+					world.Do("type " + Popups + "MenuConfigPLNameChangePopup(Clone)/nameInputField 新しい名前", "tap " + Popups + "MenuConfigPLNameChangePopup(Clone)/btnOk", "wait 1");
+					world.Do("tap " + Popups + "MenuCommonTwoBtnPopup(Clone)/btnOk", "wait 2");
+					Assert.True(World.Showing("txtPlayerName text=\"新しい名前\""));
+					Assert.Equal("新しい名前", server.Players.Single().Name);
+					world.Do("tap " + Menu + "Config/btnLPOFF", "tap " + Menu + "Config/btnOfficialOFF", "wait 1");
+					home = world.Home;
+				}
+				using (var world = new World(server, home))
+				{
+					world.TapToStart();
+					world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS || SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+					Open(world, "MENU:8");
+					Assert.True(World.Showing("btnLPON [button]\n") && World.Showing("btnLPOFF [button disabled]") && World.Showing("btnOfficialOFF [button disabled]"));
+					world.Do("tap " + Menu + "Config/btnLPON", "tap " + Menu + "Config/btnOfficialON", "wait 1");
+					Assert.True(World.Showing("btnLPON [button disabled]") && World.Showing("btnOfficialOFF [button]\n"));
+					Assert.Equal(1, EncryptedPlayerPrefs.GetInt("ActionNotice"));
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TheDataTransferCodeIssuedInTheMenuLinksAFreshDeviceAtTheTitle()
+		{
+			var server = new GameServer.Server();
+			server.Start();
+			try
+			{
+				string code;
+				using (var world = Enter("MENU:8", new World(server)))
+				{
+					world.Do("tap " + Menu + "Config/btnInheriting", "wait 1", "tap " + Popups + "MenuConfigInheritingConfirmPopup(Clone)/btnOk", "wait 2");
+					code = server.Players.Single().LinkCode;
+					Assert.True(World.Showing("連携用ID\n" + code));
+				}
+				using (var second = new World(server))
+				{
+					second.TapToStart();
+					second.RunUntil(() => World.Showing("startModeSelectModal(Clone)"));
+					second.Do("tap " + World.Modals + "startModeSelectModal(Clone)/btnIdLink");
+					second.RunUntil(() => World.Showing("IdLinkInputModal(Clone)"));
+					second.Do("type " + World.Modals + "IdLinkInputModal(Clone)/passInputField " + code, "tap " + World.Modals + "IdLinkInputModal(Clone)/btnOk");
+					second.RunUntil(() => World.Showing("連携用IDの入力が完了しました"));
+					Assert.Contains(EncryptedPlayerPrefs.GetString(UserData.Instance.PlayerPrefsKey), server.Players.Single().Sids);
+				}
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void ThePurchaseHistoryListsEachMonthWithItsPurchasesAndAnnouncesWhenThereIsNone()
+		{
+			using (var world = Enter("MENU:9"))
+			{
+				Assert.True(World.Showing("objAnnounce"));
+				var april = new DateTimeOffset(2026, 4, 10, 12, 0, 0, TimeSpan.FromHours(9));
+				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 100, crystal_free = 10, purchase_date = april.ToUnixTimeSeconds() });
+				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 500, purchase_date = april.AddMonths(2).ToUnixTimeSeconds() });
+				Open(world, "MENU:9");
+				Assert.False(World.Showing("objAnnounce"));
+				Assert.True(World.Showing("2026年 6月") && World.Showing("2026年 4月"));
+				world.Do("tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#1/btnSelect", "wait 2");
+				Assert.True(World.Showing("txtDetailTitle text=\"2026年 4月\"") && World.Showing("ジェム 110個購入") && World.Showing("2026年 4月10日"));
+			}
+		}
+
+		[Fact]
+		public void TheShopEntryGoesToShopAndBackLeadsToTheEntranceThenTheMainPage()
+		{
+			using (var world = Enter())
+			{
+				world.Do("tap " + Menu + "Entrance/btnGotoPresent", "wait 2", "tap " + Popups + "headerPrefab(Clone)/BackButton", "wait 3");
+				Assert.True(World.Showing("btnGotoPresent"));
+				world.Do("tap " + Menu + "Entrance/btnGotoShop", "wait 3");
+				Assert.Equal(SceneName.SHOP, SceneController.Instance.CurrentScene);
 			}
 		}
 	}
