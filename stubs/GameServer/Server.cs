@@ -56,6 +56,7 @@ namespace GameServer
 			AddNoticesHandlers();
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
+			AddMenuHandlers();
 		}
 
 		public void Start()
