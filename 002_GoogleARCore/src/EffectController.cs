@@ -130,7 +130,7 @@ public class EffectController : MonoBehaviour
     }
 
 
-    public GameObject PlayAnimations(string key, Vector3 pos, bool loop = false)
+    public GameObject PlayAnimations(string key, Vector3 pos = new Vector3(), bool loop = false)
     {
         var effectObject = Instantiate(effectDictionary[key]);
         effectObject.transform.SetParent(View3D.transform, false);

@@ -360,8 +360,11 @@ public class GachaManagerVer3 : SceneRoot
         if (nodeDataGac1110.gacha_list.Find(data => data.period_type == 0 && data.price_type == "GOLD") == null) { this.btnGoldGachaView.gameObject.SetActive(false); }
         else { this.btnGoldGachaView.onClick.AddListener(() => ButtonEventAcceptance(ButtonType.Common_GoldGachaView)); }
 
+        // A gacha named by the direct transition (SurpriseGachaPopup) opens its own tab first.
         //で、アクティブになっているほうから開始
-        if (btnCrystalGachaView.gameObject.activeSelf) { DisplayControlTransition(DisplayType.CrysyalGacha); }
+        var directGacha = nodeDataGac1110.gacha_list.Find(data => data.gacha_id == SingletonMonoBehaviour<UserData>.Instance.mMenuDirectTransition);
+        if (directGacha != null) { DisplayControlTransition(directGacha.price_type == "GOLD" ? DisplayType.GoldGacha : directGacha.price_type == "G_TICKET" ? DisplayType.LimitedGacha : DisplayType.CrysyalGacha); }
+        else if (btnCrystalGachaView.gameObject.activeSelf) { DisplayControlTransition(DisplayType.CrysyalGacha); }
         else if (btnGoldGachaView.gameObject.activeSelf) { DisplayControlTransition(DisplayType.GoldGacha); }
         else if (btnLimitedGachaView.gameObject.activeSelf) { DisplayControlTransition(DisplayType.LimitedGacha); }
         else
@@ -918,6 +921,7 @@ public class GachaManagerVer3 : SceneRoot
         else
         {
             PopupButtonEventClose(PopupType.Alert);
+            SettingAcceptance(DisplayType.None, PopupType.ShopConfirm);
         }
     }
     private void PopupButtonEventShopConfirmYes()

@@ -49,6 +49,7 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
+			AddGachaHandlers();
 		}
 
 		public void Start()
@@ -213,7 +214,9 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			return Reply(request, handler(request));
+			// A handler refuses a request by answering null.
+			object data = handler(request);
+			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
 
 		Dictionary<string, object> Reply(Request request, object data)
