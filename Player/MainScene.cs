@@ -99,6 +99,7 @@ namespace Player
 			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
+			BuildGacha(controller);
 			holder.SetActive(true);
 		}
 

@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static partial class MainScene
+	{
+		// GachaManagerVer3's displays in DisplayType order, and its popups in PopupType order
+		static readonly string[] GachaDisplays = { "CrysyalGacha", "LimitedGacha", "GoldGacha", "GachaSimpleResult", "GachaMultipleResult" };
+		static readonly Type[] GachaPopups = { typeof(GachaDialogAlert), typeof(GachaDialogShopConfirm), typeof(GachaDialogGuide), typeof(CardDetailModal), typeof(CardSellModal), typeof(CardVarietyModal) };
+		// The draw effects the gacha plays by name: the trailer (animations 0-6, one picked by rarity), then one main effect per rarity and trailer (card shown from animation 1)
+		static readonly string[] GachaEffects = { "effect010", "effect100", "effect110", "effect120", "effect200", "effect210", "effect220", "effect300", "effect310", "effect400" };
+		const int GachaResultSlots = 10;
+
+		/// <summary>The GACHA scene prefab: its displays, result slots and popups, the web view modal and the draw effects.</summary>
+		static void BuildGacha(SceneController controller)
+		{
+			var gacha = Prefab(controller, "GachaScene").GetComponent<GachaManagerVer3>();
+			var displays = GachaDisplays.Select(name => Child(gacha.transform, name)).ToList();
+			for (int i = 0; i < 3; i++)
+			{
+				displays[i].AddComponent<GachaDisplay>();
+			}
+			displays.ForEach(display => display.SetActive(false));
+			Set(gacha, "displayObject", displays);
+			Set(gacha, "popupObjectList", GachaPopups.Select(type => Dialog(StandIn.Engine.Template(type.Name, type), "Modal BG", "Modal Main").parent.gameObject).ToList());
+			Button(Child(Dialog(SetTemplate(gacha, "webViewModal", typeof(WebviewModal)), "Modal BG", "Modal Main"), "Btn Close"));
+			CardImageTemplate(gacha, "cardImageUi");
+
+			// The one-card result, and the ten-card result's slots: a button, the card's place and its new icon each
+			Transform simple = displays[3].transform;
+			Under(gacha, simple, "simpleCardScalingFilter", "imgNewIconForSimple", "simpleCardBtn", "btnOKForSimple");
+			Under(gacha, Field<GameObject>(gacha, "simpleCardScalingFilter").transform, "cardImageForSimpleParent");
+			Under(gacha, Field<GameObject>(gacha, "objCrystalCount").transform, "txtCrystalCount");
+			Transform multiple = displays[4].transform;
+			Under(gacha, multiple, "btnOKForMultiple");
+			for (int i = 0; i < GachaResultSlots; i++)
+			{
+				GameObject slot = Button(Child(multiple, "card" + i));
+				Field<System.Collections.Generic.List<Button>>(gacha, "multipleCardBtn").Add(slot.GetComponent<Button>());
+				Field<System.Collections.Generic.List<GameObject>>(gacha, "cardImageForMultipleParent").Add(Child(slot.transform, "cardImage"));
+				Field<System.Collections.Generic.List<Image>>(gacha, "imgNewIconForMultiple").Add(Child(slot.transform, "imgNewIcon").AddComponent<Image>());
+			}
+			Field<Button>(gacha, "btnEffectSkip").gameObject.SetActive(false);
+
+			var effects = (EffectController)UnityEngine.Object.FindObjectOfType(typeof(EffectController));
+			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(GachaEffects.Select(name => Effect(name, name == GachaEffects[0] ? 7 : 3))).ToArray();
+		}
+
+		// A card image prefab (CardImageUI): the skill icon slots of both layouts and the skill icon sprites (icon 1-10).
+		static GameObject CardImageTemplate(object owner, string field)
+		{
+			GameObject card = SetTemplate(owner, field, typeof(CardImageUI));
+			var image = card.GetComponent<CardImageUI>();
+			foreach (string icons in new[] { "skillIconObjects1", "skillIconObjects2" })
+			{
+				Set(image, icons, Enumerable.Range(0, 5).Select(i => Child(card.transform, icons + i)).Select(go => go.AddComponent<Image>().gameObject).ToArray());
+			}
+			Set(image, "SkillIconSprites", Enumerable.Range(1, 10).Select(i => Resources.Load<Sprite>("image/skill_icon_" + i)).ToArray());
+			return card;
+		}
+
+		// A blank effect of `count` one-second animations; the last holds until the effect is skipped.
+		static GameObject Effect(string name, int count)
+		{
+			GameObject effect = StandIn.Engine.Template(name, typeof(Script_SpriteStudio_Root));
+			var data = new Script_SpriteStudio_DataAnimation();
+			data.ListDataAnimation = Enumerable.Range(0, count).Select(i => new Library_SpriteStudio.Data.Animation { CountFrame = i < count - 1 ? 30 : 30 * 600 }).ToArray();
+			effect.GetComponent<Script_SpriteStudio_Root>().DataAnimation = data;
+			return effect;
+		}
+
+		static T Field<T>(object owner, string field)
+		{
+			return (T)owner.GetType().GetField(field, Private).GetValue(owner);
+		}
+
+		static void Set(object owner, string field, object value)
+		{
+			owner.GetType().GetField(field, Private).SetValue(owner, value);
+		}
+
+		// Moves the placeholders these fields hold under the parent, where the prefab held them.
+		static void Under(object owner, Transform parent, params string[] fields)
+		{
+			foreach (string field in fields)
+			{
+				object value = Field<object>(owner, field);
+				(value as GameObject ?? ((Component)value).gameObject).transform.SetParent(parent, false);
+			}
+		}
+	}
+}
