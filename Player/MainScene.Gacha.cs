@@ -24,6 +24,9 @@ namespace Player
 			{
 				displays[i].AddComponent<GachaDisplay>();
 			}
+			// The gold gacha has no daily draw.
+			displays[2].GetComponent<GachaDisplay>().btnOnceDay.gameObject.SetActive(false);
+			displays[2].GetComponent<GachaDisplay>().txtOnceDay.gameObject.SetActive(false);
 			displays.ForEach(display => display.SetActive(false));
 			Set(gacha, "displayObject", displays);
 			Set(gacha, "popupObjectList", GachaPopups.Select(type => Dialog(StandIn.Engine.Template(type.Name, type), "Modal BG", "Modal Main").parent.gameObject).ToList());

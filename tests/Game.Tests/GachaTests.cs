@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class GachaTests
+	{
+		const string Gacha = "SceneController/SceneRootObject/Gacha/";
+		const string Footer = World.Modals + "footerPrefab(Clone)/footerButton";
+
+		/// <summary>A player past the tutorial, logged in, on the gacha through the footer's "Gacha".</summary>
+		static World AtGacha()
+		{
+			var world = new World();
+			world.Server.Settings.TutorialCount = 4;
+			world.Register();
+			world.FinishDownload();
+			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
+			world.Do("wait 2");
+			SceneController.Instance.GotoNextScene(SceneName.GACHA);
+			world.RunUntil(() => World.Showing("footerPrefab(Clone)") && ShowingDisplay("CrysyalGacha"));
+			world.Do("tap " + Footer + (int)FooterVer2.ButtonType.Gacha, "wait 5");
+			world.RunUntil(() => ShowingDisplay("CrysyalGacha"));
+			return world;
+		}
+
+		/// <summary>Whether this display of the gacha is on.</summary>
+		static bool ShowingDisplay(string name)
+		{
+			return World.Showing(" " + name + System.Environment.NewLine);
+		}
+
+		static GameServer.PlayerState Player(World world)
+		{
+			return world.Server.Players.Single();
+		}
+
+		/// <summary>Yes on the guide, then the skip button until the draw's effects are over.</summary>
+		static void DrawAndSkip(World world, string button)
+		{
+			world.Do("tap " + Gacha + button, "tap " + World.Modals + "GachaDialogGuide(Clone)/mBtnYes");
+			world.RunUntil(() => World.Showing("btnEffectSkip"));
+			while (World.Showing("btnEffectSkip"))
+			{
+				world.Do("tap " + Gacha + "btnEffectSkip", "wait 0.5");
+			}
+		}
+
+		[Fact]
+		public void EachTabShowsItsGachasCostsAndTheBannerOpensItsInfoPage()
+		{
+			using (var world = AtGacha())
+			{
+				Assert.True(World.Showing("txtOneTimes text=\"30\"") && World.Showing("txtTenTimes text=\"300\""));
+				world.Do("tap " + Gacha + "btnLimitedGachaView");
+				Assert.True(ShowingDisplay("LimitedGacha") && World.Showing("txtTenTimes text=\"10\"") && World.Showing("UR確定ガチャチケット</color> : 1"));
+				world.Do("tap " + Gacha + "btnGoldGachaView");
+				Assert.True(ShowingDisplay("GoldGacha") && World.Showing("txtTenTimes text=\"500G\"") && World.Showing("所持ゴールド</color> : 1000"));
+				world.Do("tap " + Gacha + "GoldGacha/btnOpenWeb");
+				world.RunUntil(() => World.Showing("ガチャ情報"));
+				Assert.EndsWith("web/gacha/info_301.html", global::Player.GameConsole.Find(World.Modals + "webViewModal(Clone)").GetComponent<WebviewModal>().url);
+			}
+		}
+
+		[Fact]
+		public void DrawingOnceTenTimesAndDailyShowsTheCardsDrawnAndTheBalancesAndCardsFollow()
+		{
+			using (var world = AtGacha())
+			{
+				DrawAndSkip(world, "CrysyalGacha/btnOneTimes");
+				Assert.True(ShowingDisplay("GachaSimpleResult") && World.Showing("txtGemCount text=\"70\""));
+				Assert.Equal(Player(world).Cards.Sum(card => card.num), UserData.Instance.Usercarddata.Sum(card => card.num));
+				Assert.Equal(11, UserData.Instance.Usercarddata.Sum(card => card.num));
+				world.Do("tap " + Gacha + "GachaSimpleResult/btnOKForSimple");
+				world.RunUntil(() => ShowingDisplay("CrysyalGacha"));
+
+				DrawAndSkip(world, "CrysyalGacha/btnOnceDay");
+				world.Do("tap " + Gacha + "GachaSimpleResult/btnOKForSimple");
+				world.RunUntil(() => World.Showing("btnOnceDay [button disabled]"));
+
+				world.Do("tap " + Gacha + "btnGoldGachaView");
+				DrawAndSkip(world, "GoldGacha/btnTenTimes");
+				Assert.True(ShowingDisplay("GachaMultipleResult") && World.Showing("txtGoldCount text=\"500\""));
+				Assert.Equal(22, UserData.Instance.Usercarddata.Sum(card => card.num));
+				Assert.Equal(10, Enumerable.Range(0, 10).Count(i => World.Showing("card" + i + " sprite=none [button]")));
+			}
+		}
+
+		[Fact]
+		public void TooLittleCurrencyShowsTheAlertAndTheShopConfirmGoesOnToTheGemShop()
+		{
+			using (var world = AtGacha())
+			{
+				world.Do("tap " + Gacha + "CrysyalGacha/btnTenTimes");
+				Assert.True(World.Showing("ジェムが不足しています"));
+				world.Do("tap " + World.Modals + "GachaDialogAlert(Clone)/mBtnOK");
+				world.Do("tap " + World.Modals + "GachaDialogShopConfirm(Clone)/mBtnYes");
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MENU);
+				Assert.Equal(4, UserData.Instance.mMenuDirectTransition);
+				Assert.Equal(100, Player(world).CrystalFree);
+			}
+		}
+
+		[Fact]
+		public void TheSurpriseGachaOpensTheGachaItNamesAndTheFooterLeavesToTheMainPage()
+		{
+			using (var world = AtGacha())
+			{
+				var reward = new GS_Reward();
+				reward.gacha_id = 301;
+				var popup = new UnityEngine.GameObject("SurpriseGachaPopup").AddComponent<SurpriseGachaPopup>();
+				popup.Init(reward);
+				popup.OnGachaPage();
+				world.RunUntil(() => ShowingDisplay("GoldGacha"));
+				world.Do("wait 2", "tap " + Footer + (int)FooterVer2.ButtonType.Main);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+			}
+		}
+
+		[Fact]
+		public void TheServerTakesEachDrawsCostFromItsCurrencyAndRefusesTooLittleOrASecondDailyDraw()
+		{
+			using (var world = AtGacha())
+			{
+				GameServer.PlayerState p = Player(world);
+				p.Crystal = 10;
+				Assert.Single(Draw(world, 101, GameServer.Server.GachaOne).card_list);
+				Assert.Equal(new[] { 10, 70 }, new[] { p.Crystal, p.CrystalFree });
+				Assert.NotNull(Draw(world, 101, GameServer.Server.GachaDaily));
+				Assert.Null(Draw(world, 101, GameServer.Server.GachaDaily));
+				Assert.Null(Draw(world, 101, GameServer.Server.GachaTen));
+				Assert.Null(Draw(world, 301, GameServer.Server.GachaDaily));
+				Assert.Equal(new[] { 10, 70, 1000 }, new[] { p.Crystal, p.CrystalFree, p.Gold });
+				Assert.Equal(10, Draw(world, 301, GameServer.Server.GachaTen).card_list.Count);
+				Assert.NotNull(Draw(world, 201, GameServer.Server.GachaOne));
+				Assert.Equal(new[] { 500, 0, 10 + 1 + 1 + 10 + 1 }, new[] { p.Gold, p.GachaTicket, p.Cards.Sum(card => card.num) });
+			}
+		}
+
+		// A gac1210 sent as the gacha sends it; null when the server refuses it.
+		static NodeDataGAC1210 Draw(World world, int gachaId, int gachaType)
+		{
+			var answered = new List<string>();
+			world.Server.Log = line => { lock (answered) { answered.Add(line); } };
+			NodeDataGAC1210 reply = null;
+			var param = new Dictionary<string, object> { { "code", "gac1210" }, { "gacha_id", gachaId }, { "gacha_type", gachaType } };
+			PrideTor.NetworkManager.Instance.Connect<NodeDataGAC1210>(ConnectionCode.gac1210, new Dictionary<string, object> { { "node_param", param } }, data => reply = data);
+			world.RunUntil(() => reply != null || answered.Any(line => line.StartsWith("gac1210 -> {\"code\"")));
+			world.Server.Log = null;
+			return reply;
+		}
+	}
+}
