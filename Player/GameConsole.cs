@@ -35,6 +35,10 @@ namespace Player
 						}
 						StandIn.Engine.Frame();
 						break;
+					case "drag":
+						Drag(rest, output);
+						StandIn.Engine.Frame();
+						break;
 					case "call":
 						Call(rest);
 						StandIn.Engine.Frame();
@@ -116,10 +120,14 @@ namespace Player
 				Transform t = root.transform;
 				for (int i = 1; i < names.Length && t != null; i++)
 				{
+					// name#n: the n-th child of that name (from 0), where several share it
+					string[] nameAndNumber = names[i].Split('#');
+					int number = nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) : -1;
+					int seen = 0;
 					Transform next = null;
 					foreach (Transform child in t)
 					{
-						if (child.name == names[i] && (next == null || child.gameObject.activeSelf))
+						if (child.name == nameAndNumber[0] && (number < 0 ? next == null || child.gameObject.activeSelf : seen++ == number))
 						{
 							next = child;
 						}
@@ -156,6 +164,16 @@ namespace Player
 				values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
 			}
 			method.Invoke(component, values);
+		}
+
+		// drag FROM TO
+		static void Drag(string rest, TextWriter output)
+		{
+			string[] paths = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (!StandIn.Pointer.Drag(Find(paths[0]), Find(paths[1])))
+			{
+				output.WriteLine("nothing to drag at " + paths[0]);
+			}
 		}
 
 		// type PATH text

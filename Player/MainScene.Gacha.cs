@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,9 +28,12 @@ namespace Player
 			displays[2].GetComponent<GachaDisplay>().txtOnceDay.gameObject.SetActive(false);
 			displays.ForEach(display => display.SetActive(false));
 			Set(gacha, "displayObject", displays);
-			Set(gacha, "popupObjectList", GachaPopups.Select(type => Dialog(StandIn.Engine.Template(type.Name, type), "Modal BG", "Modal Main").parent.gameObject).ToList());
+			// The card's detail, sell and level-up dialogs are the prefabs the card collection holds.
+			var cardPopups = Field<System.Collections.Generic.List<GameObject>>(Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>(), "popupObjectList");
+			Set(gacha, "popupObjectList", GachaPopups.Select(type => CardCollectionPopups.Contains(type) ? cardPopups[Array.IndexOf(CardCollectionPopups, type)]
+				: Dialog(StandIn.Engine.Template(type.Name, type), "Modal BG", "Modal Main").parent.gameObject).ToList());
 			Button(Child(Dialog(SetTemplate(gacha, "webViewModal", typeof(WebviewModal)), "Modal BG", "Modal Main"), "Btn Close"));
-			CardImageTemplate(gacha, "cardImageUi");
+			CardImage(gacha, "cardImageUi");
 
 			// The one-card result, and the ten-card result's slots: a button, the card's place and its new icon each
 			Transform simple = displays[3].transform;
@@ -53,19 +55,6 @@ namespace Player
 			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(GachaEffects.Select(name => Effect(name, name == GachaEffects[0] ? 7 : 3))).ToArray();
 		}
 
-		// A card image prefab (CardImageUI): the skill icon slots of both layouts and the skill icon sprites (icon 1-10).
-		static GameObject CardImageTemplate(object owner, string field)
-		{
-			GameObject card = SetTemplate(owner, field, typeof(CardImageUI));
-			var image = card.GetComponent<CardImageUI>();
-			foreach (string icons in new[] { "skillIconObjects1", "skillIconObjects2" })
-			{
-				Set(image, icons, Enumerable.Range(0, 5).Select(i => Child(card.transform, icons + i)).Select(go => go.AddComponent<Image>().gameObject).ToArray());
-			}
-			Set(image, "SkillIconSprites", Enumerable.Range(1, 10).Select(i => Resources.Load<Sprite>("image/skill_icon_" + i)).ToArray());
-			return card;
-		}
-
 		// A blank effect of `count` one-second animations; the last holds until the effect is skipped.
 		static GameObject Effect(string name, int count)
 		{
@@ -74,11 +63,6 @@ namespace Player
 			data.ListDataAnimation = Enumerable.Range(0, count).Select(i => new Library_SpriteStudio.Data.Animation { CountFrame = i < count - 1 ? 30 : 30 * 600 }).ToArray();
 			effect.GetComponent<Script_SpriteStudio_Root>().DataAnimation = data;
 			return effect;
-		}
-
-		static T Field<T>(object owner, string field)
-		{
-			return (T)owner.GetType().GetField(field, Private).GetValue(owner);
 		}
 
 		static void Set(object owner, string field, object value)

@@ -50,6 +50,7 @@ namespace GameServer
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
 			AddGachaHandlers();
+			AddCardCollectionHandlers();
 		}
 
 		public void Start()
@@ -214,7 +215,7 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			// A handler refuses a request by answering null.
+			// A handler refuses a request the player's state does not allow by answering null.
 			object data = handler(request);
 			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}

@@ -68,10 +68,11 @@ namespace Game.Tests
 		{
 			using (var world = AtGacha())
 			{
+				int owned = Player(world).Cards.Sum(card => card.num);
 				DrawAndSkip(world, "CrysyalGacha/btnOneTimes");
 				Assert.True(ShowingDisplay("GachaSimpleResult") && World.Showing("txtGemCount text=\"70\""));
 				Assert.Equal(Player(world).Cards.Sum(card => card.num), UserData.Instance.Usercarddata.Sum(card => card.num));
-				Assert.Equal(11, UserData.Instance.Usercarddata.Sum(card => card.num));
+				Assert.Equal(owned + 1, UserData.Instance.Usercarddata.Sum(card => card.num));
 				world.Do("tap " + Gacha + "GachaSimpleResult/btnOKForSimple");
 				world.RunUntil(() => ShowingDisplay("CrysyalGacha"));
 
@@ -82,7 +83,7 @@ namespace Game.Tests
 				world.Do("tap " + Gacha + "btnGoldGachaView");
 				DrawAndSkip(world, "GoldGacha/btnTenTimes");
 				Assert.True(ShowingDisplay("GachaMultipleResult") && World.Showing("txtGoldCount text=\"500\""));
-				Assert.Equal(22, UserData.Instance.Usercarddata.Sum(card => card.num));
+				Assert.Equal(owned + 12, UserData.Instance.Usercarddata.Sum(card => card.num));
 				Assert.Equal(10, Enumerable.Range(0, 10).Count(i => World.Showing("card" + i + " sprite=none [button]")));
 			}
 		}
@@ -124,6 +125,7 @@ namespace Game.Tests
 			using (var world = AtGacha())
 			{
 				GameServer.PlayerState p = Player(world);
+				int owned = p.Cards.Sum(card => card.num);
 				p.Crystal = 10;
 				Assert.Single(Draw(world, 101, GameServer.Server.GachaOne).card_list);
 				Assert.Equal(new[] { 10, 70 }, new[] { p.Crystal, p.CrystalFree });
@@ -134,7 +136,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { 10, 70, 1000 }, new[] { p.Crystal, p.CrystalFree, p.Gold });
 				Assert.Equal(10, Draw(world, 301, GameServer.Server.GachaTen).card_list.Count);
 				Assert.NotNull(Draw(world, 201, GameServer.Server.GachaOne));
-				Assert.Equal(new[] { 500, 0, 10 + 1 + 1 + 10 + 1 }, new[] { p.Gold, p.GachaTicket, p.Cards.Sum(card => card.num) });
+				Assert.Equal(new[] { 500, 0, owned + 1 + 1 + 10 + 1 }, new[] { p.Gold, p.GachaTicket, p.Cards.Sum(card => card.num) });
 			}
 		}
 
