@@ -54,6 +54,7 @@ namespace GameServer
 			AddLoginBonusHandlers();
 			AddMainPageHandlers();
 			AddNoticesHandlers();
+			AddGachaHandlers();
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
