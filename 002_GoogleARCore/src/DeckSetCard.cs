@@ -37,7 +37,7 @@ public class DeckSetCard : MonoBehaviour {
 
 	public void OnClickButton () {
 		//カード詳細モーダル表示
-		GameObject modal = ModalWindow.ModalObjectLoad(cardDetilModalPrefab);
+		GameObject modal = ModalWindow.ModalObjectLoad(cardDetilModalPrefab, "Modal BG", "Modal Main");
 		CardDetailModal detailModal = modal.GetComponent<CardDetailModal>();
 		// The detail dialog is closed before any follow-up dialog opens, so only one of them is on
 		// screen at a time.
@@ -48,7 +48,7 @@ public class DeckSetCard : MonoBehaviour {
 				{
 					ModalWindow.SetClose (modal);
 					//カード売却モーダル表示
-					GameObject modal2 = ModalWindow.ModalObject(cardSellModalPrefab);
+					GameObject modal2 = ModalWindow.ModalObject(cardSellModalPrefab, "Modal BG", "Modal Main");
 					CardSellModal sellModal = modal2.GetComponent<CardSellModal> ();
 					// After a sale the card is reloaded from user data. If the card is no longer
 					// there, ResetCardView leaves the old image as it was.
@@ -61,7 +61,7 @@ public class DeckSetCard : MonoBehaviour {
 			case CardDetailModal.ButtonType.OpenLevelup:
 				{
 					//カードレベルアップモーダル表示
-					GameObject modal2 = ModalWindow.ModalObject(cardVarietyModalPrefab);
+					GameObject modal2 = ModalWindow.ModalObject(cardVarietyModalPrefab, "Modal BG", "Modal Main");
 					CardVarietyModal varietyModal = modal2.GetComponent<CardVarietyModal> ();
 					// true opens the shared variety dialog in level-up mode; the craft case below
 					// passes false for the same prefab.
@@ -75,7 +75,7 @@ public class DeckSetCard : MonoBehaviour {
 			case CardDetailModal.ButtonType.OpenCraft:
 				{
 					//カードクラフトモーダル表示
-					GameObject modal2 = ModalWindow.ModalObject(cardVarietyModalPrefab);
+					GameObject modal2 = ModalWindow.ModalObject(cardVarietyModalPrefab, "Modal BG", "Modal Main");
 					CardVarietyModal varietyModal = modal2.GetComponent<CardVarietyModal> ();
 					varietyModal.Init (cardStatus, false, () => {
 						ResetCardView();

@@ -49,6 +49,7 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
+			AddDeckHandlers();
 		}
 
 		public void Start()

@@ -74,9 +74,9 @@ public class InfiniteScroll : UIBehaviour
 	}
 
 	/// <summary>
-	/// Replaces the items with count copies of the item template, lets the setups on this object
-	/// (IInfiniteScrollSetup.OnPostSetupItems) register their listeners, then reports indexes 0 to
-	/// count-1. The listeners of an earlier Init are dropped first, so each setup listens once.
+	/// Replaces the items with count copies of the item template, each handed to the setups on this
+	/// object (IInfiniteScrollSetup.OnUpdateItem) as it is made, lets the setups register their
+	/// listeners (OnPostSetupItems), then reports indexes 0 to count-1. The listeners of an earlier Init are dropped first, so each setup listens once.
 	/// </summary>
 	public void Init(int count)
 	{
@@ -89,8 +89,17 @@ public class InfiniteScroll : UIBehaviour
 			{
 				break;
 			}
+			item.name = i.ToString();
 			itemList.AddLast(item);
 			Place(item, i);
+			foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
+			{
+				Type setup = behaviour.GetType().GetInterface("IInfiniteScrollSetup");
+				if (setup != null)
+				{
+					Call(setup.GetMethod("OnUpdateItem"), behaviour, i, item.gameObject);
+				}
+			}
 		}
 		onUpdateItem.RemoveAllListeners();
 		foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
@@ -193,11 +202,11 @@ public class InfiniteScroll : UIBehaviour
 		item.anchoredPosition = direction == Direction.Vertical ? new Vector2(0f, -offset) : new Vector2(offset, 0f);
 	}
 
-	static void Call(MethodInfo method, object target)
+	static void Call(MethodInfo method, object target, params object[] args)
 	{
 		try
 		{
-			method.Invoke(target, null);
+			method.Invoke(target, args);
 		}
 		catch (TargetInvocationException e)
 		{

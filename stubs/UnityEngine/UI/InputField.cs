@@ -31,9 +31,16 @@ namespace UnityEngine.UI
 					return;
 				}
 				typed = next;
+				if (textComponent != null)
+				{
+					textComponent.text = typed;
+				}
 				onValueChanged.Invoke(typed);
 			}
 		}
+
+		/// <summary>The Text that shows what is typed.</summary>
+		public Text textComponent { get; set; }
 
 		public OnChangeEvent onValueChanged
 		{

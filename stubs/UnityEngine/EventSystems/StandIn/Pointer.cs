@@ -23,9 +23,8 @@ namespace StandIn
 			{
 				return false;
 			}
-			Vector3 p = go.transform.position;
 			PointerEventData data = new PointerEventData(EventSystem.current);
-			data.position = new Vector2(p.x, p.y);
+			data.position = ScreenPoint(go);
 			data.pressPosition = data.position;
 			data.clickCount = 1;
 			foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(target))
