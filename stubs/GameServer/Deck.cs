@@ -30,14 +30,14 @@ namespace GameServer
 			handlers["rcp1110"] = Rcp1110;
 		}
 
-		/// <summary>A new player's default deck: the starting cards as the FIGHTER's deck below the saved ids.</summary>
+		/// <summary>A new player's default deck: the starting deck's cards as the FIGHTER's deck below the saved ids.</summary>
 		public static void AddDefaultDeck(PlayerState p)
 		{
 			UserDeckData deck = new UserDeckData();
 			deck.deck_id = SavedDeckIds - 99;
 			deck.deck_name = "ファイター";
 			deck.job_id = StarterKit.DeckJobId;
-			deck.card_map = p.Cards.Select(card => card.index).ToList();
+			deck.card_map = new List<int>(p.Decks.Find(d => d.deck_id == StarterKit.DeckId).card_map);
 			deck.leader_id = deck.card_map[0];
 			p.Decks.Add(deck);
 		}

@@ -50,6 +50,7 @@ namespace GameServer
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
 			AddDeckHandlers();
+			AddCardCollectionHandlers();
 		}
 
 		public void Start()
@@ -214,7 +215,9 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			return Reply(request, handler(request));
+			// A handler refuses a request the player's state does not allow by answering null.
+			object data = handler(request);
+			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
 
 		Dictionary<string, object> Reply(Request request, object data)
