@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,6 +10,10 @@ namespace Player
 	public static partial class MainScene
 	{
 		const BindingFlags FieldsOfAnyAccess = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+		// DeckEditMain's card dialogs (the card detail and what it opens, and the sort), DeckSetCard's the first three
+		static readonly string[] CardDialogs = { "cardDetilModalPrefab", "cardSellModalPrefab", "cardVarietyModalPrefab", "sortModalPrefab" };
+		static readonly Type[] CardDialogTypes = { typeof(CardDetailModal), typeof(CardSellModal), typeof(CardVarietyModal), typeof(SortModal) };
 
 		static void BuildDecks(SceneController controller)
 		{
@@ -40,10 +45,27 @@ namespace Player
 				var panel = node.Deckpanel[slot] = Child(item.transform, "Deck" + slot).AddComponent<DeckPanel>();
 				PutField<DeckUnitController2>(panel, "Deckunitcontroller2", null);
 				PutField(panel, "Jobnode", node);
+				panel.ThisIndex = slot;
 				node.DeckName[slot] = panel.DeckName;
 				node.LeaderGraphic[slot] = panel.currentImage;
 				node.LeaderShadow[slot] = Child(panel.transform, "LeaderShadow").AddComponent<Image>();
 			}
+
+			// Deck edit: the deck's ten slots above the card pool's page, each area's first cell its template; its card
+			// image and the card dialogs, which the deck view's cards share.
+			var edit = Prefab(controller, "DeckEditScene").GetComponent<DeckEditMain>();
+			CardArea(Prefab(edit, "deckBaseObject"), 150);
+			CardArea(Prefab(edit, "scrollBaseObject"), -150);
+			SwitchButtons(edit, "jobSwitchButton", 3);
+			SwitchButtons(edit, "modeSwitchButton", 2);
+			CardImage(edit, "cardImageUIPrefab");
+			for (int i = 0; i < CardDialogs.Length; i++)
+			{
+				GameObject dialog = SetTemplate(edit, CardDialogs[i], CardDialogTypes[i]);
+				Dialog(dialog, "Modal BG", "Modal Main");
+				FillLists(dialog.GetComponent(CardDialogTypes[i]), 6);
+			}
+			CardImage(Prefab(edit, CardDialogs[0]).GetComponent<CardDetailModal>(), "cardImageUi");
 
 			// The deck menu: six buttons with a label each, the deck name as a button.
 			var menu = DeckModal<DeckMenuModal>(decks, "DeckMenuModalPrefab");
@@ -60,8 +82,13 @@ namespace Player
 			for (int i = 0; i < cards.Length; i++)
 			{
 				cards[i] = Child(confirmation.transform, "Card" + i).AddComponent<DeckSetCard>();
+				foreach (string dialog in CardDialogs.Take(3))
+				{
+					PutField(cards[i], dialog, Prefab(edit, dialog));
+				}
 			}
 			PutField(confirmation, "Decksetcard", cards);
+			PutField(confirmation, "cardImagePrefab", Prefab(edit, "cardImageUIPrefab").GetComponent<CardImageUI>());
 
 			var copy = DeckModal<CopyOriginPopup>(decks, "CopyModalPrefab");
 			copy.Decknamepanel = new DeckNamePanelCopyOR[2];
@@ -80,12 +107,6 @@ namespace Player
 			PutField<DeckUnitController2>(rename, "Deckunitcontroller2", null);
 			rename.Inputfield.textComponent = rename.DeckName;
 
-			// Deck edit: the deck's ten slots above the card pool's page, each area's first cell its template.
-			var edit = Prefab(controller, "DeckEditScene").GetComponent<DeckEditMain>();
-			CardArea(Prefab(edit, "deckBaseObject"), 150);
-			CardArea(Prefab(edit, "scrollBaseObject"), -150);
-			SwitchButtons(edit, "jobSwitchButton", 3);
-			SwitchButtons(edit, "modeSwitchButton", 2);
 		}
 
 		// A drag area of two rows of five cells centred at this height.
