@@ -51,6 +51,9 @@ namespace GameServer
 			AddLoginHandlers();
 			AddDeckHandlers();
 			AddCardCollectionHandlers();
+			AddProfileHandlers();
+			AddHeaderHandlers();
+			AddLoginBonusHandlers();
 		}
 
 		public void Start()
@@ -153,7 +156,14 @@ namespace GameServer
 			catch (Exception e)
 			{
 				WriteLog("error: " + e);
-				response.StatusCode = 500;
+				try
+				{
+					response.StatusCode = 500;
+				}
+				catch (ObjectDisposedException)
+				{
+					// The server stopped while the request was answered.
+				}
 			}
 			finally
 			{
