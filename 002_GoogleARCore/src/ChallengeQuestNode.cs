@@ -62,7 +62,7 @@ public class ChallengeQuestNode : EpisodeNode
 
 				// For time-limit quests SetTimeLimitChallengeInfo hides both clear markers again,
 				// overriding the switch above.
-				if( data.ChallengeType == NodeData.ChallengeType.TimeLimit )
+				if( data.ChallengeType == ChallengeType.TimeLimit )
 				{
 						this.SetTimeLimitChallengeInfo( data.TimeLimit, data.CountLimit );
 				}

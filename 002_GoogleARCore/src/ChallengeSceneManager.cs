@@ -655,7 +655,7 @@ public class ChallengeSceneManager : SceneRoot, IEmblemIconAccessor
             modal.GetComponent<CardDetailModal>().Init(cardObj,
                 (buttontype, cardStatus) =>
                 {
-                    if (buttontype == CardDetailModal.ButtonType.Cancel)
+                    if (buttontype == CardDetailModal.ButtonType.Close)
                     {
                         ModalWindow.SetClose(modal);
                     }
@@ -677,7 +677,7 @@ public class ChallengeSceneManager : SceneRoot, IEmblemIconAccessor
                 modal.GetComponent<CardDetailModal>().Init(cardObj,
                     (buttontype, cardStatus) =>
                     {
-                        if (buttontype == CardDetailModal.ButtonType.Cancel)
+                        if (buttontype == CardDetailModal.ButtonType.Close)
                         {
                             ModalWindow.SetClose(modal);
                         }

@@ -196,12 +196,12 @@ public class QuestMainController : SceneRoot {
         UpdateUnreadSubquest(Nodedataqst1110.memory_unread_list);
     }
 
-    public void UpdateUnreadSubquest(IEnumerable<Feature.UserMemory.API.AddStoryContentUnreadList.MemoryUnreadList> list) {
+    public void UpdateUnreadSubquest(IEnumerable<MemoryUnreadList> list) {
         // A null list counts as empty, so the badge is cleared rather than left stale.
         UpdateUnreadSubquest(list != null ? list.Select(x => x.content_id) : new int[0]);
     }
 
-    public void UpdateUnreadSubquest(IEnumerable<Feature.HomeFunction.API.GetStoryContentSet.MemoryUnreadListData> list) {
+    public void UpdateUnreadSubquest(IEnumerable<MemoryUnreadListData> list) {
         UpdateUnreadSubquest(list != null ? list.Select(x => x.content_id) : new int[0]);
     }
 

@@ -443,10 +443,10 @@ public class StoryMain : SceneRoot, IPointerClick
 		};
 
 		// 通信開始
-		SingletonMonoBehaviour<PrideTor.NetworkManager>.Instance.Connect<NodeDataQST1220Dash>( ConnectionCode.qst1220, param, ((NodeDataQST1220Dash Success)=>
+		SingletonMonoBehaviour<PrideTor.NetworkManager>.Instance.Connect<NodeDataQST1220>( ConnectionCode.qst1220, param, ((NodeDataQST1220 Success)=>
 			{
 				// データ作成
-				NodeDataQST1220Dash data = (NodeDataQST1220Dash)Success;
+				NodeDataQST1220 data = (NodeDataQST1220)Success;
 
 				// クリアしたクエストIDを保存しておく
 				if ( SingletonMonoBehaviour<UserData>.Instance.IsHard == false )

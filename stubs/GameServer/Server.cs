@@ -49,6 +49,7 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
+			AddQuestHandlers();
 		}
 
 		public void Start()
