@@ -120,10 +120,19 @@ namespace Player
 				Transform t = root.transform;
 				for (int i = 1; i < names.Length && t != null; i++)
 				{
+					// name[N]: the N-th (from 0) of the children with that name, such as one row of a list
+					string name = names[i];
+					int nth = -1;
+					if (name.EndsWith("]") && name.LastIndexOf('[') > 0)
+					{
+						nth = int.Parse(name.Substring(name.LastIndexOf('[') + 1).TrimEnd(']'));
+						name = name.Substring(0, name.LastIndexOf('['));
+					}
 					Transform next = null;
+					int seen = 0;
 					foreach (Transform child in t)
 					{
-						if (child.name == names[i] && (next == null || child.gameObject.activeSelf))
+						if (child.name == name && (nth >= 0 ? seen++ == nth : next == null || child.gameObject.activeSelf))
 						{
 							next = child;
 						}
