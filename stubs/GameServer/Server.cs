@@ -53,6 +53,7 @@ namespace GameServer
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
+			AddTutorialHandlers();
 		}
 
 		public void Start()
