@@ -59,6 +59,7 @@ namespace GameServer
 			AddTutorialHandlers();
 			AddMenuHandlers();
 			AddDeckHandlers();
+			AddQuestHandlers();
 		}
 
 		public void Start()
