@@ -26,7 +26,7 @@ namespace Player
 				switch (parts[0])
 				{
 					case "show":
-						output.Write(Show());
+						output.Write(rest.Length > 0 ? Show(Find(rest)) : Show());
 						break;
 					case "tap":
 						if (!StandIn.Pointer.Click(Find(rest)))
@@ -42,6 +42,13 @@ namespace Player
 					case "type":
 						Type(rest);
 						StandIn.Engine.Frame();
+						break;
+					case "touch":
+						string[] at = rest.Split(' ');
+						StandIn.Pointer.Touch(float.Parse(at[0], CultureInfo.InvariantCulture), float.Parse(at[1], CultureInfo.InvariantCulture));
+						break;
+					case "key":
+						StandIn.Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest));
 						break;
 					case "wait":
 						StandIn.Engine.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture));
@@ -68,6 +75,15 @@ namespace Player
 			{
 				Show(root.transform, 0, text);
 			}
+			return text.ToString();
+		}
+
+		/// <summary>One object, where it stands and its size, and its active children, such as a deck placed in the AR world.</summary>
+		public static string Show(GameObject root)
+		{
+			var text = new System.Text.StringBuilder();
+			text.Append("position=").Append(root.transform.position).Append(" scale=").Append(root.transform.localScale).AppendLine();
+			Show(root.transform, 0, text);
 			return text.ToString();
 		}
 

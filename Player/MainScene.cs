@@ -68,6 +68,7 @@ namespace Player
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
+			ShapeAR(controller);
 
 			foreach (string name in Managers)
 			{

@@ -157,8 +157,9 @@ public class ARKitManager : SceneRoot
         GameObject obj = ARDeck;
         Vector3 reduceSize = new Vector3(0.2f, 0.2f, 0.2f);
         // Only x is checked, which assumes uniform scale. From 1.0, each press removes 0.2 until x
-        // is no longer above 0.2, so the scale never reaches zero or goes negative.
-        if(obj.transform.localScale.x > reduceSize.x)
+        // is no longer above 0.2 (a rounding error above counts as 0.2), so the scale never reaches
+        // zero or goes negative.
+        if(obj.transform.localScale.x > reduceSize.x && !Mathf.Approximately(obj.transform.localScale.x, reduceSize.x))
         {
             obj.transform.localScale -= reduceSize;
         }

@@ -1,4 +1,5 @@
-// Stand-in for ARCore's GoogleARCore.Session, Frame and trackables: a device with no AR support (never tracking, no planes, no hits).
+// Stand-in for ARCore's GoogleARCore.Session, Frame and trackables: a device with no AR support (never tracking, no planes, no hits),
+// or with the setting StandIn.Device.Ar one that tracks one plane, which every raycast hits at a stand-in pose.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,13 +39,13 @@ namespace GoogleARCore
 	{
 		public static SessionStatus Status
 		{
-			get { return SessionStatus.ErrorSessionConfigurationNotSupported; }
+			get { return StandIn.Device.Ar ? SessionStatus.Tracking : SessionStatus.ErrorSessionConfigurationNotSupported; }
 		}
 
 		public static AsyncTask<ApkAvailabilityStatus> CheckApkAvailability()
 		{
 			StandIn.Device.Record("GoogleARCore.Session.CheckApkAvailability");
-			return new AsyncTask<ApkAvailabilityStatus>(ApkAvailabilityStatus.UnsupportedDeviceNotCapable);
+			return new AsyncTask<ApkAvailabilityStatus>(StandIn.Device.ArApk);
 		}
 
 		/// <summary>
@@ -55,12 +56,22 @@ namespace GoogleARCore
 			StandIn.Device.Record("GoogleARCore.Session.RequestApkInstallation " + userRequested);
 		}
 
+		// The one plane of a device with AR: new to the first query of a session.
+		internal static readonly TrackedPlane plane = new TrackedPlane();
+		internal static bool planesFound;
+
 		/// <summary>
-		/// Nothing is tracked: the list is emptied. The filter is the repo's TrackableQueryFilter.
+		/// The list is emptied, then holds the plane the device tracks, if any. The filter is the repo's TrackableQueryFilter.
 		/// </summary>
 		public static void GetTrackables<T>(List<T> trackables, Enum filter = null) where T : Trackable
 		{
 			trackables.Clear();
+			if (!StandIn.Device.Ar || plane as T == null || (filter != null && filter.ToString() == "New" && planesFound))
+			{
+				return;
+			}
+			planesFound = true;
+			trackables.Add((T)(Trackable)plane);
 		}
 	}
 
@@ -85,20 +96,28 @@ namespace GoogleARCore
 	public static class Frame
 	{
 		/// <summary>
-		/// Nothing is hit. The filter is the repo's TrackableHitFlags.
+		/// A device with AR hits its plane inside the polygon, at the stand-in pose; without, nothing. The filter is the repo's TrackableHitFlags.
 		/// </summary>
 		public static bool Raycast(float x, float y, Enum filter, out TrackableHit hitResult)
 		{
 			hitResult = new TrackableHit();
-			return false;
+			if (!StandIn.Device.Ar)
+			{
+				return false;
+			}
+			StandIn.Device.Record("GoogleARCore.Frame.Raycast " + x + " " + y);
+			hitResult.Pose = new Pose(StandIn.Device.PlaneHit, Quaternion.identity);
+			hitResult.Trackable = Session.plane;
+			hitResult.Flags = new StandIn.ArValue(1);
+			return true;
 		}
 	}
 
 	public struct TrackableHit
 	{
-		public Pose Pose { get; private set; }
-		public Trackable Trackable { get; private set; }
-		public StandIn.ArValue Flags { get; private set; }
+		public Pose Pose { get; internal set; }
+		public Trackable Trackable { get; internal set; }
+		public StandIn.ArValue Flags { get; internal set; }
 	}
 
 	public abstract class Trackable
@@ -109,7 +128,7 @@ namespace GoogleARCore
 
 		public StandIn.ArValue TrackingState
 		{
-			get { return new StandIn.ArValue("Stopped"); }
+			get { return new StandIn.ArValue(StandIn.Device.Ar ? "Tracking" : "Stopped"); }
 		}
 
 		public Anchor CreateAnchor(Pose pose)
@@ -157,7 +176,7 @@ namespace StandIn
 			bits = 0;
 		}
 
-		ArValue(long bits)
+		internal ArValue(long bits)
 		{
 			this.bits = bits;
 			name = null;
@@ -209,6 +228,7 @@ namespace GoogleARCoreInternal
 		public void DestroySession()
 		{
 			StandIn.Device.Record("GoogleARCore.LifecycleManager.DestroySession");
+			GoogleARCore.Session.planesFound = false;
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for the NativeGallery plugin: a gallery that saves nowhere and has no picture to pick.
+// Stand-in for the NativeGallery plugin: a gallery that records what it is given to save, and whose pick returns the file
+// set by StandIn.Device.GalleryPick (setting UNITY_GALLERY_PICK), or nothing.
 public static class NativeGallery
 {
 	public enum Permission
@@ -14,7 +15,7 @@ public static class NativeGallery
 
 	public static Permission SaveImageToGallery(byte[] mediaBytes, string album, string filenameFormatted, MediaSaveCallback callback = null)
 	{
-		StandIn.Device.Record("NativeGallery.SaveImageToGallery " + album + " " + filenameFormatted);
+		StandIn.Device.Record("NativeGallery.SaveImageToGallery " + album + " " + filenameFormatted + " " + mediaBytes.Length + " bytes");
 		if (callback != null)
 		{
 			callback(null);
@@ -23,14 +24,14 @@ public static class NativeGallery
 	}
 
 	/// <summary>
-	/// Nothing is picked: the callback gets a null path.
+	/// The callback gets the file the setting names, or a null path when none is set.
 	/// </summary>
 	public static Permission GetImageFromGallery(MediaPickCallback callback, string title = "", string mime = "image/*", int maxSize = -1)
 	{
-		StandIn.Device.Record("NativeGallery.GetImageFromGallery " + mime);
+		StandIn.Device.Record("NativeGallery.GetImageFromGallery " + mime + " " + maxSize + " -> " + StandIn.Device.GalleryPick);
 		if (callback != null)
 		{
-			callback(null);
+			callback(StandIn.Device.GalleryPick);
 		}
 		return Permission.Granted;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Android bridge: UnityEngine.AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable. Answers as an Android 9 device whose Java side has nothing to report; calls are recorded.
+// Stand-in for Unity's Android bridge: UnityEngine.AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable. Answers as an Android device (API level StandIn.Device.AndroidSdk, 28 unless a test sets another) whose Java side has nothing to report; calls are recorded.
 using System;
 using System.Collections.Generic;
 
@@ -48,7 +48,7 @@ namespace UnityEngine
 		{
 			if (typeof(ReturnType) == typeof(int) && className == "android.os.Build$VERSION" && member == "SDK_INT")
 			{
-				return (ReturnType)(object)28;
+				return (ReturnType)(object)StandIn.Device.AndroidSdk;
 			}
 			if (typeof(ReturnType) == typeof(AndroidJavaObject))
 			{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components the game uses: UnityEngine.Camera, Canvas, CanvasGroup, AudioSource, AudioListener, Animation, AnimationState, Animator, ParticleSystem, Renderer, MeshRenderer, Rigidbody2D. Plain components that hold their state.
+// Stand-in for Unity's built-in components the game uses: UnityEngine.Camera, Canvas, CanvasGroup, AudioSource, AudioListener, Animation, AnimationState, Animator, ParticleSystem, Renderer, MeshRenderer, Rigidbody2D. Plain components that hold their state; a Rigidbody2D moves by its velocity.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -220,6 +220,16 @@ namespace UnityEngine
 		public void AddForce(Vector2 force)
 		{
 			velocity = velocity + force * Time.fixedDeltaTime;
+		}
+
+		// The physics step before each frame's Update: every body on an active object moves by its velocity
+		// (no gravity, nothing to collide with).
+		internal static void Simulate(float step)
+		{
+			foreach (Rigidbody2D body in FindObjectsOfType(typeof(Rigidbody2D)))
+			{
+				body.transform.position += new Vector3(body.velocity.x, body.velocity.y, 0f) * step;
+			}
 		}
 	}
 }

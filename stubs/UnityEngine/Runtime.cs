@@ -160,9 +160,13 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; }
 	}
 
-	// A device with no finger on the screen and no mouse button down.
+	// A device with no finger on the screen and no mouse button down, but for the finger or key that
+	// StandIn.Pointer.Touch or StandIn.Pointer.Key puts down for one frame.
 	public sealed class Input
 	{
+		internal static Touch[] fingers = new Touch[0];
+		internal static KeyCode keyDown = KeyCode.None;
+
 		public static Vector3 mousePosition
 		{
 			get { return Vector3.zero; }
@@ -170,24 +174,29 @@ namespace UnityEngine
 
 		public static int touchCount
 		{
-			get { return 0; }
+			get { return fingers.Length; }
 		}
 
 		public static Touch[] touches
 		{
-			get { return new Touch[0]; }
+			get { return fingers; }
 		}
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
 		public static Touch GetTouch(int index)
 		{
-			throw new ArgumentException("Index out of bounds.");
+			if (index < 0 || index >= fingers.Length)
+			{
+				throw new ArgumentException("Index out of bounds.");
+			}
+			return fingers[index];
 		}
 
+		// A finger down counts as mouse button 0, as on a device.
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && fingers.Length > 0;
 		}
 
 		public static bool GetMouseButtonUp(int button)
@@ -197,7 +206,7 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key)
 		{
-			return false;
+			return key != KeyCode.None && key == keyDown;
 		}
 	}
 

@@ -470,6 +470,12 @@ namespace UnityEngine
 			return Math.Abs(value);
 		}
 
+		// Equal but for a float's rounding error, as Unity compares them.
+		public static bool Approximately(float a, float b)
+		{
+			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
+		}
+
 		public static float Min(float a, float b)
 		{
 			return a < b ? a : b;

@@ -118,6 +118,7 @@ namespace StandIn
 			Application.openedUrls.Clear();
 			Application.quitRequested = false;
 			AndroidJavaObject.calls.Clear();
+			Device.Reset();
 			Handheld.indicatorStyle = AndroidActivityIndicatorStyle.DontShow;
 			home = ReadHome();
 			PlayerPrefs.Reload();
@@ -147,7 +148,7 @@ namespace StandIn
 			return Placeholders.MakeTemplate(name, components);
 		}
 
-		// One frame: HTTP, the clock moves on one step, Start, coroutines and Invoke, Update, LateUpdate, end of frame, deferred Destroy.
+		// One frame: HTTP, the clock moves on one step, Start, coroutines and Invoke, physics, Update, LateUpdate, end of frame, deferred Destroy.
 		public static void Frame()
 		{
 			Http.Complete(AwaitHttp);
@@ -156,6 +157,7 @@ namespace StandIn
 			Time.realNow += FrameStep;
 			Life.RunStarts();
 			Scheduler.RunFrame();
+			Rigidbody2D.Simulate(FrameStep * Time.timeScale);
 			Life.RunMessage("Update");
 			Life.RunMessage("LateUpdate");
 			Scheduler.RunEndOfFrame();

@@ -1,4 +1,5 @@
-// Stand-in for the ARKit plugin (UnityEngine.XR.iOS): a device with no AR support, so hit tests find nothing.
+// Stand-in for the ARKit plugin (UnityEngine.XR.iOS): a device with no AR support, so hit tests find nothing; with the setting
+// StandIn.Device.Ar every hit test finds the one detected plane at a stand-in pose.
 using System.Collections.Generic;
 
 namespace UnityEngine.XR.iOS
@@ -65,7 +66,14 @@ namespace UnityEngine.XR.iOS
 
 		public List<ARHitTestResult> HitTest(ARPoint point, ARHitTestResultType types)
 		{
-			return new List<ARHitTestResult>();
+			List<ARHitTestResult> hits = new List<ARHitTestResult>();
+			if (StandIn.Device.Ar)
+			{
+				StandIn.Device.Record("ARKit.HitTest " + point.x + " " + point.y + " " + types);
+				Vector3 p = StandIn.Device.PlaneHit;
+				hits.Add(new ARHitTestResult { worldTransform = new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1, m03 = p.x, m13 = p.y, m23 = p.z } });
+			}
+			return hits;
 		}
 
 		public void RunWithConfigAndOptions(ARKitWorldTrackingSessionConfiguration config, UnityARSessionRunOption runOptions)

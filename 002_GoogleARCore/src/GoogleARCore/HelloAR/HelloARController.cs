@@ -254,7 +254,7 @@ namespace GoogleARCore.HelloAR
         {
             if (Input.GetKey(KeyCode.Escape))
             {
-                SceneController.Instance.GotoNextScene(SceneName.DECKEDIT, isFadeOut: true, isFadeIn: false);
+                SceneController.Instance.GotoNextScene(SceneName.DECKEDIT, true, false);
             }
 
             // Checked before the tracking test so connection and permission errors are caught even
@@ -644,7 +644,7 @@ namespace GoogleARCore.HelloAR
             DeckDestroy("Arcard");
             LifecycleManager.Instance.DestroySession();
             ModalWindow.ModalYesNo("ARモード確認", "メインメニューに戻りますか？",
-                () => SceneController.Instance.GotoNextScene(SceneName.MAINPAGE, isFadeOut: true, isFadeIn: false),
+                () => SceneController.Instance.GotoNextScene(SceneName.MAINPAGE, true, false),
                 () => ArBtnhide(true, deckActive));
         }
 
@@ -724,8 +724,9 @@ namespace GoogleARCore.HelloAR
             GameObject obj = ARDeckArea;
             Transform trans = obj.transform;
             // Only x is tested, which assumes a uniform scale; starting from 1.0, each tap
-            // subtracts 0.2 (0.8, 0.6, 0.4, 0.2), then further taps do nothing.
-            if (trans.localScale.x > min.x)
+            // subtracts 0.2 (0.8, 0.6, 0.4, 0.2), then further taps do nothing. The steps leave
+            // x a rounding error above 0.2, which counts as 0.2.
+            if (trans.localScale.x > min.x && !Mathf.Approximately(trans.localScale.x, min.x))
             {
                 trans.localScale -= min;
             }

@@ -1,4 +1,4 @@
-// Stand-in helper (no Unity counterpart): a tap on a UI object, sent the way Unity's event system sends pointer down, up and click.
+// Stand-in helper (no Unity counterpart): a tap on a UI object, sent the way Unity's event system sends pointer down, up and click; a finger on the screen or a key, held for one frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -113,6 +113,35 @@ namespace StandIn
 				}
 			}
 			return true;
+		}
+
+		// A finger on the screen, on no UI object, at these pixels for one frame: Input's first touch,
+		// just begun, and mouse button 0.
+		public static void Touch(float x, float y)
+		{
+			Input.fingers = new[] { new Touch { position = new Vector2(x, y), phase = TouchPhase.Began } };
+			try
+			{
+				Engine.Frame();
+			}
+			finally
+			{
+				Input.fingers = new Touch[0];
+			}
+		}
+
+		// A key held for one frame.
+		public static void Key(KeyCode key)
+		{
+			Input.keyDown = key;
+			try
+			{
+				Engine.Frame();
+			}
+			finally
+			{
+				Input.keyDown = KeyCode.None;
+			}
 		}
 	}
 }
