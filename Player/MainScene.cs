@@ -71,6 +71,7 @@ namespace Player
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 			BuildDecks(controller);
 			BuildQuest(controller);
+			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
