@@ -54,7 +54,12 @@ namespace GameServer
 			AddLoginBonusHandlers();
 			AddMainPageHandlers();
 			AddNoticesHandlers();
+			AddGachaHandlers();
 			AddCardCollectionHandlers();
+			AddTutorialHandlers();
+			AddMenuHandlers();
+			AddDeckHandlers();
+			AddQuestHandlers();
 		}
 
 		public void Start()

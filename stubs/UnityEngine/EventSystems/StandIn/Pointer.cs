@@ -1,4 +1,4 @@
-// Stand-in helper (no Unity counterpart): a tap or a drag on a UI object, sent the way Unity's event system sends pointer down, up, click and the drag events.
+// Stand-in helper (no Unity counterpart): a tap or a drag on a UI object, sent the way Unity's event system sends pointer down, up, click and the drag events; a finger on the screen or a key, held for one frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,9 +23,8 @@ namespace StandIn
 			{
 				return false;
 			}
-			Vector3 p = go.transform.position;
 			PointerEventData data = new PointerEventData(EventSystem.current);
-			data.position = new Vector2(p.x, p.y);
+			data.position = ScreenPoint(go);
 			data.pressPosition = data.position;
 			data.clickCount = 1;
 			foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(target))
@@ -159,6 +158,35 @@ namespace StandIn
 				}
 			}
 			return true;
+		}
+
+		// A finger on the screen, on no UI object, at these pixels for one frame: Input's first touch,
+		// just begun, and mouse button 0.
+		public static void Touch(float x, float y)
+		{
+			Input.fingers = new[] { new Touch { position = new Vector2(x, y), phase = TouchPhase.Began } };
+			try
+			{
+				Engine.Frame();
+			}
+			finally
+			{
+				Input.fingers = new Touch[0];
+			}
+		}
+
+		// A key held for one frame.
+		public static void Key(KeyCode key)
+		{
+			Input.keyDown = key;
+			try
+			{
+				Engine.Frame();
+			}
+			finally
+			{
+				Input.keyDown = KeyCode.None;
+			}
 		}
 	}
 }
