@@ -38,13 +38,20 @@ namespace Player
 					label.AddComponent<GradationText>();
 				}
 			}
+			// The enemy's hero lies first in the field's order, under the rest; the player's above.
+			Field<RectTransform>(main.BattleFieldCanvas, "player2Rect").SetAsFirstSibling();
+			// The controls that call BattleMain themselves: the quest's stop button on its object, the battle log beside it.
+			Field<GameObject>(main.BattleUICanvas, "questStopObject").AddComponent<BattleQuestStopUI>();
+			Child(main.BattleUICanvas.transform, "battleLogUI").AddComponent<BattleLogUI>();
 			// The templates the canvases copy. The energy gauge: ten lamps (energy is capped at 10), each with its mask, fill, light and selection; the flame's frames.
 			var energy = SetTemplate(main.BattleHandCardsCanvas, "battleEnergyUI", typeof(BattleEnergyUI)).GetComponent<BattleEnergyUI>();
 			FillArray(energy, "EnergyLampObjects", 10, "mask", "float", "on", "select");
 			FillArray(energy, "energySprites", 8);
-			// The job card's SP gauge: its cool-down frames.
-			var sp = SetTemplate(main.BattleFieldCanvas, "battleJobCardUI", typeof(BattleJobCardUI)).GetComponentInChildren<BattleSPUI>(true);
+			// The job card (no card picture: the field's code tells it from a card by that); its SP gauge's cool-down frames.
+			var sp = SetPrefab(main.BattleFieldCanvas, "battleJobCardUI", typeof(BattleJobCardUI)).GetComponentInChildren<BattleSPUI>(true);
 			FillArray(sp, "coolDownSprites", 10);
+			// The arrow drawn from it to the target, its head three levels down.
+			Child(Child(Child(Prefab(sp, "BattleArrowPrefab").transform, "arrow").transform, "line").transform, "head");
 			// The hand's and the field's card templates: the skill icons of their card pictures.
 			FillSkillIcons(SetTemplate(main.BattleHandCardsCanvas, "battleHandCardUIObject", typeof(BattleHandCardUI)).GetComponent<BattleHandCardUI>());
 			FillSkillIcons(SetTemplate(main.BattleFieldCanvas, "battleCardUI", typeof(BattleCardUI)).GetComponent<BattleCardUI>());
@@ -65,6 +72,17 @@ namespace Player
 			GameObject effect = StandIn.Engine.Template(name, typeof(Script_SpriteStudio_Root));
 			effect.GetComponent<Script_SpriteStudio_Root>().DataAnimation = new Script_SpriteStudio_DataAnimation();
 			return effect;
+		}
+
+		/// <summary>
+		/// A prefab that holds these components and no others, in place of the placeholder the field was filled with. It
+		/// lies under an inactive holder, so it stays still while Instantiate makes live copies of it.
+		/// </summary>
+		static GameObject SetPrefab(object owner, string field, params Type[] components)
+		{
+			GameObject holder = GameObject.Find("Prefabs") ?? new GameObject("Prefabs");
+			holder.SetActive(false);
+			return SetChild(owner, field, holder.transform, components);
 		}
 
 		// A card picture shows up to five skill icons, whole and in battle, from the ten icon sprites.
