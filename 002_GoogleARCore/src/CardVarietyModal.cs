@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// カードのレベルアップ／生成確認モーダル
 /// The confirm of CardCollectionControlPopup, opened from the card detail, with the request it confirms.
-/// someLevelupOrCraft: true levels the card up (crd1210), false crafts one (cft1110 for the price, cft1210).
+/// someLevelupOrCraft: true levels the card up (crd1210), false crafts one (cft1210) for its pickup points (cft1110), else its craft points.
 /// </summary>
 public class CardVarietyModal : CardCollectionControlPopup
 {
