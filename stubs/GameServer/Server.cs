@@ -49,12 +49,17 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
-			AddCardCollectionHandlers();
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
 			AddMainPageHandlers();
 			AddNoticesHandlers();
+			AddGachaHandlers();
+			AddCardCollectionHandlers();
+			AddTutorialHandlers();
+			AddMenuHandlers();
+			AddDeckHandlers();
+			AddQuestHandlers();
 		}
 
 		public void Start()
