@@ -56,7 +56,7 @@ namespace Player
 			}
 
 			var effects = (EffectController)Object.FindObjectOfType(typeof(EffectController));
-			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(BattleEffects.Select(Effect)).ToArray();
+			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(BattleEffects.Select(name => Effect(name))).ToArray();
 		}
 
 		// A blank effect as its prefab holds it, with its animation data.

@@ -65,11 +65,6 @@ namespace Player
 			return effect;
 		}
 
-		static void Set(object owner, string field, object value)
-		{
-			owner.GetType().GetField(field, Private).SetValue(owner, value);
-		}
-
 		// Moves the placeholders these fields hold under the parent, where the prefab held them.
 		static void Under(object owner, Transform parent, params string[] fields)
 		{

@@ -8,8 +8,6 @@ namespace Player
 	/// <summary>What the QUEST and STORYPLAYBACK scene files hold: the map, episode and side-story templates, and the deck choice, result and popup prefabs.</summary>
 	public static partial class MainScene
 	{
-		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
 		static void BuildQuest(SceneController controller)
 		{
 			var quest = Prefab(controller, "QuestScene").GetComponent<QuestMainController>();
