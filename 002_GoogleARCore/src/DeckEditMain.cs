@@ -220,7 +220,10 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler {
         scrollArea.Initialize(true);
         scrollArea.iDragObjectHandler = this;
         scrollAccessorDic = CreateChildCardImageUI(new List<GameObject>(scrollArea.dragObjectDic.Values));
-        
+
+        // The switches take their buttons in their Start, which an empty new deck has not waited for.
+        yield return null;
+
         //職業スイッチ
         jobSwitchButton.SetButtonText(0, "全体");
         jobSwitchButton.SetButtonText(1, CardStatus.GetNameJobType(DeckJobType));

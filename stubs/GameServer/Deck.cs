@@ -1,7 +1,6 @@
 // Stand-in for the game's server: the deck codes (dec1210 save, dec1220 copy, dec1230 rename, dec1240 delete) and
 // the deck recipe codes (rcp1210 publish, rcp1110 import), each answered from the player's decks and cards.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LitJson;
 
@@ -18,7 +17,6 @@ namespace GameServer
 
 		/// <summary>Published recipes by code: the deck's job id and card ids, for any player to import.</summary>
 		readonly Dictionary<string, KeyValuePair<int, List<int>>> recipes = new Dictionary<string, KeyValuePair<int, List<int>>>();
-		Dictionary<int, string> cardJobs;
 
 		void AddDeckHandlers()
 		{
@@ -191,13 +189,7 @@ namespace GameServer
 		bool IsDeckCard(PlayerState p, int index, int jobId)
 		{
 			UserCardData card = p.Cards.Find(c => c.index == index && c.num > 0);
-			if (cardJobs == null)
-			{
-				JsonData tables = JsonMapper.ToObject(File.ReadAllText(Path.Combine(DataDir, "bundles", "csv.json")))["assets"];
-				JsonData cards = tables.Cast<JsonData>().First(table => (string)table["name"] == "cardstatus")["fields"]["cardData"];
-				cardJobs = cards.Cast<JsonData>().ToDictionary(row => (int)row["card_id"], row => (string)row["job"]);
-			}
-			return card != null && (cardJobs[card.card_id] == "COMMON" || cardJobs[card.card_id] == JobOf(jobId));
+			return card != null && (CardMaster(card.card_id).job == "COMMON" || CardMaster(card.card_id).job == JobOf(jobId));
 		}
 	}
 }
