@@ -31,8 +31,17 @@ namespace Player
 				hidden.SetActive(false);
 			}
 
-			// The deck choice: four deck slots, the quest detail and the no-LP popup.
-			object select = Value(quest, "playStyleSelectPrefab");
+			PlayStyle(Value(quest, "playStyleSelectPrefab"));
+			Result(Value(quest, "battleResultPrefab2"));
+
+			// The story's text line is an object of its scene, copied once a line.
+			var story = Prefab(controller, "StoryPlayBackScene").GetComponent<StoryMain>();
+			SetChild(story, "textPrefab", story.transform, typeof(Text)).SetActive(false);
+		}
+
+		/// <summary>A PlayStyleSelect prefab (the deck choice before a battle): four deck slots, the quest detail and the no-LP popup.</summary>
+		static void PlayStyle(object select)
+		{
 			var decks = (Component)Value(select, "Deckselectmodule");
 			for (int i = 0; i < 4; i++)
 			{
@@ -42,17 +51,15 @@ namespace Player
 			}
 			Put(select, "DetailModal", BattleDetail());
 			Put(select, "noLpAlertPopUpObj", Popup("noLpAlertPopUpObj", typeof(NoLpAlertPopUp), "NoLpAlertPopUp", "Bg", null));
+		}
 
-			// The result: three record slots, the reward item it copies, the level-up and surprise-gacha popups.
-			var result = (Component)Value(quest, "battleResultPrefab2");
-			FillArrays(result, 3);
+		/// <summary>A BattleResult2 prefab: three record slots, the reward item it copies, the level-up and surprise-gacha popups.</summary>
+		static void Result(object result)
+		{
+			FillArrays((Component)result, 3);
 			((Component)Value(result, "rewardItemPrototype")).gameObject.SetActive(false);
 			Put(result, "LevelUpModal", Popup("LevelUpModal", typeof(LevelUp), null, "BG", "CloseBtn"));
 			Put(result, "surpriseGachaPopup", Popup("surpriseGachaPopup", typeof(SurpriseGachaPopup), "Modal BG", "Modal Main", "CloseButton"));
-
-			// The story's text line is an object of its scene, copied once a line.
-			var story = Prefab(controller, "StoryPlayBackScene").GetComponent<StoryMain>();
-			SetChild(story, "textPrefab", story.transform, typeof(Text)).SetActive(false);
 		}
 
 		// The quest detail popup (EpisodeNode's and PlayStyleSelect's DetailModal): three record rows.
