@@ -26,7 +26,7 @@ namespace Player
 				switch (parts[0])
 				{
 					case "show":
-						output.Write(Show());
+						output.Write(rest.Length > 0 ? Show(Find(rest)) : Show());
 						break;
 					case "tap":
 						if (!StandIn.Pointer.Click(Find(rest)))
@@ -46,6 +46,13 @@ namespace Player
 					case "type":
 						Type(rest);
 						StandIn.Engine.Frame();
+						break;
+					case "touch":
+						string[] at = rest.Split(' ');
+						StandIn.Pointer.Touch(float.Parse(at[0], CultureInfo.InvariantCulture), float.Parse(at[1], CultureInfo.InvariantCulture));
+						break;
+					case "key":
+						StandIn.Pointer.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest));
 						break;
 					case "wait":
 						StandIn.Engine.RunSeconds(float.Parse(rest, CultureInfo.InvariantCulture));
@@ -72,6 +79,15 @@ namespace Player
 			{
 				Show(root.transform, 0, text);
 			}
+			return text.ToString();
+		}
+
+		/// <summary>One object, where it stands and its size, and its active children, such as a deck placed in the AR world.</summary>
+		public static string Show(GameObject root)
+		{
+			var text = new System.Text.StringBuilder();
+			text.Append("position=").Append(root.transform.position).Append(" scale=").Append(root.transform.localScale).AppendLine();
+			Show(root.transform, 0, text);
 			return text.ToString();
 		}
 
@@ -120,19 +136,14 @@ namespace Player
 				Transform t = root.transform;
 				for (int i = 1; i < names.Length && t != null; i++)
 				{
-					// name[N]: the N-th (from 0) of the children with that name, such as one row of a list
-					string name = names[i];
-					int nth = -1;
-					if (name.EndsWith("]") && name.LastIndexOf('[') > 0)
-					{
-						nth = int.Parse(name.Substring(name.LastIndexOf('[') + 1).TrimEnd(']'));
-						name = name.Substring(0, name.LastIndexOf('['));
-					}
-					Transform next = null;
+					// name#n: the n-th child of that name (from 0), where several share it
+					string[] nameAndNumber = names[i].Split('#');
+					int number = nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) : -1;
 					int seen = 0;
+					Transform next = null;
 					foreach (Transform child in t)
 					{
-						if (child.name == name && (nth >= 0 ? seen++ == nth : next == null || child.gameObject.activeSelf))
+						if (child.name == nameAndNumber[0] && (number < 0 ? next == null || child.gameObject.activeSelf : seen++ == number))
 						{
 							next = child;
 						}

@@ -64,13 +64,18 @@ namespace Player
 			GameObject header = Prefab(controller, "headerPrefab");
 			header.AddComponent<Header>();
 			header.tag = "Header";
+			BuildMenu(controller);
 			// The tutorial's line and step-row prefabs are objects of its scene: a text under the opening, a row under the root.
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
+			BuildDecks(controller);
 			BuildQuest(controller);
+			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
+			ShapeMainPage(controller);
+			ShapeHeader(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -96,12 +101,14 @@ namespace Player
 				Dialog(SetTemplate(login, field.Name), "Modal BG", "Modal Main");
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
+			BuildCardCollection(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
 			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
+			BuildGacha(controller);
 			holder.SetActive(true);
 		}
 
@@ -159,14 +166,15 @@ namespace Player
 			return Child(prefab.transform, window).transform;
 		}
 
-		// Fills the component's empty lists of scene objects with `count` placeholders each, as the prefab held them.
+		// Fills the component's empty serialized lists of scene objects with `count` placeholders each, as the prefab held them.
 		static void FillLists(Component component, int count)
 		{
 			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				var list = field.GetValue(component) as System.Collections.IList;
 				Type element = field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element))
+				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element)
+					|| !field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
 				{
 					continue;
 				}

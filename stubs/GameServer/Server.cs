@@ -49,11 +49,17 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
-			AddQuestHandlers();
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
+			AddMainPageHandlers();
+			AddNoticesHandlers();
+			AddGachaHandlers();
+			AddCardCollectionHandlers();
 			AddTutorialHandlers();
+			AddMenuHandlers();
+			AddDeckHandlers();
+			AddQuestHandlers();
 		}
 
 		public void Start()
@@ -225,7 +231,9 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			return Reply(request, handler(request));
+			// A handler refuses a request the player's state does not allow by answering null.
+			object data = handler(request);
+			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
 
 		Dictionary<string, object> Reply(Request request, object data)
