@@ -18,7 +18,7 @@ namespace Player
 			Put(page, "Questmaincontroller", null);
 			Put(Template(page, "Mapicon", typeof(MapIcon)), "Questmaincontroller", null);
 			// The spot's episode rows find the scene object "Quest" themselves (EpisodeNode.Awake).
-			Component row = Template(Value(quest.Storycheck.AddComponent<StoryCheck>(), "Episodeselect"), "Episodenode", typeof(EpisodeNode));
+			Component row = Template(Held<object>(quest.Storycheck.AddComponent<StoryCheck>(), "Episodeselect"), "Episodenode", typeof(EpisodeNode));
 			Put(row, "Questmaincontroller", null);
 			Put(row, "DetailModal", BattleDetail());
 			// The side-story rows and their text popup.
@@ -29,8 +29,8 @@ namespace Player
 				hidden.SetActive(false);
 			}
 
-			PlayStyle(Value(quest, "playStyleSelectPrefab"));
-			Result(Value(quest, "battleResultPrefab2"));
+			PlayStyle(Held<object>(quest, "playStyleSelectPrefab"));
+			Result(Held<object>(quest, "battleResultPrefab2"));
 
 			// The story's text line is an object of its scene, copied once a line.
 			var story = Prefab(controller, "StoryPlayBackScene").GetComponent<StoryMain>();
@@ -40,12 +40,12 @@ namespace Player
 		/// <summary>A PlayStyleSelect prefab (the deck choice before a battle): four deck slots, the quest detail and the no-LP popup.</summary>
 		static void PlayStyle(object select)
 		{
-			var decks = (Component)Value(select, "Deckselectmodule");
+			var decks = Held<Component>(select, "Deckselectmodule");
 			for (int i = 0; i < 4; i++)
 			{
 				GameObject slot = Child(decks.transform, "deckDataObjectList" + i);
 				slot.AddComponent<DeckSelectModuleItem>();
-				((System.Collections.Generic.List<GameObject>)Value(decks, "deckDataObjectList")).Add(slot);
+				Held<System.Collections.Generic.List<GameObject>>(decks, "deckDataObjectList").Add(slot);
 			}
 			Put(select, "DetailModal", BattleDetail());
 			Put(select, "noLpAlertPopUpObj", Popup("noLpAlertPopUpObj", typeof(NoLpAlertPopUp), "NoLpAlertPopUp", "Bg", null));
@@ -55,7 +55,7 @@ namespace Player
 		static void Result(object result)
 		{
 			FillArrays((Component)result, 3);
-			((Component)Value(result, "rewardItemPrototype")).gameObject.SetActive(false);
+			Held<Component>(result, "rewardItemPrototype").gameObject.SetActive(false);
 			Put(result, "LevelUpModal", Popup("LevelUpModal", typeof(LevelUp), null, "BG", "CloseBtn"));
 			Put(result, "surpriseGachaPopup", Popup("surpriseGachaPopup", typeof(SurpriseGachaPopup), "Modal BG", "Modal Main", "CloseButton"));
 		}
@@ -97,7 +97,7 @@ namespace Player
 		// Destroys the placeholder a GameObject or component field holds and sets the object (or its component of the field's type) in its place.
 		static GameObject Put(object owner, string field, GameObject replacement)
 		{
-			object old = Value(owner, field);
+			object old = Held<object>(owner, field);
 			if (old != null)
 			{
 				UnityEngine.Object.DestroyImmediate(old is Component ? ((Component)old).gameObject : (GameObject)old);
@@ -105,11 +105,6 @@ namespace Player
 			FieldInfo info = owner.GetType().GetField(field, Fields);
 			info.SetValue(owner, replacement == null || info.FieldType == typeof(GameObject) ? (object)replacement : replacement.GetComponent(info.FieldType));
 			return replacement;
-		}
-
-		static object Value(object owner, string field)
-		{
-			return owner.GetType().GetField(field, Fields).GetValue(owner);
 		}
 
 		// Fills the component's arrays of UI parts to `count` placeholders each, as the prefab held them.

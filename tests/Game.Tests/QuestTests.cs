@@ -12,7 +12,7 @@ namespace Game.Tests
 		const string Rows = Quest + "Storycheck/Episodeselect/content/Episodenode(Clone)";
 		const string Select = Quest + "playStyleSelectBase/playStyleSelectPrefab(Clone)";
 		const string Back = World.Modals + "headerPrefab(Clone)/BackButton";
-		const string Hand = "SceneController/SceneRootObject/BattleMain/battleHandCardsCanvas/mainRect/battleHandCardUIObject(Clone)[0]";
+		const string Hand = "SceneController/SceneRootObject/BattleMain/battleHandCardsCanvas/mainRect/battleHandCardUIObject(Clone)#0";
 		const string Field = "SceneController/SceneRootObject/BattleMain/battleFieldCanvas/card1Rect";
 
 		static QuestMainController Map
@@ -43,7 +43,7 @@ namespace Game.Tests
 		/// <summary>Opens the first spot and taps its newest episode.</summary>
 		static void OpenNewestEpisode(World world)
 		{
-			world.Do("tap " + Spot + "[0]", "wait 2", "tap " + Rows + "[0]", "wait 2");
+			world.Do("tap " + Spot + "#0", "wait 2", "tap " + Rows + "#0", "wait 2");
 		}
 
 		/// <summary>Puts the first hand card on the field every few seconds until the battle is over and QUEST is back.</summary>
@@ -87,7 +87,7 @@ namespace Game.Tests
 				Assert.Single(Map.GetPageMapDataDic);
 				// A Hard quest above the Normal progress is refused before any request.
 				UserData.Instance.ClearQuestIDHard = 1;
-				world.Do("tap " + Spot + "[0]", "wait 2", "tap " + Rows + "[0]", "wait 2");
+				world.Do("tap " + Spot + "#0", "wait 2", "tap " + Rows + "#0", "wait 2");
 				world.Do("call " + Select + " PlayStyleSelect.OnClickSinglePlayButton", "wait 1");
 				Assert.True(World.Showing("Normalモードクリアで解放されます"));
 			}
@@ -199,7 +199,7 @@ namespace Game.Tests
 			using (var world = OnQuestMap(2))
 			{
 				Assert.True(World.Showing("subEpisodeNew"));
-				world.Do("tap " + Quest + "subEpiBtn", "wait 1", "tap " + Quest + "Subepisode/content/subEpisodeLstItemBase(Clone)[0]/subEpisodeBtn", "wait 1");
+				world.Do("tap " + Quest + "subEpiBtn", "wait 1", "tap " + Quest + "Subepisode/content/subEpisodeLstItemBase(Clone)#0/subEpisodeBtn", "wait 1");
 				Assert.True(World.Showing("年に一度、村では光の祭りが開かれる。"));
 				world.RunUntil(() => world.Server.Players.Single().MemoriesRead.Contains(1));
 				world.RunUntil(() => !World.Showing("subEpisodeNew"));
