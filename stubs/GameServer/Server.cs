@@ -50,6 +50,11 @@ namespace GameServer
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
 			AddGachaHandlers();
+			AddProfileHandlers();
+			AddHeaderHandlers();
+			AddLoginBonusHandlers();
+			AddMainPageHandlers();
+			AddNoticesHandlers();
 			AddCardCollectionHandlers();
 		}
 
@@ -153,7 +158,14 @@ namespace GameServer
 			catch (Exception e)
 			{
 				WriteLog("error: " + e);
-				response.StatusCode = 500;
+				try
+				{
+					response.StatusCode = 500;
+				}
+				catch (ObjectDisposedException)
+				{
+					// The server stopped while the request was answered.
+				}
 			}
 			finally
 			{

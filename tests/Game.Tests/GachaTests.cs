@@ -16,11 +16,13 @@ namespace Game.Tests
 			world.Server.Settings.TutorialCount = 4;
 			world.Register();
 			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
-			world.Do("wait 2");
-			SceneController.Instance.GotoNextScene(SceneName.GACHA);
-			world.RunUntil(() => World.Showing("footerPrefab(Clone)") && ShowingDisplay("CrysyalGacha"));
-			world.Do("tap " + Footer + (int)FooterVer2.ButtonType.Gacha, "wait 5");
+			// The login bonus's rewards, each with its OK, then the main page.
+			world.RunUntil(() =>
+			{
+				world.Do("tap " + World.Modals + "LoginBonusReceiveModal(Clone)/btnOK");
+				return SceneController.Instance.CurrentScene == SceneName.MAINPAGE;
+			});
+			world.Do("wait 5", "tap " + Footer + (int)FooterVer2.ButtonType.Gacha);
 			world.RunUntil(() => ShowingDisplay("CrysyalGacha"));
 			return world;
 		}
@@ -56,7 +58,7 @@ namespace Game.Tests
 				world.Do("tap " + Gacha + "btnLimitedGachaView");
 				Assert.True(ShowingDisplay("LimitedGacha") && World.Showing("txtTenTimes text=\"10\"") && World.Showing("UR確定ガチャチケット</color> : 1"));
 				world.Do("tap " + Gacha + "btnGoldGachaView");
-				Assert.True(ShowingDisplay("GoldGacha") && World.Showing("txtTenTimes text=\"500G\"") && World.Showing("所持ゴールド</color> : 1000"));
+				Assert.True(ShowingDisplay("GoldGacha") && World.Showing("txtTenTimes text=\"500G\"") && World.Showing("所持ゴールド</color> : " + Player(world).Gold));
 				world.Do("tap " + Gacha + "GoldGacha/btnOpenWeb");
 				world.RunUntil(() => World.Showing("ガチャ情報"));
 				Assert.EndsWith("web/gacha/info_301.html", global::Player.GameConsole.Find(World.Modals + "webViewModal(Clone)").GetComponent<WebviewModal>().url);
@@ -68,10 +70,11 @@ namespace Game.Tests
 		{
 			using (var world = AtGacha())
 			{
-				int owned = Player(world).Cards.Sum(card => card.num);
+				GameServer.PlayerState p = Player(world);
+				int owned = p.Cards.Sum(card => card.num), gems = p.Crystal + p.CrystalFree, gold = p.Gold;
 				DrawAndSkip(world, "CrysyalGacha/btnOneTimes");
-				Assert.True(ShowingDisplay("GachaSimpleResult") && World.Showing("txtGemCount text=\"70\""));
-				Assert.Equal(Player(world).Cards.Sum(card => card.num), UserData.Instance.Usercarddata.Sum(card => card.num));
+				Assert.True(ShowingDisplay("GachaSimpleResult") && World.Showing("txtGemCount text=\"" + (gems - 30) + "\""));
+				Assert.Equal(p.Cards.Sum(card => card.num), UserData.Instance.Usercarddata.Sum(card => card.num));
 				Assert.Equal(owned + 1, UserData.Instance.Usercarddata.Sum(card => card.num));
 				world.Do("tap " + Gacha + "GachaSimpleResult/btnOKForSimple");
 				world.RunUntil(() => ShowingDisplay("CrysyalGacha"));
@@ -82,7 +85,7 @@ namespace Game.Tests
 
 				world.Do("tap " + Gacha + "btnGoldGachaView");
 				DrawAndSkip(world, "GoldGacha/btnTenTimes");
-				Assert.True(ShowingDisplay("GachaMultipleResult") && World.Showing("txtGoldCount text=\"500\""));
+				Assert.True(ShowingDisplay("GachaMultipleResult") && World.Showing("txtGoldCount text=\"" + (gold - 500) + "\""));
 				Assert.Equal(owned + 12, UserData.Instance.Usercarddata.Sum(card => card.num));
 				Assert.Equal(10, Enumerable.Range(0, 10).Count(i => World.Showing("card" + i + " sprite=none [button]")));
 			}
@@ -93,13 +96,14 @@ namespace Game.Tests
 		{
 			using (var world = AtGacha())
 			{
+				int gems = Player(world).CrystalFree;
 				world.Do("tap " + Gacha + "CrysyalGacha/btnTenTimes");
 				Assert.True(World.Showing("ジェムが不足しています"));
 				world.Do("tap " + World.Modals + "GachaDialogAlert(Clone)/mBtnOK");
 				world.Do("tap " + World.Modals + "GachaDialogShopConfirm(Clone)/mBtnYes");
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MENU);
 				Assert.Equal(4, UserData.Instance.mMenuDirectTransition);
-				Assert.Equal(100, Player(world).CrystalFree);
+				Assert.Equal(gems, Player(world).CrystalFree);
 			}
 		}
 
@@ -125,18 +129,18 @@ namespace Game.Tests
 			using (var world = AtGacha())
 			{
 				GameServer.PlayerState p = Player(world);
-				int owned = p.Cards.Sum(card => card.num);
+				int owned = p.Cards.Sum(card => card.num), free = p.CrystalFree, gold = p.Gold, tickets = p.GachaTicket;
 				p.Crystal = 10;
 				Assert.Single(Draw(world, 101, GameServer.Server.GachaOne).card_list);
-				Assert.Equal(new[] { 10, 70 }, new[] { p.Crystal, p.CrystalFree });
+				Assert.Equal(new[] { 10, free - 30 }, new[] { p.Crystal, p.CrystalFree });
 				Assert.NotNull(Draw(world, 101, GameServer.Server.GachaDaily));
 				Assert.Null(Draw(world, 101, GameServer.Server.GachaDaily));
 				Assert.Null(Draw(world, 101, GameServer.Server.GachaTen));
 				Assert.Null(Draw(world, 301, GameServer.Server.GachaDaily));
-				Assert.Equal(new[] { 10, 70, 1000 }, new[] { p.Crystal, p.CrystalFree, p.Gold });
+				Assert.Equal(new[] { 10, free - 30, gold }, new[] { p.Crystal, p.CrystalFree, p.Gold });
 				Assert.Equal(10, Draw(world, 301, GameServer.Server.GachaTen).card_list.Count);
 				Assert.NotNull(Draw(world, 201, GameServer.Server.GachaOne));
-				Assert.Equal(new[] { 500, 0, owned + 1 + 1 + 10 + 1 }, new[] { p.Gold, p.GachaTicket, p.Cards.Sum(card => card.num) });
+				Assert.Equal(new[] { gold - 500, tickets - 1, owned + 1 + 1 + 10 + 1 }, new[] { p.Gold, p.GachaTicket, p.Cards.Sum(card => card.num) });
 			}
 		}
 
