@@ -90,6 +90,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABulkReceiveTakesThirtyPresentsEachOnceAndNoItemPastItsLimit()
+		{
+			using (var world = Enter())
+			{
+				GameServer.PlayerState p = Player(world);
+				for (int i = 0; i < 30; i++)
+				{
+					p.Give(ItemType.mGold, 0, 10, "ゴールド");
+				}
+				p.Give(ItemType.mItem, 1, 99, "LPポーション");
+				Open(world, "MENU:1");
+				Assert.True(World.Showing("未開封 : 35件"));
+				world.Do("tap " + Menu + "Present/btnBulkReceive", "wait 2");
+				Assert.True(World.Showing("30個のアイテムを受け取りました") && World.Showing("未開封 : 5件"));
+				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnBulkReceive", "wait 2");
+				Assert.True(World.Showing("4個のアイテムを受け取りました\nLPポーションはこれ以上受け取れません") && World.Showing("未開封 : 1件"));
+				Assert.Equal(GameServer.StarterKit.Potions + 5, p.Items.Single(item => item.item_id == 1).num);
+				int gold = p.Gold;
+				NodeDataGFT1210 again = null;
+				var request = new Dictionary<string, object> { { "node_param", new Dictionary<string, object> { { "code", "gft1210" }, { "gift_id", new List<int> { 2 } } } } };
+				PrideTor.NetworkManager.Instance.Connect<NodeDataGFT1210>(ConnectionCode.gft1210, request, data => again = data);
+				world.RunUntil(() => again != null);
+				Assert.Equal(new List<int> { 2 }, again.error_id);
+				Assert.Equal(gold, p.Gold);
+			}
+		}
+
+		[Fact]
 		public void RefillsSpendGemsAndFillWhileAFullOrGemlessRefillShowsTheCodesMessage()
 		{
 			using (var world = Enter())
