@@ -10,8 +10,6 @@ namespace GameServer
 	{
 		/// <summary>usr1210: names the server refuses are blank, longer than this or hold control characters.</summary>
 		const int NameMaxLength = 16;
-		/// <summary>usr1231: how long a link code stays valid.</summary>
-		static readonly TimeSpan LinkCodeLife = TimeSpan.FromDays(7);
 		const string LinkCodeLetters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 
 		/// <summary>cnt1210: the contract texts by type (1: terms at registration, 4: terms and policies from the menu); blocks end at "\n\n\n".</summary>
@@ -145,7 +143,8 @@ namespace GameServer
 				code.Append(LinkCodeLetters[random.Next(LinkCodeLetters.Length)]);
 			}
 			p.LinkCode = code.ToString();
-			p.LinkCodeExpires = DateTime.Now + LinkCodeLife;
+			// Valid to the end of tomorrow, as the menu's transfer popup tells the player.
+			p.LinkCodeExpires = DateTime.Today.AddDays(2).AddSeconds(-1);
 
 			NodeDataUSR1231 data = new NodeDataUSR1231();
 			data.result = 1;
