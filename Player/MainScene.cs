@@ -69,8 +69,13 @@ namespace Player
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
+			BuildDecks(controller);
+			BuildQuest(controller);
+			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
+			ShapeMainPage(controller);
+			ShapeHeader(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -103,6 +108,7 @@ namespace Player
 			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
+			BuildGacha(controller);
 			holder.SetActive(true);
 		}
 

@@ -49,11 +49,17 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
-			AddMenuHandlers();
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
+			AddMainPageHandlers();
+			AddNoticesHandlers();
+			AddGachaHandlers();
 			AddCardCollectionHandlers();
+			AddTutorialHandlers();
+			AddMenuHandlers();
+			AddDeckHandlers();
+			AddQuestHandlers();
 		}
 
 		public void Start()
