@@ -56,7 +56,7 @@ namespace GoogleARCore
 			StandIn.Device.Record("GoogleARCore.Session.RequestApkInstallation " + userRequested);
 		}
 
-		// The one plane of a device with AR: new to the first query of a session.
+		// The one plane of a device with AR: new to the first query.
 		internal static readonly TrackedPlane plane = new TrackedPlane();
 		internal static bool planesFound;
 
@@ -228,7 +228,6 @@ namespace GoogleARCoreInternal
 		public void DestroySession()
 		{
 			StandIn.Device.Record("GoogleARCore.LifecycleManager.DestroySession");
-			GoogleARCore.Session.planesFound = false;
 		}
 	}
 }

@@ -197,9 +197,9 @@ namespace GoogleARCore.HelloAR
 
         private void OnDisable()
         {
-            // Runs whenever this component is disabled, including when the scene unloads, so
-            // leaving this screen by any route calls BackScene.
-            SingletonMonoBehaviour<SceneController>.Instance.BackScene();
+            // Runs when the scene unloads, which only happens inside the transition that Back or
+            // Escape started; a BackScene here would start a second one from a history that
+            // transition has already moved on.
         }
 
         /// <summary>
