@@ -68,8 +68,10 @@ namespace Player
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
+			BuildDecks(controller);
 			ShapeAR(controller);
 
+			ShapeLoginBonus(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -94,6 +96,7 @@ namespace Player
 				Dialog(SetTemplate(login, field.Name), "Modal BG", "Modal Main");
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
+			BuildCardCollection(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
@@ -157,14 +160,15 @@ namespace Player
 			return Child(prefab.transform, window).transform;
 		}
 
-		// Fills the component's empty lists of scene objects with `count` placeholders each, as the prefab held them.
+		// Fills the component's empty serialized lists of scene objects with `count` placeholders each, as the prefab held them.
 		static void FillLists(Component component, int count)
 		{
 			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				var list = field.GetValue(component) as System.Collections.IList;
 				Type element = field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
-				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element))
+				if (list == null || list.Count > 0 || element == null || !typeof(UnityEngine.Object).IsAssignableFrom(element)
+					|| !field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
 				{
 					continue;
 				}
