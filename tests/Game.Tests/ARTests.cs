@@ -9,26 +9,22 @@ namespace Game.Tests
 	{
 		const string Core = "SceneController/SceneRootObject/Arcore";
 		const string Kit = "SceneController/SceneRootObject/Arkit";
-		const string Yes = World.Modals + "modal2ButtonPrefab(Clone)/Base/Right";
+		const string Modes = World.Modals + "ARModeSelectModal(Clone)/";
+		const string Yes = "tap " + World.Modals + "modal2ButtonPrefab(Clone)/Base/Right";
 
-		// A player past the tutorial, logged in, on a device with AR.
+		// A player on the main page with a device that supports AR.
 		static World ARPlayer()
 		{
-			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => UserData.Instance.Userdeckdata.Count > 0);
+			World world = DeckTests.OnTheMainPage();
 			StandIn.Device.Ar = true;
 			return world;
 		}
 
-		// The deck menu's AR button: the chosen deck, then ARCORE with the mode choice.
-		static void OpenARCore(World world)
+		// The first deck's menu, its AR button, and the mode chosen.
+		static void PlaceFromTheDeckMenu(World world, string mode)
 		{
-			UserData.Instance.SelectedDeckID = GameServer.StarterKit.DeckId;
-			world.Do("call SceneController SceneController.GotoNextScene ARCORE True False");
-			world.RunUntil(() => World.Showing("ARModeSelectModal(Clone)"));
+			DeckTests.Choose(world, 0, 0, "Button4", "ARModeSelectModal(Clone)");
+			world.Do("wait 1", "tap " + Modes + mode, "wait 1", "touch 540 960", "wait 1");
 		}
 
 		static GameObject Deck
@@ -37,13 +33,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARCoreOpensWithTheModeChoiceAndPointModeLiftsTheDeckAboveTheHit()
+		public void ARCoreOpensWithTheModeChoiceAndSpaceModeLiftsTheDeckAboveTheHit()
 		{
 			using (var world = ARPlayer())
 			{
-				OpenARCore(world);
-				Assert.True(World.Showing("「平面モード」を選択してください"));
-				world.Do("tap " + World.Modals + "ARModeSelectModal(Clone)/btnSpace", "wait 1", "touch 540 960");
+				DeckTests.Choose(world, 0, 0, "Button4", "「平面モード」を選択してください");
+				world.Do("wait 1", "tap " + Modes + "btnSpace", "wait 1", "touch 540 960", "wait 1");
 				Assert.False(World.Showing("ARModeSelectModal(Clone)"));
 				Assert.Equal(0f, Deck.transform.position.y, 3);
 			}
@@ -54,10 +49,9 @@ namespace Game.Tests
 		{
 			using (var world = ARPlayer())
 			{
-				OpenARCore(world);
-				world.Do("tap " + World.Modals + "ARModeSelectModal(Clone)/btnPlane", "wait 1", "touch 540 960", "wait 1");
+				PlaceFromTheDeckMenu(world, "btnPlane");
 				Assert.Equal(-0.5f, Deck.transform.position.y, 3);
-				UserDeckData deck = UserData.Instance.Userdeckdata.Single(d => d.deck_id == GameServer.StarterKit.DeckId);
+				UserDeckData deck = UserData.Instance.Userdeckdata.Single(d => d.deck_id == UserData.Instance.SelectedDeckID);
 				Assert.Equal(deck.card_map.Where(i => i > 0).Select(i => UserData.Instance.Usercarddata.Find(c => c.index == i).cardId),
 					Deck.GetComponentsInChildren<CardImageUI>().Select(c => c.cardStatus.cardId));
 				world.Do("tap " + Core + "/UpBtn", "wait 2", "tap " + Core + "/UpBtn");
@@ -79,8 +73,7 @@ namespace Game.Tests
 		{
 			using (var world = ARPlayer())
 			{
-				OpenARCore(world);
-				world.Do("tap " + World.Modals + "ARModeSelectModal(Clone)/btnPlane", "wait 1", "touch 540 960", "wait 1");
+				PlaceFromTheDeckMenu(world, "btnPlane");
 				for (int i = 0; i < 6; i++)
 				{
 					world.Do("call " + Core + " HelloARController.OnclickReduce");
@@ -95,10 +88,10 @@ namespace Game.Tests
 			using (var world = ARPlayer())
 			{
 				StandIn.Device.GalleryPick = "/pictures/table.png";
-				OpenARCore(world);
-				world.Do("tap " + World.Modals + "ARModeSelectModal(Clone)/btnPlane", "wait 1", "touch 540 960", "wait 1", "tap " + Core + "/CaptchaBtn");
+				PlaceFromTheDeckMenu(world, "btnPlane");
+				world.Do("tap " + Core + "/CaptchaBtn");
 				world.RunUntil(() => World.Showing("共有しますか？"));
-				world.Do("wait 1", "tap " + Yes, "wait 1");
+				world.Do("wait 1", Yes, "wait 1");
 				string photo = Directory.GetFiles(Application.persistentDataPath, "ar_*.png").Single();
 				Assert.Contains("SocialConnector.Share sample sampleURL " + photo, StandIn.Device.Calls);
 				Assert.Contains(StandIn.Device.Calls, c => c.StartsWith("NativeGallery.SaveImageToGallery ARCore ar_") && c.EndsWith(" " + new FileInfo(photo).Length + " bytes"));
@@ -112,13 +105,48 @@ namespace Game.Tests
 		{
 			using (var world = ARPlayer())
 			{
-				OpenARCore(world);
-				world.Do("tap " + World.Modals + "ARModeSelectModal(Clone)/btnPlane", "wait 1", "tap " + Core + "/BackBtn");
+				PlaceFromTheDeckMenu(world, "btnPlane");
+				world.Do("tap " + Core + "/BackBtn");
 				world.RunUntil(() => World.Showing("メインメニューに戻りますか？"));
-				world.Do("wait 1", "tap " + Yes);
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
-				world.Do("wait 3");
+				world.Do("wait 1", Yes, "wait 5");
 				Assert.Equal(SceneName.MAINPAGE, SceneController.Instance.CurrentScene);
+				Assert.Single(Player.GameConsole.Find("SceneController/SceneRootObject").transform.Cast<Transform>());
+			}
+		}
+
+		[Fact]
+		public void EscapeReturnsToDeckEditWhenAROpenedFromThere()
+		{
+			using (var world = ARPlayer())
+			{
+				DeckTests.Choose(world, 0, 0, "Button0", "DeckEdit");
+				world.Do("wait 3", "call SceneController/SceneRootObject/DeckEdit DeckEditMain.OnClickArButton", Yes);
+				world.RunUntil(() => World.Showing("ARModeSelectModal(Clone)"));
+				world.Do("key Escape", "wait 5");
+				Assert.Equal(SceneName.DECKEDIT, SceneController.Instance.CurrentScene);
+				Assert.True(World.Showing("DeckEdit"));
+			}
+		}
+
+		[Fact]
+		public void TheCheckTurnsAwayAnOldAndroidAndAsksADeviceWithoutARCoreToInstallIt()
+		{
+			using (var world = ARPlayer())
+			{
+				StandIn.Device.AndroidSdk = 23;
+				DeckTests.Choose(world, 0, 0, "Button4", "Android7.0以上のARCore対応端末が必要です");
+				Assert.DoesNotContain("GoogleARCore.Session.CheckApkAvailability", StandIn.Device.Calls);
+				world.Do("wait 1", "tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right", "wait 1");
+				Assert.Contains("https://developers.google.com/ar/discover/", StandIn.Engine.OpenedUrls);
+
+				StandIn.Device.AndroidSdk = 28;
+				StandIn.Device.ArApk = GoogleARCore.ApkAvailabilityStatus.SupportedNotInstalled;
+				DeckTests.Choose(world, 0, 0, "Button0", "DeckEdit");
+				world.Do("wait 3", "call SceneController/SceneRootObject/DeckEdit DeckEditMain.OnClickArButton", Yes);
+				world.RunUntil(() => World.Showing("ARCoreがインストールされていません"));
+				world.Do("wait 1", "tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right", "wait 1");
+				Assert.Contains("GoogleARCore.Session.RequestApkInstallation False", StandIn.Device.Calls);
+				Assert.NotEqual(SceneName.ARCORE, SceneController.Instance.CurrentScene);
 			}
 		}
 
@@ -127,18 +155,20 @@ namespace Game.Tests
 		{
 			using (var world = ARPlayer())
 			{
-				UserData.Instance.SelectedDeckID = GameServer.StarterKit.DeckId;
+				UserData.Instance.SelectedDeckID = UserData.Instance.Userdeckdata[0].deck_id;
 				world.Do("call SceneController SceneController.JumpLink ARKIT");
 				world.RunUntil(() => World.Showing("ARModeSelectModal(Clone)"));
-				world.Do("wait 1", "tap " + World.Modals + "ARModeSelectModal(Clone)/btnPlane", "wait 1", "touch 540 960", "wait 1");
-				Assert.Equal(new Vector3(0f, -0.5f, 1f), Deck.transform.position);
+				world.Do("wait 1", "tap " + Modes + "btnPlane", "wait 1", "touch 540 960", "wait 1");
+				Vector3 placed = Deck.transform.position;
+				Assert.Equal(new Vector3(0f, -0.5f, 1f), placed);
 				Assert.Equal(10, Deck.GetComponentsInChildren<CardImageUI>().Length);
 				world.Do("call " + Kit + " ARKitManager.OnClickExpand", "call " + Kit + " ARKitManager.OnClickUp");
 				Assert.Equal(1.2f, Deck.transform.localScale.x, 3);
+				Assert.Equal(0.1f, (Deck.transform.position - placed).magnitude, 3);
 				world.Do("tap " + Kit + "/BackEditBtn");
 				world.RunUntil(() => World.Showing("メインメニューに戻りますか？"));
-				world.Do("wait 1", "tap " + Yes);
-				world.RunUntil(() => SceneController.Instance.CurrentScene != SceneName.ARKIT);
+				world.Do("wait 1", Yes, "wait 5");
+				Assert.Equal(SceneName.MAINPAGE, SceneController.Instance.CurrentScene);
 			}
 		}
 	}
