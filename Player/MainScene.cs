@@ -64,14 +64,18 @@ namespace Player
 			GameObject header = Prefab(controller, "headerPrefab");
 			header.AddComponent<Header>();
 			header.tag = "Header";
+			BuildMenu(controller);
 			// The tutorial's line and step-row prefabs are objects of its scene: a text under the opening, a row under the root.
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 			BuildDecks(controller);
+			BuildQuest(controller);
 			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
+			ShapeMainPage(controller);
+			ShapeHeader(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -80,6 +84,7 @@ namespace Player
 					new GameObject(type.Name).AddComponent(type);
 				}
 			}
+			ShapeBattle(controller);
 			// The dialogs' prefabs: ModalWindow's own (BG, Base, title, message, buttons) and the login modals.
 			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));
 			foreach (string name in new[] { "modal1ButtonPrefab", "modal2ButtonPrefab", "modalOnetimePrefab" })
@@ -103,6 +108,7 @@ namespace Player
 			var effects = UnityEngine.Object.FindObjectOfType(typeof(PerticleEffectController));
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
+			BuildGacha(controller);
 			holder.SetActive(true);
 		}
 
