@@ -42,7 +42,7 @@ namespace GameServer
 			{
 				data.total_win_job.Add(new JobWinData { job_type = job.job_type, job_lv = job.lv });
 			}
-			UserCardData favorite = p.Cards.Find(card => card.favorite == 1);
+			UserCardData favorite = p.Card(p.FavoriteCardIndex);
 			if (favorite != null)
 			{
 				data.favorite_card_id = favorite.card_id;
