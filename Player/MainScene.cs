@@ -76,6 +76,7 @@ namespace Player
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
 			ShapeHeader(controller);
+			ShapeChallenge(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);

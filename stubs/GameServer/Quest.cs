@@ -101,6 +101,12 @@ namespace GameServer
 				return data;
 			}
 
+			return VsCpu(p, deck, (int)row["ENEMY_ID"], data);
+		}
+
+		/// <summary>Adds to the reply the VSCPU set-up BattleMain reads: the player's job and deck against the enemy, whose deck the client's master data holds.</summary>
+		Dictionary<string, object> VsCpu(PlayerState p, UserDeckData deck, int enemyId, Dictionary<string, object> data)
+		{
 			UserJobData job = Job(p, deck.job_id);
 			Dictionary<string, object> player = new Dictionary<string, object>();
 			player["player"] = 1;
@@ -115,7 +121,7 @@ namespace GameServer
 			Dictionary<string, object> enemy = new Dictionary<string, object>();
 			enemy["player"] = 2;
 			enemy["group"] = 2;
-			enemy["enemy_id"] = (int)row["ENEMY_ID"];
+			enemy["enemy_id"] = enemyId;
 			enemy["def"] = EnemyHp;
 			enemy["index"] = 1002;
 
@@ -201,17 +207,7 @@ namespace GameServer
 					data.reward.j_exp[0].exp = (int)row["JOB_EXP"];
 					AddJobExp(job, data.reward.j_exp[0].exp);
 				}
-				foreach (BattleRecordList record in data.battle_record_list)
-				{
-					if (record.status == 2)
-					{
-						W_Reward gems = new W_Reward();
-						gems.type = "CRYSTAL";
-						gems.num = RecordReward;
-						data.reward.w_reward.Add(gems);
-						p.CrystalFree += RecordReward;
-					}
-				}
+				PayRecords(p, data.battle_record_list, data.reward.w_reward);
 			}
 			p.QuestId = 0;
 			data.result = 1;
@@ -295,6 +291,22 @@ namespace GameServer
 				records.Add(record);
 			}
 			return records;
+		}
+
+		/// <summary>Pays RecordReward gems for each battle record met for the first time in this battle (status 2).</summary>
+		static void PayRecords(PlayerState p, List<BattleRecordList> records, List<W_Reward> rewards)
+		{
+			foreach (BattleRecordList record in records)
+			{
+				if (record.status == 2)
+				{
+					W_Reward gems = new W_Reward();
+					gems.type = "CRYSTAL";
+					gems.num = RecordReward;
+					rewards.Add(gems);
+					p.CrystalFree += RecordReward;
+				}
+			}
 		}
 
 		static int LogValue(JsonData log, string key)
