@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using UnityEngine;
 
@@ -45,10 +46,11 @@ namespace Player
 			Template(Template(Held<object>(scene, "challengeReward"), "rewardScrollItemPrefab", typeof(ChallengeRewardScrollItem)), "rewardItemPrefab", typeof(ChallengeRewardItem));
 			Set(scene, "emblemIcons", new[] { Resources.Load<Sprite>("image/emblem1"), Resources.Load<Sprite>("image/emblem2"), Resources.Load<Sprite>("image/emblem3") });
 
-			// The rules popup is the menu's, the mission window the main page's, the card detail deck edit's.
+			// The rules popup is the menu's, the mission window the main page's, the card detail the card collection's.
 			Put(scene, "detailModal", Prefab(Prefab(controller, "MenuScene").GetComponent<MenuSceneManager2>(), "RuleMenuModal"));
 			Put(scene, "missionModal", Prefab(Held<MissionButton>(Prefab(controller, "MainPageScene").GetComponent<MainPage>(), "m_missionButton"), "MissonPopUp"));
-			Put(scene, "cardDetailModal", Prefab(Prefab(controller, "DeckEditScene").GetComponent<DeckEditMain>(), "cardDetilModalPrefab"));
+			var cards = Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>();
+			Put(scene, "cardDetailModal", Held<System.Collections.Generic.List<GameObject>>(cards, "popupObjectList")[Array.IndexOf(CardCollectionPopups, typeof(CardDetailModal))]);
 			PlayStyle(Held<object>(scene, "playStyleSelectPrefab"));
 			Result(Held<object>(scene, "battleResultPrefab2"));
 		}

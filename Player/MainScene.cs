@@ -76,7 +76,6 @@ namespace Player
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
 			ShapeHeader(controller);
-			ShapeChallenge(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -103,6 +102,7 @@ namespace Player
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 			BuildCardCollection(controller);
+			ShapeChallenge(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
