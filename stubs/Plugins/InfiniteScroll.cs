@@ -89,7 +89,6 @@ public class InfiniteScroll : UIBehaviour
 			{
 				break;
 			}
-			item.name = i.ToString();
 			itemList.AddLast(item);
 			Place(item, i);
 			foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
