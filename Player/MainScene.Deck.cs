@@ -9,8 +9,6 @@ namespace Player
 	/// <summary>The deck list in the main page, its deck menu and popups, and the deck edit scene.</summary>
 	public static partial class MainScene
 	{
-		const BindingFlags FieldsOfAnyAccess = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
 		// DeckEditMain's card dialogs (the card detail and what it opens, and the sort), DeckSetCard's the first three
 		static readonly string[] CardDialogs = { "cardDetilModalPrefab", "cardSellModalPrefab", "cardVarietyModalPrefab", "sortModalPrefab" };
 		static readonly Type[] CardDialogTypes = { typeof(CardDetailModal), typeof(CardSellModal), typeof(CardVarietyModal), typeof(SortModal) };
@@ -52,24 +50,22 @@ namespace Player
 			}
 
 			// Deck edit: the deck's ten slots above the card pool's page, each area's first cell its template; its card
-			// image and the card dialogs, which the deck view's cards share.
+			// image, and the card dialogs and the sort, which are the card collection's prefabs and the deck view's cards share.
 			var edit = Prefab(controller, "DeckEditScene").GetComponent<DeckEditMain>();
 			CardArea(Prefab(edit, "deckBaseObject"), 150);
 			CardArea(Prefab(edit, "scrollBaseObject"), -150);
 			SwitchButtons(edit, "jobSwitchButton", 3);
 			SwitchButtons(edit, "modeSwitchButton", 2);
 			CardImage(edit, "cardImageUIPrefab");
+			var cardPopups = Field<System.Collections.Generic.List<GameObject>>(Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>(), "popupObjectList");
 			for (int i = 0; i < CardDialogs.Length; i++)
 			{
-				GameObject dialog = SetTemplate(edit, CardDialogs[i], CardDialogTypes[i]);
-				Dialog(dialog, "Modal BG", "Modal Main");
-				FillLists(dialog.GetComponent(CardDialogTypes[i]), 6);
+				PutField(edit, CardDialogs[i], cardPopups[Array.IndexOf(CardCollectionPopups, CardDialogTypes[i])]);
 			}
-			CardImage(Prefab(edit, CardDialogs[0]).GetComponent<CardDetailModal>(), "cardImageUi");
 
 			// The deck menu: six buttons with a label each, the deck name as a button.
 			var menu = DeckModal<DeckMenuModal>(decks, "DeckMenuModalPrefab");
-			var list = (System.Collections.Generic.List<GameObject>)typeof(DeckMenuModal).GetField("buttonObjectList", FieldsOfAnyAccess).GetValue(menu);
+			var list = (System.Collections.Generic.List<GameObject>)typeof(DeckMenuModal).GetField("buttonObjectList", Fields).GetValue(menu);
 			for (int i = 0; i < 6; i++)
 			{
 				list.Add(Button(Child(menu.transform, "Button" + i)));
@@ -123,7 +119,7 @@ namespace Player
 		// A switch's buttons, each with its label.
 		static void SwitchButtons(object owner, string field, int count)
 		{
-			Transform bar = ((Component)owner.GetType().GetField(field, FieldsOfAnyAccess).GetValue(owner)).transform;
+			Transform bar = ((Component)owner.GetType().GetField(field, Fields).GetValue(owner)).transform;
 			for (int i = 0; i < count; i++)
 			{
 				Child(Button(Child(bar, "Button" + i)).transform, "Label").AddComponent<Text>();
@@ -141,7 +137,7 @@ namespace Player
 		// Sets the field, destroying the placeholder the engine filled it with.
 		static T PutField<T>(object owner, string field, T value)
 		{
-			FieldInfo info = owner.GetType().GetField(field, FieldsOfAnyAccess);
+			FieldInfo info = owner.GetType().GetField(field, Fields);
 			object old = info.GetValue(owner);
 			GameObject placeholder = old is Component ? ((Component)old).gameObject : old as GameObject;
 			if (placeholder != null)

@@ -69,7 +69,6 @@ namespace Player
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
-			BuildDecks(controller);
 			BuildQuest(controller);
 			ShapeAR(controller);
 
@@ -102,6 +101,7 @@ namespace Player
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 			BuildCardCollection(controller);
+			BuildDecks(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
