@@ -198,15 +198,15 @@ namespace Game.Tests
 			using (var world = OnMainPage())
 			{
 				var scenes = new[] { SceneName.CHALLENGE, SceneName.MAINPAGE, SceneName.GACHA, SceneName.CARDMANEGEMENT, SceneName.ARCADE, SceneName.MENU };
-				for (int i = scenes.Length - 1; i >= 0; i--)
+				for (int i = scenes.Length - 1; i > 0; i--)
 				{
 					world.Do("wait 2", "tap " + Footer + "footerButton" + i);
 					world.RunUntil(() => SceneController.Instance.CurrentScene == scenes[i]);
 				}
 				world.Server.Settings.Did++;
 				Send(world, "hom1210");
-				world.Do("wait 2", "tap " + Footer + "footerButton2", "wait 1");
-				Assert.True(World.Showing("再ログインしてください"));
+				world.Do("wait 2", "tap " + Footer + "footerButton0");
+				world.RunUntil(() => World.Showing("再ログインしてください"), 3);
 				world.Do("tap " + Ok);
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.TITLE);
 			}
