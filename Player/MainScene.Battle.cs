@@ -40,9 +40,10 @@ namespace Player
 			}
 			// The enemy's hero lies first in the field's order, under the rest; the player's above.
 			Field<RectTransform>(main.BattleFieldCanvas, "player2Rect").SetAsFirstSibling();
-			// The controls that call BattleMain themselves: the quest's stop button on its object, the battle log beside it.
+			// The controls that call BattleMain themselves: the quest's stop button on its object, the battle log beside it, its lines on its panel.
 			Field<GameObject>(main.BattleUICanvas, "questStopObject").AddComponent<BattleQuestStopUI>();
-			Child(main.BattleUICanvas.transform, "battleLogUI").AddComponent<BattleLogUI>();
+			var log = Child(main.BattleUICanvas.transform, "battleLogUI").AddComponent<BattleLogUI>();
+			Field<GameObject>(log, "ScrollObject").transform.SetParent(Field<GameObject>(log, "bgObject").transform, false);
 			// The templates the canvases copy. The energy gauge: ten lamps (energy is capped at 10), each with its mask, fill, light and selection; the flame's frames.
 			var energy = SetTemplate(main.BattleHandCardsCanvas, "battleEnergyUI", typeof(BattleEnergyUI)).GetComponent<BattleEnergyUI>();
 			FillArray(energy, "EnergyLampObjects", 10, "mask", "float", "on", "select");
