@@ -86,7 +86,7 @@ namespace Player
 				}
 				else if (c is Image)
 				{
-					text.Append(" sprite=").Append(((Image)c).sprite != null ? ((Image)c).sprite.name : "none");
+					text.Append(" sprite=").Append(((Image)c).sprite != null ? ((Image)c).sprite.name : "none").Append(((Image)c).enabled ? "" : " off");
 				}
 				else if (c is InputField)
 				{

@@ -29,18 +29,20 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Starts the step's battle from a row and plays it as the console does: the last hand card to the field, the special
-		/// from the gauge to the enemy's cards, then the last hand card every few seconds until the battle is over.
+		/// from the gauge to the enemy's cards, then the last hand card each second until the engine ends the battle.
+		/// The battle shows the goblin's line for the player's win before it goes back.
 		/// </summary>
 		static void PlayStep(World world)
 		{
 			world.Do("tap " + Tutorial + "/selectPrefab");
 			world.RunUntil(() => BattleMain.Instance != null && World.Showing("battleHandCardUIObject(Clone)"));
 			world.Do("wait 12", "drag " + Hand + " " + Field + "card1Rect", "drag " + SPGauge + " " + Field + "card5Rect");
-			for (int i = 0; i < 60 && SceneController.Instance.CurrentScene == SceneName.BATTLE; i++)
+			for (int i = 0; i < 300 && !BattleInstance.BattleActarray.Any(a => ((Dictionary<string, object>)a["act"]).ContainsKey("b_end")); i++)
 			{
-				world.Do("wait 5", "drag " + Hand + " " + Field + "card2Rect");
+				world.Do("wait 1", "drag " + Hand + " " + Field + "card2Rect");
 			}
-			world.RunUntil(() => World.Showing("STEP3") || SceneController.Instance.CurrentScene != SceneName.TUTORIAL);
+			world.RunUntil(() => World.Showing("ギ、ギギ…覚えてろ…"));
+			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.TUTORIAL ? World.Showing("STEP3") : SceneController.Instance.CurrentScene != SceneName.BATTLE);
 		}
 
 		[Fact]
@@ -63,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EachStepIsATutorialBattleWhoseWinMarksItClearedAndOpensTheNext()
+		public void EachStepIsATutorialBattleWonWithTheEnemysLineThatMarksItClearedAndOpensTheNext()
 		{
 			using (var world = AtStep(1))
 			{
