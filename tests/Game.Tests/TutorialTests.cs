@@ -29,7 +29,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Starts the step's battle from a row and plays it as the console does: the last hand card to the field, the special
-		/// from the gauge to the enemy's cards, then the last hand card each second until the engine ends the battle.
+		/// from the gauge to the enemy's cards, then the last hand card each second (a skill's target: the enemy's newest card)
+		/// until the engine ends the battle.
 		/// The battle shows the goblin's line for the player's win before it goes back.
 		/// </summary>
 		static void PlayStep(World world)
@@ -40,6 +41,10 @@ namespace Game.Tests
 			for (int i = 0; i < 300 && !BattleInstance.BattleActarray.Any(a => ((Dictionary<string, object>)a["act"]).ContainsKey("b_end")); i++)
 			{
 				world.Do("wait 1", "drag " + Hand + " " + Field + "card2Rect");
+				if (World.Showing("putSelectTextObject"))
+				{
+					world.Do("tap " + Field + "mainRect/battleCardUI(Clone)");
+				}
 			}
 			world.RunUntil(() => World.Showing("ギ、ギギ…覚えてろ…"));
 			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.TUTORIAL ? World.Showing("STEP3") : SceneController.Instance.CurrentScene != SceneName.BATTLE);
