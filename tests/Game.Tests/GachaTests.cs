@@ -101,8 +101,8 @@ namespace Game.Tests
 				Assert.True(World.Showing("ジェムが不足しています"));
 				world.Do("tap " + World.Modals + "GachaDialogAlert(Clone)/mBtnOK");
 				world.Do("tap " + World.Modals + "GachaDialogShopConfirm(Clone)/mBtnYes");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MENU);
-				Assert.Equal(4, UserData.Instance.mMenuDirectTransition);
+				// The menu's gem shop page forwards to the shop.
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP);
 				Assert.Equal(gems, Player(world).CrystalFree);
 			}
 		}
