@@ -49,12 +49,12 @@ namespace GameServer
 			Settings = Settings.FromEnvironment();
 			cdn = new Cdn(DataDir);
 			AddLoginHandlers();
+			AddGachaHandlers();
 			AddProfileHandlers();
 			AddHeaderHandlers();
 			AddLoginBonusHandlers();
 			AddMainPageHandlers();
 			AddNoticesHandlers();
-			AddGachaHandlers();
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
