@@ -38,8 +38,8 @@ namespace Player
 			// The one-card result, and the ten-card result's slots: a button, the card's place and its new icon each
 			Transform simple = displays[3].transform;
 			Under(gacha, simple, "simpleCardScalingFilter", "imgNewIconForSimple", "simpleCardBtn", "btnOKForSimple");
-			Under(gacha, Field<GameObject>(gacha, "simpleCardScalingFilter").transform, "cardImageForSimpleParent");
-			Under(gacha, Field<GameObject>(gacha, "objCrystalCount").transform, "txtCrystalCount");
+			Nest(gacha, "simpleCardScalingFilter", "cardImageForSimpleParent");
+			Nest(gacha, "objCrystalCount", "txtCrystalCount");
 			Transform multiple = displays[4].transform;
 			Under(gacha, multiple, "btnOKForMultiple");
 			for (int i = 0; i < GachaResultSlots; i++)
@@ -70,8 +70,7 @@ namespace Player
 		{
 			foreach (string field in fields)
 			{
-				object value = Field<object>(owner, field);
-				(value as GameObject ?? ((Component)value).gameObject).transform.SetParent(parent, false);
+				FieldObject(owner, field).transform.SetParent(parent, false);
 			}
 		}
 	}
