@@ -53,7 +53,9 @@ namespace Game.Tests
 			using (var world = Enter())
 			{
 				Assert.True(World.Showing("txtPresentAttension text=\"4\""));
-				world.Do("tap " + Menu + "Entrance/btnOpenHelp", "wait 1");
+				world.Do("tap " + Menu + "Entrance/btnOpenInfo", "wait 2");
+				Assert.True(World.Showing("サービス開始のお知らせ"));
+				world.Do("tap " + Popups + "infoMenuModal(Clone)/Modal BG", "wait 1", "tap " + Menu + "Entrance/btnOpenHelp", "wait 1");
 				Assert.True(World.Showing("txtTitle text=\"ヘルプ\""));
 				world.Do("tap " + Popups + "HelpMenuModal(Clone)/Modal BG", "wait 1", "tap " + Menu + "Entrance/btnOpenRule", "wait 2");
 				Assert.True(World.Showing("資金決済法に基づく表示"));
@@ -237,13 +239,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheShopEntryGoesToShopAndBackLeadsToTheEntranceThenTheMainPage()
+		public void TheGiftButtonOpensThePresentsBackLeadsToTheEntranceAndTheMainPageAndTheShopEntryToShop()
 		{
-			using (var world = Enter())
+			using (var world = new World())
 			{
-				world.Do("tap " + Menu + "Entrance/btnGotoPresent", "wait 2", "tap " + Popups + "headerPrefab(Clone)/BackButton", "wait 3");
-				Assert.True(World.Showing("btnGotoPresent"));
-				world.Do("tap " + Menu + "Entrance/btnGotoShop", "wait 3");
+				const string Footer = Popups + "footerPrefab(Clone)/footerButton";
+				world.Server.Settings.TutorialCount = 4;
+				world.Register();
+				world.FinishDownload();
+				world.RunUntil(() =>
+				{
+					world.Do("tap " + Popups + "LoginBonusReceiveModal(Clone)/btnOK", "wait 1");
+					return SceneController.Instance.CurrentScene == SceneName.MAINPAGE;
+				}, 60);
+				// The main page's one-time explanation, paged to its end and closed.
+				world.RunUntil(() =>
+				{
+					world.Do("wait 1", "tap " + Popups + "modalOnetimePrefab(Clone)/rightObject");
+					return World.Showing("nextButtonObject");
+				});
+				world.Do("tap " + Popups + "modalOnetimePrefab(Clone)/nextButtonObject");
+				// Then the notices, once after the title.
+				world.RunUntil(() => World.Showing("infoMenuModal(Clone)"));
+				world.Do("wait 2", "tap " + Popups + "infoMenuModal(Clone)/Modal Main/Btn Close", "wait 2", "tap SceneController/SceneRootObject/MainPage/m_giftButton");
+				world.RunUntil(() => World.Showing("txtSceneName text=\"プレゼント\"") && World.Showing("未開封 : 4件"));
+				world.Do("tap " + Popups + "headerPrefab(Clone)/BackButton");
+				world.RunUntil(() => World.Showing("txtSceneName text=\"メニュー\"") && World.Showing("btnGotoPresent"));
+				world.Do("wait 2", "tap " + Footer + (int)FooterVer2.ButtonType.Main);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+				world.Do("wait 3", "tap " + Footer + (int)FooterVer2.ButtonType.Menu);
+				world.RunUntil(() => World.Showing("txtSceneName text=\"メニュー\"") && World.Showing("btnGotoShop"));
+				world.Do("wait 2", "tap " + Menu + "Entrance/btnGotoShop", "wait 3");
 				Assert.Equal(SceneName.SHOP, SceneController.Instance.CurrentScene);
 			}
 		}
