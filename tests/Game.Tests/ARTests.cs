@@ -10,7 +10,9 @@ namespace Game.Tests
 		const string Core = "SceneController/SceneRootObject/Arcore";
 		const string Kit = "SceneController/SceneRootObject/Arkit";
 		const string Modes = World.Modals + "ARModeSelectModal(Clone)/";
+		const string Edit = "SceneController/SceneRootObject/DeckEdit";
 		const string Yes = "tap " + World.Modals + "modal2ButtonPrefab(Clone)/Base/Right";
+		const string OK = "tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right";
 
 		// A player on the main page with a device that supports AR.
 		static World ARPlayer()
@@ -120,7 +122,7 @@ namespace Game.Tests
 			using (var world = ARPlayer())
 			{
 				DeckTests.Choose(world, 0, 0, "Button0", "DeckEdit");
-				world.Do("wait 3", "call SceneController/SceneRootObject/DeckEdit DeckEditMain.OnClickArButton", Yes);
+				world.Do("wait 3", "call " + Edit + " DeckEditMain.OnClickArButton", Yes);
 				world.RunUntil(() => World.Showing("ARModeSelectModal(Clone)"));
 				world.Do("key Escape", "wait 5");
 				Assert.Equal(SceneName.DECKEDIT, SceneController.Instance.CurrentScene);
@@ -134,19 +136,20 @@ namespace Game.Tests
 			using (var world = ARPlayer())
 			{
 				StandIn.Device.AndroidSdk = 23;
-				DeckTests.Choose(world, 0, 0, "Button4", "Android7.0以上のARCore対応端末が必要です");
+				DeckTests.Choose(world, 0, 0, "Button0", "DeckEdit");
+				world.Do("wait 3", "call " + Edit + " DeckEditMain.OnClickArButton", Yes);
+				world.RunUntil(() => World.Showing("Android7.0以上のARCore対応端末が必要です"));
 				Assert.DoesNotContain("GoogleARCore.Session.CheckApkAvailability", StandIn.Device.Calls);
-				world.Do("wait 1", "tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right", "wait 1");
+				world.Do("wait 1", OK, "wait 1");
 				Assert.Contains("https://developers.google.com/ar/discover/", StandIn.Engine.OpenedUrls);
 
 				StandIn.Device.AndroidSdk = 28;
 				StandIn.Device.ArApk = GoogleARCore.ApkAvailabilityStatus.SupportedNotInstalled;
-				DeckTests.Choose(world, 0, 0, "Button0", "DeckEdit");
-				world.Do("wait 3", "call SceneController/SceneRootObject/DeckEdit DeckEditMain.OnClickArButton", Yes);
+				world.Do("call " + Edit + " DeckEditMain.OnClickArButton", Yes);
 				world.RunUntil(() => World.Showing("ARCoreがインストールされていません"));
-				world.Do("wait 1", "tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right", "wait 1");
+				world.Do("wait 1", OK, "wait 1");
 				Assert.Contains("GoogleARCore.Session.RequestApkInstallation False", StandIn.Device.Calls);
-				Assert.NotEqual(SceneName.ARCORE, SceneController.Instance.CurrentScene);
+				Assert.Equal(SceneName.DECKEDIT, SceneController.Instance.CurrentScene);
 			}
 		}
 
