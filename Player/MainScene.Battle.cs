@@ -41,9 +41,9 @@ namespace Player
 			// The enemy's hero lies first in the field's order, under the rest; the player's above.
 			Field<RectTransform>(main.BattleFieldCanvas, "player2Rect").SetAsFirstSibling();
 			// The controls that call BattleMain themselves: the quest's stop button on its object, the battle log beside it, its lines on its panel.
-			Field<GameObject>(main.BattleUICanvas, "questStopObject").AddComponent<BattleQuestStopUI>();
+			Prefab(main.BattleUICanvas, "questStopObject").AddComponent<BattleQuestStopUI>();
 			var log = Child(main.BattleUICanvas.transform, "battleLogUI").AddComponent<BattleLogUI>();
-			Field<GameObject>(log, "ScrollObject").transform.SetParent(Field<GameObject>(log, "bgObject").transform, false);
+			Prefab(log, "ScrollObject").transform.SetParent(Prefab(log, "bgObject").transform, false);
 			// The templates the canvases copy. The energy gauge: ten lamps (energy is capped at 10), each with its mask, fill, light and selection; the flame's frames.
 			var energy = SetTemplate(main.BattleHandCardsCanvas, "battleEnergyUI", typeof(BattleEnergyUI)).GetComponent<BattleEnergyUI>();
 			FillArray(energy, "EnergyLampObjects", 10, "mask", "float", "on", "select");
@@ -63,6 +63,7 @@ namespace Player
 				Child(Field<RectTransform>(vs, side), "image").AddComponent<Image>();
 			}
 
+			// The effects.
 			var effects = (EffectController)Object.FindObjectOfType(typeof(EffectController));
 			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(BattleEffects.Select(Effect)).ToArray();
 		}
@@ -81,7 +82,7 @@ namespace Player
 		/// </summary>
 		static GameObject SetPrefab(object owner, string field, params Type[] components)
 		{
-			GameObject holder = GameObject.Find("Prefabs") ?? new GameObject("Prefabs");
+			var holder = new GameObject("Prefabs");
 			holder.SetActive(false);
 			return SetChild(owner, field, holder.transform, components);
 		}
