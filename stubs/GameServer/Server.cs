@@ -166,7 +166,7 @@ namespace GameServer
 				{
 					response.StatusCode = 500;
 				}
-				catch (ObjectDisposedException)
+				catch (Exception)
 				{
 					// The server stopped while the request was answered.
 				}
