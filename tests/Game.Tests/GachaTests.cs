@@ -92,6 +92,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ADrawnCardOpensItsDetailWhereItIsLevelledUpAndSold()
+		{
+			using (var world = AtGacha())
+			{
+				// Four copies of every card the gem gacha draws, and gold enough: the drawn card can be levelled up.
+				GameServer.PlayerState p = Player(world);
+				foreach (GameServer.LotteryEntry entry in world.Server.Gachas[0].lottery)
+				{
+					var copies = new UserCardData();
+					copies.index = 1000 + entry.card_id;
+					copies.card_id = entry.card_id;
+					copies.card_lv = 1;
+					copies.num = 4;
+					p.Cards.Insert(0, copies);
+				}
+				p.Gold = 10000;
+				DrawAndSkip(world, "CrysyalGacha/btnOneTimes");
+				UserCardData drawn = p.Cards.Single(card => card.index > 1000 && card.num == 5);
+				world.Do("tap " + Gacha + "GachaSimpleResult/simpleCardBtn", "wait 2", "tap " + World.Modals + "CardDetailModal(Clone)/btnOpenLevelupPopup", "wait 2");
+				world.Do("tap " + World.Modals + "CardVarietyModal(Clone)/btn3", "wait 2");
+				Assert.Equal(2, drawn.card_lv);
+				world.Do("tap " + Gacha + "GachaSimpleResult/simpleCardBtn", "wait 2", "tap " + World.Modals + "CardDetailModal(Clone)/btnOpenSellPopup", "wait 2");
+				int num = drawn.num, gold = p.Gold;
+				world.Do("tap " + World.Modals + "CardSellModal(Clone)/btnOk", "wait 2");
+				Assert.Equal(num - 1, drawn.num);
+				Assert.True(p.Gold > gold && World.Showing("txtGoldCount text=\"" + p.Gold + "\""));
+			}
+		}
+
+		[Fact]
 		public void TooLittleCurrencyShowsTheAlertAndTheShopConfirmGoesOnToTheGemShop()
 		{
 			using (var world = AtGacha())
