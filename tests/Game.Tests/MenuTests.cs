@@ -229,11 +229,28 @@ namespace Game.Tests
 				Assert.True(World.Showing("objAnnounce"));
 				var april = new DateTimeOffset(2026, 4, 10, 12, 0, 0, TimeSpan.FromHours(9));
 				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 100, crystal_free = 10, purchase_date = april.ToUnixTimeSeconds() });
-				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 500, purchase_date = april.AddMonths(2).ToUnixTimeSeconds() });
+				// A gem pack bought from the store, paid by this test's own call, as the shop buys it.
+				bool bought = false;
+				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
+				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
+				StandIn.Store.Paid = true;
+				try
+				{
+					ZalrovelPurchaseManager.Instance.Buy("com.zaltarix.darma.j30", product => bought = true, (product, reason) => { });
+					world.RunUntil(() => bought);
+				}
+				finally
+				{
+					StandIn.Store.Paid = false;
+				}
+				Assert.Equal(30, Player(world).Crystal);
 				Open(world, "MENU:9");
+				DateTime now = DateTime.Now;
 				Assert.False(World.Showing("objAnnounce"));
-				Assert.True(World.Showing("2026年 6月") && World.Showing("2026年 4月"));
-				world.Do("tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#1/btnSelect", "wait 2");
+				Assert.True(World.Showing("txtDate text=\"" + now.Year + "年 " + now.Month + "月\"") && World.Showing("2026年 4月"));
+				world.Do("tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#0/btnSelect", "wait 2");
+				Assert.True(World.Showing("ジェム 30個購入") && World.Showing(string.Format("{0,4}年{1,2}月{2,2}日", now.Year, now.Month, now.Day)));
+				world.Do("tap " + Popups + "headerPrefab(Clone)/BackButton", "wait 2", "tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#1/btnSelect", "wait 2");
 				Assert.True(World.Showing("txtDetailTitle text=\"2026年 4月\"") && World.Showing("ジェム 110個購入") && World.Showing("2026年 4月10日"));
 			}
 		}
