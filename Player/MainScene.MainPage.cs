@@ -24,7 +24,9 @@ namespace Player
 			items.direction = InfiniteScroll.Direction.Horizontal;
 			// Its banner manager is looked up from the parents.
 			UnityEngine.Object.DestroyImmediate(Held<CanpainBanner>(items.gameObject.AddComponent<BannerScrollItemController>(), "bannerManager").gameObject);
-			Set(items, "itemPrefab", StandIn.Engine.Template("banner", typeof(RawImage), typeof(BannerButton)).transform);
+			GameObject item = StandIn.Engine.Template("banner", typeof(RawImage), typeof(BannerButton));
+			((RectTransform)item.transform).sizeDelta = new Vector2(600, 300);
+			Set(items, "itemPrefab", item.transform);
 			scroll.content = (RectTransform)items.transform;
 
 			var missions = Held<MissionButton>(page, "m_missionButton");
@@ -40,6 +42,7 @@ namespace Player
 			Button(Child(Dialog(dialog, "Modal BG", "Modal Main"), "Btn Close"));
 			var modal = dialog.GetComponent<ProfileModal>();
 			FillLists(modal, 10);
+			CardImage(modal, "cardImageUi");
 			var levels = Held<Text[]>(modal, "cardLevels");
 			for (int i = 0; i < levels.Length; i++)
 			{
