@@ -75,7 +75,7 @@ namespace Game.Tests
 				world.Do("tap " + Menu + "Entrance/btnGotoPresent", "wait 2");
 				Assert.True(World.Showing("未開封 : 4件"));
 				int copies = Player(world).Cards.Where(c => c.card_id == 2003).Sum(c => c.num), gems = Player(world).CrystalFree, gold = Player(world).Gold;
-				world.Do("tap " + Menu + "Present/ScrollContent/3/btnReceive", "wait 2");
+				world.Do("tap " + Menu + "Present/ScrollContent/itemPrefab(Clone)#3/btnReceive", "wait 2");
 				Assert.True(World.Showing("影武者×1\n受け取りました") && World.Showing("未開封 : 3件"));
 				Assert.Equal(copies + 1, UserData.Instance.Usercarddata.Where(c => c.cardId == 2003).Sum(c => c.num));
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnBulkReceive", "wait 2");
