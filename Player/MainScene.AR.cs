@@ -9,7 +9,7 @@ namespace Player
 		// plane that hides under a placed deck, and ARKit's camera, which the hit test finds as the main camera.
 		static void ShapeAR(SceneController controller)
 		{
-			// The deck's cards are the card image prefab deck edit shows.
+			// The deck's cards are the card image prefab deck edit shows, so this follows BuildDecks.
 			var card = Prefab(Prefab(controller, "DeckEditScene").GetComponent<DeckEditMain>(), "cardImageUIPrefab").GetComponent<CardImageUI>();
 			var core = Prefab(controller, "ArCoreScene").GetComponent<GoogleARCore.HelloAR.HelloARController>();
 			Dialog(SetTemplate(core, "ARModeSelectModal"), "Modal BG", "Modal Main");

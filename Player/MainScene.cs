@@ -70,7 +70,6 @@ namespace Player
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 			BuildQuest(controller);
-			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
@@ -102,6 +101,7 @@ namespace Player
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 			BuildCardCollection(controller);
 			BuildDecks(controller);
+			ShapeAR(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
