@@ -23,9 +23,11 @@ namespace Game.Tests
 				{
 					first.Register();
 					first.FinishDownload();
+					// Each calendar stamps its first day, then its receipt lists that day's rewards.
+					first.RunUntil(() => World.Showing("txtDay text=\" 1\"\n          imgItem sprite=gold\n          imgStamp"));
 					first.RunUntil(() => World.Showing("ゴールド×1000"));
-					Assert.Equal(1, ((LoginBonusViewModalChildObject)UnityEngine.Object.FindObjectOfType(typeof(LoginBonusViewModalChildObject))).GetRewardData().days);
 					first.Do("tap " + Receipt);
+					first.RunUntil(() => World.Showing("txtDay text=\" 1\"\n          imgItem sprite=crystal\n          imgStamp"));
 					first.RunUntil(() => World.Showing("ジェム×10"));
 					first.Do("tap " + Receipt);
 					first.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
