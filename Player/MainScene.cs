@@ -109,6 +109,7 @@ namespace Player
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			BuildGacha(controller);
+			BuildShop(controller);
 			holder.SetActive(true);
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using SMType = SpecialModalUIParam.ButtonType;
 using String = System.String;
 
 /// <summary>

@@ -46,7 +46,7 @@ public class TradeItemScrollPrefab : MonoBehaviour
             switch (cardDetailButton)
             {
                 // 閉じるボタン
-                case CardDetailModal.ButtonType.CLOSE:
+                case CardDetailModal.ButtonType.Close:
                     ModalWindow.SetClose(modal);
                     return;
                 default:

@@ -107,21 +107,28 @@ namespace GameServer
 
 		object Pnt1111(Request request)
 		{
-			PlayerState p = request.Player;
+			NodeDataPNT1111 data = new NodeDataPNT1111();
+			data.result = 1;
+			data.price = GemPackRows(request.Player);
+			return data;
+		}
+
+		/// <summary>The gem packs with how many of each the player has bought (pnt1211).</summary>
+		List<ShopData> GemPackRows(PlayerState p)
+		{
 			if (p.SaleEnds == DateTime.MinValue)
 			{
 				p.SaleEnds = DateTime.Now + SaleTime;
 			}
-			NodeDataPNT1111 data = new NodeDataPNT1111();
-			data.result = 1;
-			data.price = new List<ShopData>();
+			List<ShopData> price = new List<ShopData>();
 			foreach (int gems in GemPacks)
 			{
-				data.price.Add(new ShopData { product_id = ProductPrefix + "j" + gems, item_name = "ジェム" + gems + "個", item_description = "ジェムを" + gems + "個購入します", num = gems, shop_type = 1 });
+				price.Add(new ShopData { product_id = ProductPrefix + "j" + gems, item_name = "ジェム" + gems + "個", item_description = "ジェムを" + gems + "個購入します", num = gems, shop_type = 1 });
 			}
 			int left = (int)Math.Max(0, (p.SaleEnds - DateTime.Now).TotalSeconds);
-			data.price.Add(new ShopData { product_id = ProductPrefix + "jpack", item_name = "72時間限定パック", item_description = "ジェム100個とゴールドのお得なパック（お一人様1回限り）", num = 100, buy_limit = 1, is_time_limit = 1, expire_time = left, shop_type = 2, confirm_type = 1 });
-			return data;
+			price.Add(new ShopData { product_id = ProductPrefix + "jpack", item_name = "72時間限定パック", item_description = "ジェム100個とゴールドのお得なパック（お一人様1回限り）", num = 100, buy_limit = 1, is_time_limit = 1, expire_time = left, shop_type = 2, confirm_type = 1 });
+			price.ForEach(row => row.buy_count = p.GemPurchases.FindAll(bought => bought.ProductId == row.product_id).Count);
+			return price;
 		}
 
 		/// <summary>Every mission with the player's progress: achieved 0 in progress, 1 reward waiting, 2 claimed.</summary>

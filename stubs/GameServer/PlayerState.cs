@@ -138,6 +138,7 @@ namespace GameServer
 				p.Jobs.Add(job);
 			}
 			p.GiveWelcomePresents();
+			AddMedals(p);
 			AddCollection(p);
 			return p;
 		}

@@ -58,6 +58,7 @@ namespace GameServer
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
+			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
 		}

@@ -73,7 +73,7 @@ namespace Game.Tests
 				GameServer.PlayerState p = Player(world);
 				int owned = p.Cards.Sum(card => card.num), gems = p.Crystal + p.CrystalFree, gold = p.Gold;
 				DrawAndSkip(world, "CrysyalGacha/btnOneTimes");
-				Assert.True(ShowingDisplay("GachaSimpleResult") && World.Showing("txtGemCount text=\"" + (gems - 30) + "\""));
+				Assert.True(ShowingDisplay("GachaSimpleResult") && World.Showing("Txt Gem Count text=\"" + (gems - 30) + "\""));
 				Assert.Equal(p.Cards.Sum(card => card.num), UserData.Instance.Usercarddata.Sum(card => card.num));
 				Assert.Equal(owned + 1, UserData.Instance.Usercarddata.Sum(card => card.num));
 				world.Do("tap " + Gacha + "GachaSimpleResult/btnOKForSimple");
@@ -101,8 +101,7 @@ namespace Game.Tests
 				Assert.True(World.Showing("ジェムが不足しています"));
 				world.Do("tap " + World.Modals + "GachaDialogAlert(Clone)/mBtnOK");
 				world.Do("tap " + World.Modals + "GachaDialogShopConfirm(Clone)/mBtnYes");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MENU);
-				Assert.Equal(4, UserData.Instance.mMenuDirectTransition);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP && World.Showing("txtSceneName text=\"年齢確認\""));
 				Assert.Equal(gems, Player(world).CrystalFree);
 			}
 		}

@@ -82,7 +82,7 @@ namespace Game.Tests
 			{
 				GameServer.PlayerState player = world.Server.Players.Single();
 				Assert.Equal(new[] { player.Name, "20 / 20", (player.Crystal + player.CrystalFree).ToString(), player.Gold.ToString() },
-					new[] { Text(Header + "txtSceneName"), Text(Header + "txtLpCount"), Text(Header + "txtGemCount"), Text(Header + "txtGoldCount") });
+					new[] { Text(Header + "txtSceneName"), Text(Header + "txtLpCount"), Text(Header + "Txt Gem Count"), Text(Header + "txtGoldCount") });
 				Assert.True(World.Showing("ClearMissionPanel"));
 				Banner(2).OnClickBanner();
 				Assert.Equal("https://www.game.example/news/", StandIn.Engine.OpenedUrls.Last());
@@ -131,7 +131,7 @@ namespace Game.Tests
 				world.Do("call " + Missions + " MissionWindow.OnClickAchievementButton", "wait 1", "call " + Missions + " MissionWindow.OnClickAllGetButton", "wait 1");
 				Assert.True(World.Showing("達成済みの報酬を全て受け取りました"));
 				Assert.Equal(gems + 10, player.CrystalFree);
-				Assert.Equal(player.CrystalFree.ToString(), Text(Header + "txtGemCount"));
+				Assert.Equal(player.CrystalFree.ToString(), Text(Header + "Txt Gem Count"));
 				world.Do("tap " + Ok, "call " + Missions + "/content/missonPanelPrefab(Clone)#2 MissionPanel.OnClickInfoButton", "wait 1");
 				Assert.Equal("ガチャチケット", Text(World.Modals + "MissionCheckpopup(Clone)/ItemName"));
 			}
@@ -178,7 +178,7 @@ namespace Game.Tests
 				int gems = player.CrystalFree;
 				world.Do("tap " + Notices + "Modal Main/Btn Close", "tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
 				Assert.True(World.Showing("LPを回復しました"));
-				Assert.Equal(new[] { "23 / 20", (gems - 5).ToString() }, new[] { Text(Header + "txtLpCount"), Text(Header + "txtGemCount") });
+				Assert.Equal(new[] { "23 / 20", (gems - 5).ToString() }, new[] { Text(Header + "txtLpCount"), Text(Header + "Txt Gem Count") });
 				world.Do("tap " + Ok, "wait 1", "tap " + Header + "btnGotoShopForGold");
 				Assert.Equal(2, UserData.Instance.mMenuDirectTransition);
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP);
@@ -187,8 +187,8 @@ namespace Game.Tests
 				world.Do("wait 2", "tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
 				Assert.True(World.Showing("ジェム不足"));
 				Assert.Equal(4, player.CrystalFree);
-				world.Do("tap " + World.Modals + "modal2ButtonPrefab(Clone)/Base/Right", "wait 1");
-				Assert.Equal(5, UserData.Instance.mMenuDirectTransition);
+				world.Do("tap " + World.Modals + "modal2ButtonPrefab(Clone)/Base/Right");
+				world.RunUntil(() => World.Showing("txtSceneName text=\"ジェム購入\""));
 			}
 		}
 

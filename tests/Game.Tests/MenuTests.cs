@@ -78,7 +78,7 @@ namespace Game.Tests
 				Assert.Equal(copies + 1, UserData.Instance.Usercarddata.Where(c => c.cardId == 2003).Sum(c => c.num));
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnBulkReceive", "wait 2");
 				Assert.True(World.Showing("3個のアイテムを受け取りました") && World.Showing("未開封 : 0件"));
-				Assert.True(World.Showing("txtGemCount text=\"" + (gems + 50) + "\"") && World.Showing("txtGoldCount text=\"" + (gold + 3000) + "\""));
+				Assert.True(World.Showing("Txt Gem Count text=\"" + (gems + 50) + "\"") && World.Showing("txtGoldCount text=\"" + (gold + 3000) + "\""));
 				Assert.Equal(GameServer.StarterKit.Potions + 5, UserData.Instance.Useritemdata.Single(i => i.item_id == 1).num);
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnGotoHistory", "wait 2");
 				Assert.True(World.Showing("txtSceneName text=\"受取履歴\""));

@@ -19,9 +19,25 @@ namespace StandIn
 		public static readonly List<string> Calls = new List<string>();
 
 		/// <summary>
-		/// The store knows no prices: every product answers this price.
+		/// A product the store's catalogue does not list answers this price.
 		/// </summary>
 		internal const decimal Price = 0;
+
+		/// <summary>
+		/// The store's catalogue: the yen price set for each of the game's gem packs.
+		/// </summary>
+		public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>
+		{
+			{ "com.zaltarix.darma.j5", 120 }, { "com.zaltarix.darma.j30", 610 }, { "com.zaltarix.darma.j65", 1220 },
+			{ "com.zaltarix.darma.j240", 3920 }, { "com.zaltarix.darma.j370", 5880 }, { "com.zaltarix.darma.j750", 9800 },
+			{ "com.zaltarix.darma.jpack", 980 },
+		};
+
+		internal static decimal PriceOf(string productId)
+		{
+			decimal price;
+			return Prices.TryGetValue(productId, out price) ? price : Price;
+		}
 		internal const string Currency = "JPY";
 
 		/// <summary>

@@ -45,8 +45,9 @@ namespace UnityEngine.Purchasing
 			foreach (ProductDefinition definition in products)
 			{
 				ids.Add(definition.storeSpecificId);
+				decimal price = StandIn.Store.PriceOf(definition.storeSpecificId);
 				list.Add(new ProductDescription(definition.storeSpecificId, new ProductMetadata(
-					StandIn.Store.Price.ToString(), definition.storeSpecificId, string.Empty, StandIn.Store.Currency, StandIn.Store.Price)));
+					"¥" + price, definition.storeSpecificId, string.Empty, StandIn.Store.Currency, price)));
 			}
 			StandIn.Store.Calls.Add("products " + string.Join(",", ids));
 			callback.OnProductsRetrieved(list);

@@ -9,13 +9,44 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class OptionData
 		{
+			public OptionData()
+			{
+			}
+
+			public OptionData(string text)
+			{
+				this.text = text;
+			}
+
+			public string text { get; set; }
 		}
 
 		[SerializeField]
 		Text m_CaptionText;
 		List<OptionData> optionList = new List<OptionData>();
 
-		public int value { get; set; }
+		int m_Value;
+
+		/// <summary>
+		/// Choosing an option shows its text in the caption, as Unity's does.
+		/// </summary>
+		public int value
+		{
+			get { return m_Value; }
+			set
+			{
+				m_Value = value;
+				RefreshShownValue();
+			}
+		}
+
+		public void RefreshShownValue()
+		{
+			if (m_CaptionText != null && m_Value >= 0 && m_Value < optionList.Count)
+			{
+				m_CaptionText.text = optionList[m_Value].text;
+			}
+		}
 
 		public List<OptionData> options
 		{
