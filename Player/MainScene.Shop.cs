@@ -47,12 +47,16 @@ namespace Player
 			var special = Prefab(shop, "ShopSpecial").GetComponent<MenuShopSpecialDisplay>();
 			special.objPrefabStoreShelf.AddComponent<MenuShopSpecialStoreShelf>();
 			special.objPrefabScrollItem.AddComponent<MenuShopSpecialScrollItemPrefab>();
-			var shopButton = Held<ShopSpecialMain>(special, "shopSpecialMain").SpShopBtn;
-			Set(shopButton, "parent", special.main.transform);
+			var holder = Held<ShopSpecialMain>(special, "shopSpecialMain");
+			holder.gameObject.SetActive(false);
+			var shopButton = holder.SpShopBtn;
+			Put(shopButton, "parent", special.main);
 			Template(shopButton, "spShopBtn", typeof(Image), typeof(Button), typeof(SPShopButton));
 
 			// A starter deck's preview is the deck list's confirmation dialog.
-			var deckRow = Prefab(shop, "ShopDeck").GetComponent<ShopDeckDisplay>().prefabScrollItem.AddComponent<ShopDeckScrollItemPrefab>();
+			var deckShop = Prefab(shop, "ShopDeck").GetComponent<ShopDeckDisplay>();
+			Nest(deckShop, "ScrollView", "objScrollContent");
+			var deckRow = deckShop.prefabScrollItem.AddComponent<ShopDeckScrollItemPrefab>();
 			var decks = Prefab(controller, "MainPageScene").transform.Find("DeckUnitController2").GetComponent<DeckUnitController2>();
 			Put(deckRow, "DeckdetailModal", Held<GameObject>(decks, "ConfirmationModalPrefab"));
 

@@ -1159,7 +1159,7 @@ public class ShopSceneManagerVer2 : SceneRoot
             script.txtItemExchangeCountValue.SetText(itemData.limit==0?"無制限":$"残り {itemData.limit - itemData.num} 回");
             script.txtItemExchangeResourceName.SetText(ItemType.GetItemName(itemData.trade_type, itemData.trade_id));
             script.txtItemExchangeResourceValue.SetText(itemData.trade_count);
-            script.objAlert.SetActive(GetAlertFlag(itemData.trade_type, itemData.trade_id, itemData.trade_count));
+            script.objAlert.SetActive(!GetAlertFlag(itemData.trade_type, itemData.trade_id, itemData.trade_count));
             if (script.objAlert.activeSelf)
             {
                 script.btnSelect.interactable = false;
