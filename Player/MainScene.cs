@@ -102,6 +102,7 @@ namespace Player
 			BuildCardCollection(controller);
 			BuildDecks(controller);
 			ShapeAR(controller);
+			ShapeChallenge(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");

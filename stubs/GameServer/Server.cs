@@ -61,6 +61,7 @@ namespace GameServer
 			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
+			AddChallengeHandlers();
 		}
 
 		public void Start()
