@@ -15,9 +15,8 @@ namespace GameServer
 		public List<PresentData> Gifts = new List<PresentData>();
 		public List<PresentData> GiftHistory = new List<PresentData>();
 		public int LastGiftId;
-		/// <summary>Gem packs bought, for pnt1120, and the store's order ids already credited.</summary>
+		/// <summary>Gem packs bought, for pnt1120.</summary>
 		public List<NodeDataPNT1120.purchaseList> Purchases = new List<NodeDataPNT1120.purchaseList>();
-		public HashSet<string> Orders = new HashSet<string>();
 
 		/// <summary>Sends a present that stays receivable for the given days.</summary>
 		public PresentData Give(string itemType, int itemId, int num, string subject, int days = 30)
@@ -61,8 +60,6 @@ namespace GameServer
 			handlers["gft1210"] = Gft1210;
 			handlers["pnt1120"] = Pnt1120;
 			handlers["pnt1230"] = Pnt1230;
-			handlers["pnt1130"] = Pnt1130;
-			handlers["pnt1211"] = Pnt1211;
 		}
 
 		/// <summary>The open presents; those past their limit are dropped first.</summary>
@@ -221,49 +218,6 @@ namespace GameServer
 			p.CrystalFree -= free;
 			p.Crystal -= RefillCost - free;
 			p.ArcadePoint = p.ArcadePointMax;
-			data.result = 1;
-			return data;
-		}
-
-		/// <summary>The monthly purchase limit: none, as no age is registered with this server (-1).</summary>
-		object Pnt1130(Request request)
-		{
-			NodeDataPNT1130 data = new NodeDataPNT1130();
-			data.result = 1;
-			data.age_info = new AgeInfo();
-			data.age_info.purchase_limit = -1;
-			return data;
-		}
-
-		/// <summary>
-		/// A store receipt (purchase_info: the store's purchase JSON; signature; payload: the buyer's guid): its product's
-		/// gems go to the player and the purchase to the history, once an order. result 1; 3 for an order already
-		/// credited; 4 for a receipt that is not this player's or names no product.
-		/// </summary>
-		object Pnt1211(Request request)
-		{
-			PlayerState p = request.Player;
-			NodeDataPNT1211 data = new NodeDataPNT1211();
-			JsonData purchase = JsonMapper.ToObject(request.Str("purchase_info") ?? "{}");
-			string productId = purchase.ContainsKey("productId") ? (string)purchase["productId"] : null;
-			ShopData product = ((NodeDataPNT1111)Pnt1111(request)).price.Find(shop => shop.product_id == productId);
-			if (product == null || request.Str("payload") != p.Guid || string.IsNullOrEmpty(request.Str("signature")))
-			{
-				data.result = 4;
-				return data;
-			}
-			if (!p.Orders.Add((string)purchase["orderId"]))
-			{
-				data.result = 3;
-				return data;
-			}
-			p.Crystal += product.num;
-			p.CrystalFree += product.num_free;
-			NodeDataPNT1120.purchaseList bought = new NodeDataPNT1120.purchaseList();
-			bought.crystal = product.num;
-			bought.crystal_free = product.num_free;
-			bought.purchase_date = (long)purchase["purchaseTime"] / 1000;
-			p.Purchases.Add(bought);
 			data.result = 1;
 			return data;
 		}
