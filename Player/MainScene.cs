@@ -69,9 +69,7 @@ namespace Player
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
-			BuildDecks(controller);
 			BuildQuest(controller);
-			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
@@ -102,6 +100,8 @@ namespace Player
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 			BuildCardCollection(controller);
+			BuildDecks(controller);
+			ShapeAR(controller);
 			ShapeChallenge(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
@@ -110,6 +110,7 @@ namespace Player
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			BuildGacha(controller);
+			BuildShop(controller);
 			holder.SetActive(true);
 		}
 

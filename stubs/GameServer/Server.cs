@@ -58,6 +58,7 @@ namespace GameServer
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
+			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
 			AddChallengeHandlers();
@@ -167,7 +168,7 @@ namespace GameServer
 				{
 					response.StatusCode = 500;
 				}
-				catch (ObjectDisposedException)
+				catch (Exception)
 				{
 					// The server stopped while the request was answered.
 				}
