@@ -160,8 +160,8 @@ namespace Game.Tests
 				world.Do("tap " + World.Modals + "CardDetailModal(Clone)/btnModalClose", "tap " + Back, "wait 2");
 				Open(world, "Collection");
 				world.Do("call " + Page("Collection") + " CollectionChallengeQuestSelect.OnShopButton");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP);
-				Assert.Equal(7, UserData.Instance.mMenuDirectTransition);
+				// The shop opens on its exchange page, where the tower's medals are spent.
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP && World.Showing("試練の塔交換所"));
 			}
 		}
 
