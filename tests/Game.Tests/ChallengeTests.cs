@@ -52,7 +52,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheListShowsEachChallengeAndItsMainQuestRowGoesToQuest()
+		public void TheListShowsEachChallengeAndItsRowsGoToQuestAndTheAdventurerLeague()
 		{
 			using (var world = OnChallengeList())
 			{
@@ -63,6 +63,10 @@ namespace Game.Tests
 				Assert.False(World.Showing("BackButton"));
 				world.Do("tap " + List + "mainQuestItem(Clone)/button");
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.QUEST);
+				world.Do("wait 3", "call SceneController SceneController.JumpLink CHALLENGE");
+				world.RunUntil(() => World.Showing("mainQuestItem(Clone)"));
+				world.Do("wait 2", "call SceneController/SceneRootObject/Challenge ChallengeSceneManager.OnAdventurerChallengeButton");
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ADVENTURER);
 			}
 		}
 
