@@ -162,11 +162,14 @@ namespace GameServer
 			UserDeckData deck = p.Decks.Find(d => d.deck_id == p.ChallengeDeckId);
 			UserJobData job = deck == null ? null : Job(p, deck.job_id);
 			data.battle_record_list = Records(p, RecordRow(row), won ? request.Param["battle_log"] : null);
+			if (job != null)
+			{
+				data.reward.j_exp[0].job_type = job.job_type;
+			}
 			if (won)
 			{
 				if (job != null)
 				{
-					data.reward.j_exp[0].job_type = job.job_type;
 					data.reward.j_exp[0].exp = (int)row["JOB_EXP"];
 					AddJobExp(job, data.reward.j_exp[0].exp);
 				}
