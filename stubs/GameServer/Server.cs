@@ -62,6 +62,7 @@ namespace GameServer
 			AddDeckHandlers();
 			AddQuestHandlers();
 			AddChallengeHandlers();
+			AddAdventurerHandlers();
 		}
 
 		public void Start()
