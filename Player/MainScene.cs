@@ -75,6 +75,7 @@ namespace Player
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
 			ShapeHeader(controller);
+			BuildArcade(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
