@@ -3617,7 +3617,7 @@ public class ArenaSceneManager : SceneRoot
     }
 
     /// <summary>
-    /// With a display type it shows that display; with None it hides the current one.
+    /// With a display type it shows that display; with None it hides the current one, if any.
     /// </summary>
     private void DisplayControlBase(DisplayType someDisplayType = DisplayType.None, Action someBeforeAction = null, Action someAfterAction = null)
     {
@@ -3632,7 +3632,7 @@ public class ArenaSceneManager : SceneRoot
         {
             displayObjectList[(int)someDisplayType].SetActive(true);
         }
-        else
+        else if (nowDisplayType != DisplayType.None)
         {
             displayObjectList[(int)nowDisplayType].SetActive(false);
         }

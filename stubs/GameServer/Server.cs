@@ -60,6 +60,7 @@ namespace GameServer
 			AddMenuHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
+			AddArcadeHandlers();
 			AddAdventurerHandlers();
 		}
 
