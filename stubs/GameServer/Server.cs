@@ -62,6 +62,7 @@ namespace GameServer
 			AddDeckHandlers();
 			AddQuestHandlers();
 			AddChallengeHandlers();
+			AddArcadeHandlers();
 			AddAdventurerHandlers();
 		}
 
