@@ -41,9 +41,9 @@ namespace GameServer
 		public const int ResultNoOpponent = 16;
 		public const int ResultNotWaiting = 14;
 		public const int ResultNoReplay = 14;
-		const int RankingPage = 30;
+		const int ArcadeRankingPage = 30;
 		const int Legend = 11;
-		const int Ranked = 32;
+		const int RankedMatch = 32;
 
 		JsonData arcade;
 		readonly List<Replay> replays = new List<Replay>();
@@ -142,7 +142,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A page of RankingPage places: type 0 the LEGEND grade's players, type 1 everyone (offset 0: the page the
+		/// A page of ArcadeRankingPage places: type 0 the LEGEND grade's players, type 1 everyone (offset 0: the page the
 		/// player stands on). total_num counts the players of the view.
 		/// </summary>
 		object Acd1120(Request request)
@@ -150,12 +150,12 @@ namespace GameServer
 			PlayerState p = request.Player;
 			List<PlayerState> ranking = Ranking();
 			List<PlayerState> view = request.Int("type") == 0 ? ranking.Where(r => Grade(r.GradePoint) == Legend).ToList() : ranking;
-			int page = request.Int("type") == 1 && request.Int("offset") == 0 ? Math.Max(0, view.IndexOf(p)) / RankingPage : request.Int("offset");
+			int page = request.Int("type") == 1 && request.Int("offset") == 0 ? Math.Max(0, view.IndexOf(p)) / ArcadeRankingPage : request.Int("offset");
 			NodeDataACD1120 data = new NodeDataACD1120();
 			data.result = 1;
 			data.total_num = view.Count;
 			data.arcade_ranking = new List<ArcadeRanking>();
-			foreach (PlayerState r in view.Skip(page * RankingPage).Take(RankingPage))
+			foreach (PlayerState r in view.Skip(page * ArcadeRankingPage).Take(ArcadeRankingPage))
 			{
 				UserDeckData deck = r.Decks.FirstOrDefault();
 				data.arcade_ranking.Add(new ArcadeRanking
@@ -276,7 +276,7 @@ namespace GameServer
 			}
 			int win = request.Int("win");
 			int before = Grade(p.GradePoint);
-			if (p.ArcadeBattleType == Ranked)
+			if (p.ArcadeBattleType == RankedMatch)
 			{
 				int point = win == 1 ? (int)Arcade["win_point"] : win == 2 ? -Math.Min(p.GradePoint, (int)Arcade["lose_point"]) : 0;
 				p.GradePoint += point;
