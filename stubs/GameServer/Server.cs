@@ -62,6 +62,8 @@ namespace GameServer
 			AddDeckHandlers();
 			AddQuestHandlers();
 			AddChallengeHandlers();
+			AddArcadeHandlers();
+			AddAdventurerHandlers();
 		}
 
 		public void Start()
