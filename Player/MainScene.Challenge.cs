@@ -27,11 +27,10 @@ namespace Player
 			{
 				Template(list, row, Held<Component>(list, row).GetType());
 			}
-			// A page's quest row is the quest map's episode row: its detail popup, and no quest map.
+			// A page's quest row (a field of the pages' base class) is the quest map's episode row: its detail popup, and no quest map.
+			FieldInfo field = typeof(ChallengeQuestSelect2).GetField("questNode", Private);
 			foreach (string page in ChallengePages)
 			{
-				// The field is the base class's own.
-				FieldInfo field = typeof(ChallengeQuestSelect2).GetField("questNode", Private);
 				var select = Held<ChallengeQuestSelect2>(scene, page);
 				UnityEngine.Object.DestroyImmediate(((Component)field.GetValue(select)).gameObject);
 				var node = StandIn.Engine.Template("questNode", typeof(ChallengeQuestNode)).GetComponent<ChallengeQuestNode>();
