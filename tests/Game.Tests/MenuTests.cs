@@ -229,7 +229,8 @@ namespace Game.Tests
 				Assert.True(World.Showing("objAnnounce"));
 				var april = new DateTimeOffset(2026, 4, 10, 12, 0, 0, TimeSpan.FromHours(9));
 				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 100, crystal_free = 10, purchase_date = april.ToUnixTimeSeconds() });
-				// A gem pack bought from the store, paid by this test's own call, as the shop buys it.
+				// A gem pack bought from the store by one the age confirm found an adult, paid by this test's own call, as the shop buys it.
+				EncryptedPlayerPrefs.SetInt("AgeCheck", 1);
 				bool bought = false;
 				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
 				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
