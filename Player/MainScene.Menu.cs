@@ -60,7 +60,7 @@ namespace Player
 			Dialog(SetTemplate(menu, "infoMenuModal", typeof(InfoMenuScrollModal)), "Modal BG", "Modal Main");
 			Dialog(SetTemplate(menu, "HelpMenuModal", typeof(HelpMenuModal)), "Modal BG", "Modal Main");
 			Dialog(SetTemplate(menu, "RuleMenuModal", typeof(RuleMenuModal)), "Modal BG", "Modal Main");
-			SetTemplate(menu, "cardImageUi", typeof(CardImageUI));
+			CardImage(menu, "cardImageUi");
 			SetTemplate(menu, "webViewModal");
 		}
 	}

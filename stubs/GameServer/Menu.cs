@@ -41,7 +41,7 @@ namespace GameServer
 			Give(ItemType.mCrystal, 0, 50, "ようこそ！ジェムのプレゼントです");
 			Give(ItemType.mGold, 0, 3000, "ようこそ！ゴールドのプレゼントです");
 			Give(ItemType.mItem, 1, 5, "LPポーションのプレゼントです");
-			Give(ItemType.mCard, 2003, 1, "カードのプレゼントです");
+			Give(ItemType.mCard, 1011, 1, "カードのプレゼントです");
 		}
 	}
 

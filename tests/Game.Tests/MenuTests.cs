@@ -74,17 +74,17 @@ namespace Game.Tests
 			{
 				world.Do("tap " + Menu + "Entrance/btnGotoPresent", "wait 2");
 				Assert.True(World.Showing("未開封 : 4件"));
-				int copies = Player(world).Cards.Where(c => c.card_id == 2003).Sum(c => c.num), gems = Player(world).CrystalFree, gold = Player(world).Gold;
+				int copies = Player(world).Cards.Where(c => c.card_id == 1011).Sum(c => c.num), gems = Player(world).CrystalFree, gold = Player(world).Gold;
 				world.Do("tap " + Menu + "Present/ScrollContent/itemPrefab(Clone)#3/btnReceive", "wait 2");
-				Assert.True(World.Showing("影武者×1\n受け取りました") && World.Showing("未開封 : 3件"));
-				Assert.Equal(copies + 1, UserData.Instance.Usercarddata.Where(c => c.cardId == 2003).Sum(c => c.num));
+				Assert.True(World.Showing("重装歩兵×1\n受け取りました") && World.Showing("未開封 : 3件"));
+				Assert.Equal(copies + 1, UserData.Instance.Usercarddata.Where(c => c.cardId == 1011).Sum(c => c.num));
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnBulkReceive", "wait 2");
 				Assert.True(World.Showing("3個のアイテムを受け取りました") && World.Showing("未開封 : 0件"));
 				Assert.True(World.Showing("txtGemCount text=\"" + (gems + 50) + "\"") && World.Showing("txtGoldCount text=\"" + (gold + 3000) + "\""));
 				Assert.Equal(GameServer.StarterKit.Potions + 5, UserData.Instance.Useritemdata.Single(i => i.item_id == 1).num);
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnGotoHistory", "wait 2");
 				Assert.True(World.Showing("txtSceneName text=\"受取履歴\""));
-				foreach (string received in new[] { "影武者×1", "ジェム×50", "ゴールド×3000", "LPポーション×5" })
+				foreach (string received in new[] { "重装歩兵×1", "ジェム×50", "ゴールド×3000", "LPポーション×5" })
 				{
 					Assert.True(World.Showing("txtItemData text=\"" + received + "\""), received);
 				}
