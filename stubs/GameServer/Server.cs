@@ -58,8 +58,10 @@ namespace GameServer
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
+			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
+			AddChallengeHandlers();
 		}
 
 		public void Start()
@@ -166,7 +168,7 @@ namespace GameServer
 				{
 					response.StatusCode = 500;
 				}
-				catch (ObjectDisposedException)
+				catch (Exception)
 				{
 					// The server stopped while the request was answered.
 				}
