@@ -233,6 +233,8 @@ namespace Game.Tests
 				bool bought = false;
 				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
 				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
+				// The shop's age check passed as an adult (no monthly limit), as its age confirmation leaves it.
+				EncryptedPlayerPrefs.SetInt("AgeCheck", 1);
 				StandIn.Store.Paid = true;
 				try
 				{
