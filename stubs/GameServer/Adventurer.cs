@@ -122,7 +122,11 @@ namespace GameServer
 			List<object> enemyRest = new List<object>();
 			foreach (JsonData row in Rows("enemydeck", "enemyDeckData"))
 			{
-				for (int i = 0; (int)row["enemy_id"] == (int)rivalRow["deck"] && ((IDictionary)row).Contains("card_id" + i); i++)
+				if ((int)row["enemy_id"] != (int)rivalRow["deck"])
+				{
+					continue;
+				}
+				for (int i = 0; ((IDictionary)row).Contains("card_id" + i); i++)
 				{
 					(enemyHand.Count < HandSize ? enemyHand : enemyRest).Add(BattleCard((int)row["card_id" + i], (int)row["card_lv" + i], 2001 + i));
 				}
