@@ -70,11 +70,11 @@ namespace Player
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 			BuildQuest(controller);
-			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
 			ShapeHeader(controller);
+			BuildArcade(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -103,6 +103,8 @@ namespace Player
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 			BuildCardCollection(controller);
 			BuildDecks(controller);
+			ShapeAR(controller);
+			ShapeChallenge(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");
@@ -110,6 +112,7 @@ namespace Player
 			typeof(PerticleEffectController).GetField("EffectPrefab", Private)
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			BuildGacha(controller);
+			BuildShop(controller);
 			holder.SetActive(true);
 		}
 

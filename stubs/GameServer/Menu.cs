@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the menu's codes (gft1110, gft1120, gft1210, pnt1120, pnt1230): presents,
-// their history, the purchase history and the challenge-point refill.
+// their history, the purchase history and the challenge-point refill; and the store's purchase check and receipt
+// (pnt1130, pnt1211) that fill the purchase history.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -58,8 +58,11 @@ namespace GameServer
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
+			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
+			AddChallengeHandlers();
+			AddArcadeHandlers();
 			AddAdventurerHandlers();
 		}
 
@@ -167,7 +170,7 @@ namespace GameServer
 				{
 					response.StatusCode = 500;
 				}
-				catch (ObjectDisposedException)
+				catch (Exception)
 				{
 					// The server stopped while the request was answered.
 				}

@@ -75,12 +75,12 @@ namespace Game.Tests
 				world.Do("tap " + Menu + "Entrance/btnGotoPresent", "wait 2");
 				Assert.True(World.Showing("未開封 : 4件"));
 				int copies = Player(world).Cards.Where(c => c.card_id == 2003).Sum(c => c.num), gems = Player(world).CrystalFree, gold = Player(world).Gold;
-				world.Do("tap " + Menu + "Present/ScrollContent/3/btnReceive", "wait 2");
+				world.Do("tap " + Menu + "Present/ScrollContent/itemPrefab(Clone)#3/btnReceive", "wait 2");
 				Assert.True(World.Showing("影武者×1\n受け取りました") && World.Showing("未開封 : 3件"));
 				Assert.Equal(copies + 1, UserData.Instance.Usercarddata.Where(c => c.cardId == 2003).Sum(c => c.num));
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnBulkReceive", "wait 2");
 				Assert.True(World.Showing("3個のアイテムを受け取りました") && World.Showing("未開封 : 0件"));
-				Assert.True(World.Showing("txtGemCount text=\"" + (gems + 50) + "\"") && World.Showing("txtGoldCount text=\"" + (gold + 3000) + "\""));
+				Assert.True(World.Showing("Txt Gem Count text=\"" + (gems + 50) + "\"") && World.Showing("txtGoldCount text=\"" + (gold + 3000) + "\""));
 				Assert.Equal(GameServer.StarterKit.Potions + 5, UserData.Instance.Useritemdata.Single(i => i.item_id == 1).num);
 				world.Do("tap " + Popups + "MenuPresentReceivePopup(Clone)/btnOk", "wait 1", "tap " + Menu + "Present/btnGotoHistory", "wait 2");
 				Assert.True(World.Showing("txtSceneName text=\"受取履歴\""));
@@ -229,11 +229,28 @@ namespace Game.Tests
 				Assert.True(World.Showing("objAnnounce"));
 				var april = new DateTimeOffset(2026, 4, 10, 12, 0, 0, TimeSpan.FromHours(9));
 				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 100, crystal_free = 10, purchase_date = april.ToUnixTimeSeconds() });
-				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 500, purchase_date = april.AddMonths(2).ToUnixTimeSeconds() });
+				// A gem pack bought from the store, paid by this test's own call, as the shop buys it.
+				bool bought = false;
+				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
+				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
+				StandIn.Store.Paid = true;
+				try
+				{
+					ZalrovelPurchaseManager.Instance.Buy("com.zaltarix.darma.j30", product => bought = true, (product, reason) => { });
+					world.RunUntil(() => bought);
+				}
+				finally
+				{
+					StandIn.Store.Paid = false;
+				}
+				Assert.Equal(30, Player(world).Crystal);
 				Open(world, "MENU:9");
+				DateTime now = DateTime.Now;
 				Assert.False(World.Showing("objAnnounce"));
-				Assert.True(World.Showing("2026年 6月") && World.Showing("2026年 4月"));
-				world.Do("tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#1/btnSelect", "wait 2");
+				Assert.True(World.Showing("txtDate text=\"" + now.Year + "年 " + now.Month + "月\"") && World.Showing("2026年 4月"));
+				world.Do("tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#0/btnSelect", "wait 2");
+				Assert.True(World.Showing("ジェム 30個購入") && World.Showing(string.Format("{0,4}年{1,2}月{2,2}日", now.Year, now.Month, now.Day)));
+				world.Do("tap " + Popups + "headerPrefab(Clone)/BackButton", "wait 2", "tap " + Menu + "Purchaselog/objScrollContent/prefabScrollItem(Clone)#1/btnSelect", "wait 2");
 				Assert.True(World.Showing("txtDetailTitle text=\"2026年 4月\"") && World.Showing("ジェム 110個購入") && World.Showing("2026年 4月10日"));
 			}
 		}
