@@ -32,7 +32,7 @@ namespace GameServer
 		public string Owner;
 		public int Grade;
 		public Dictionary<string, object> SetUp;
-		public JsonData Acts;
+		public object Acts;
 	}
 
 	public partial class Server
@@ -306,7 +306,7 @@ namespace GameServer
 			data.ranking = Ranking().IndexOf(p) + 1;
 			data.streak = p.ArcadeStreak;
 			data.user_job_data = p.Jobs;
-			Keep(p, before, win, request.Param["actarray"]);
+			Keep(p, before, win, request.Param["battle_log"], request.Param["actarray"]);
 			p.ArcadeBattle = null;
 			p.ArcadeResult = data;
 			return data;
@@ -318,21 +318,26 @@ namespace GameServer
 			return request.Player.ArcadeResult ?? new NodeDataMBT1240 { result = 0 };
 		}
 
-		/// <summary>Keeps the reported battle: its set-up as a replay plays it (both sides as players) and its acts.</summary>
-		void Keep(PlayerState p, int grade, int win, JsonData acts)
+		/// <summary>
+		/// Keeps the reported battle: its set-up as a replay plays it (both sides as players) and its acts. The log
+		/// gives the player's last HP; the AI's is 0 when it lost, else its HP at the start.
+		/// </summary>
+		void Keep(PlayerState p, int grade, int win, JsonData log, JsonData acts)
 		{
 			Dictionary<string, object> setUp = new Dictionary<string, object>(p.ArcadeBattle);
 			Dictionary<string, object> pc = (Dictionary<string, object>)setUp["pc_status"];
 			Dictionary<string, object> npc = (Dictionary<string, object>)setUp["npc_status"];
 			setUp["pc_status"] = new List<object> { pc, npc };
 			setUp.Remove("npc_status");
-			Replay replay = new Replay { Owner = p.Guid, Grade = grade, SetUp = setUp, Acts = acts };
+			Replay replay = new Replay { Owner = p.Guid, Grade = grade, SetUp = setUp, Acts = MiniJSON.Json.Deserialize(acts.ToJson()) };
 			replay.Entry = new RepReplayList
 			{
-				replay_id = replays.Count + 1, battle_type = p.ArcadeBattleType, home_group = 1, home_player = 1,
+				replay_id = replays.Count + 1, battle_type = p.ArcadeBattleType, home_group = 1, home_player = 0,
 				winner = win == 1 ? 1 : win == 2 ? 2 : 0, start_date = Today.ToString("yyyy/MM/dd HH:mm"),
 				group_list = new List<RepGroupList> { Side(pc, p.UserCode), Side(npc, "") },
 			};
+			replay.Entry.group_list[0].last_hp = (int)log["player_hp"];
+			replay.Entry.group_list[1].last_hp = win == 1 ? 0 : (int)npc["def"];
 			replays.Add(replay);
 		}
 
