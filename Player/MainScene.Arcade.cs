@@ -56,6 +56,10 @@ namespace Player
 			}
 			FillLists(arena, ArcadeGrades);
 			CardImage(arena, "cardImageUi");
+			// A replay's controls on the battle's canvas (BattleMode.REPLAY): stop with its quit button, and speed.
+			BattleUICanvas canvas = Prefab(controller, "BattleScene").GetComponent<BattleMain>().BattleUICanvas;
+			Prefab(canvas, "replayStopObject").AddComponent<BattleReplayStopUI>();
+			Prefab(canvas, "replaySpeedObject").AddComponent<BattleReplaySpeedUI>();
 			// A replay's player profile is the main page's profile dialog.
 			Put(arena, "profileModal", Held<GameObject>(Held<ProfileButton>(Prefab(controller, "MainPageScene").GetComponent<MainPage>(), "m_profileButton"), "profileModal"));
 		}
