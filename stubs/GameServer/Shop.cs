@@ -208,8 +208,9 @@ namespace GameServer
 			{
 				return new NodeDataPNT1211 { result = 4 };
 			}
-			string orderId = ((IDictionary<string, JsonData>)purchase).ContainsKey("orderId") ? (string)purchase["orderId"] : null;
-			string productId = ((IDictionary<string, JsonData>)purchase).ContainsKey("productId") ? (string)purchase["productId"] : null;
+			System.Collections.IDictionary fields = purchase;
+			string orderId = purchase.IsObject && fields.Contains("orderId") ? (string)purchase["orderId"] : null;
+			string productId = purchase.IsObject && fields.Contains("productId") ? (string)purchase["productId"] : null;
 			ShopData pack = GemPackRows(p).Find(row => row.product_id == productId);
 			if (orderId == null || pack == null || string.IsNullOrEmpty(request.Str("signature")))
 			{
