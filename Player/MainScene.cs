@@ -69,13 +69,12 @@ namespace Player
 			var tutorial = Prefab(controller, "TutorialScene").GetComponent<TutorialMain>();
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
-			BuildDecks(controller);
 			BuildQuest(controller);
-			ShapeAR(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
 			ShapeHeader(controller);
+			BuildArcade(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -85,6 +84,7 @@ namespace Player
 				}
 			}
 			ShapeBattle(controller);
+			ShapeAdventurer(controller);
 			// The dialogs' prefabs: ModalWindow's own (BG, Base, title, message, buttons) and the login modals.
 			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));
 			foreach (string name in new[] { "modal1ButtonPrefab", "modal2ButtonPrefab", "modalOnetimePrefab" })
@@ -102,6 +102,9 @@ namespace Player
 			}
 			Dialog(Prefab(login, "downloadManagerPrefab"), "Img Popup BG", "Popup Main");
 			BuildCardCollection(controller);
+			BuildDecks(controller);
+			ShapeAR(controller);
+			ShapeChallenge(controller);
 
 			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 			new GameObject("EffectCanvas");

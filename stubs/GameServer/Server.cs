@@ -61,6 +61,9 @@ namespace GameServer
 			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
+			AddChallengeHandlers();
+			AddArcadeHandlers();
+			AddAdventurerHandlers();
 		}
 
 		public void Start()
@@ -167,7 +170,7 @@ namespace GameServer
 				{
 					response.StatusCode = 500;
 				}
-				catch (ObjectDisposedException)
+				catch (Exception)
 				{
 					// The server stopped while the request was answered.
 				}
