@@ -233,6 +233,9 @@ namespace Game.Tests
 				bool bought = false;
 				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
 				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
+				// The shop reads the month's limit (pnt1130) before it sells: none for a player who gave no age.
+				ZalrovelPurchaseManager.Instance.IsMonthLimitFee(0);
+				world.RunUntil(() => UserData.Instance.MonthLimitFee < 0);
 				StandIn.Store.Paid = true;
 				try
 				{

@@ -221,8 +221,8 @@ namespace Game.Tests
 				Assert.Equal("10", Count());
 				world.Do(Enumerable.Repeat(count + "CountDown", 8).ToArray());
 				world.Do("tap " + Trade + "0/imgItemIcon", "wait 1");
-				Assert.True(World.Showing("cardDetilModalPrefab(Clone)"));
-				world.Do("tap " + World.Modals + "cardDetilModalPrefab(Clone)/btnModalClose", "wait 1", "tap " + Trade + "1/btnBuy", "wait 1", "tap " + Two);
+				Assert.True(World.Showing("CardDetailModal(Clone)"));
+				world.Do("tap " + World.Modals + "CardDetailModal(Clone)/btnModalClose", "wait 1", "tap " + Trade + "1/btnBuy", "wait 1", "tap " + Two);
 				Settle(world, "ハイLPポーション × 2を獲得しました");
 				GameServer.PlayerState player = PlayerOf(world);
 				Assert.Equal(GameServer.StarterKit.Medals - 10, player.Items.Find(item => item.item_id == GameServer.StarterKit.MedalId).num);
