@@ -229,13 +229,13 @@ namespace Game.Tests
 				Assert.True(World.Showing("objAnnounce"));
 				var april = new DateTimeOffset(2026, 4, 10, 12, 0, 0, TimeSpan.FromHours(9));
 				Player(world).Purchases.Add(new NodeDataPNT1120.purchaseList { crystal = 100, crystal_free = 10, purchase_date = april.ToUnixTimeSeconds() });
-				// A gem pack bought from the store by one the age confirm found an adult, paid by this test's own call, as the shop buys it.
-				EncryptedPlayerPrefs.SetInt("AgeCheck", 1);
+				// A gem pack bought from the store, paid by this test's own call, as the shop buys it.
 				bool bought = false;
 				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
 				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
-				// The shop's age check passed as an adult (no monthly limit), as its age confirmation leaves it.
-				EncryptedPlayerPrefs.SetInt("AgeCheck", 1);
+				// The shop reads the month's limit (pnt1130) before it sells: none for a player who gave no age.
+				ZalrovelPurchaseManager.Instance.IsMonthLimitFee(0);
+				world.RunUntil(() => UserData.Instance.MonthLimitFee < 0);
 				StandIn.Store.Paid = true;
 				try
 				{
