@@ -36,7 +36,7 @@ namespace Player
 		static readonly string[] Managers =
 		{
 			"GameManager", "PrideTor.NetworkManager", "SoundManager", "ModalWindow", "AssetBundleManager",
-			"EffectController", "PerticleEffectController", "ItemDataManager", "ZalrovelPurchaseManager", "Receiver",
+			"EffectController", "PerticleEffectController", "ItemDataManager", "ZalrovelPurchaseManager", "Receiver", "SocketManager",
 		};
 
 		// The particle prefabs PerticleEffectController plays by name

@@ -63,6 +63,7 @@ namespace GameServer
 			AddQuestHandlers();
 			AddChallengeHandlers();
 			AddArcadeHandlers();
+			AddArcadeBattleHandlers();
 			AddAdventurerHandlers();
 		}
 
@@ -129,7 +130,7 @@ namespace GameServer
 				{
 					return;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Serve(context));
+				ThreadPool.QueueUserWorkItem(_ => { if (context.Request.IsWebSocketRequest) BattleSocket(context); else Serve(context); });
 			}
 		}
 
