@@ -21,7 +21,7 @@ namespace EvraNix
 			List<Product> products = new List<Product>();
 			foreach (string id in productIds)
 			{
-				products.Add(new Product(id, id, string.Empty, new Price(StandIn.Store.Price, StandIn.Store.Currency)));
+				products.Add(new Product(id, id, string.Empty, new Price(StandIn.Store.PriceOf(id), StandIn.Store.Currency)));
 			}
 			callback(null, products, new List<string>());
 		}

@@ -60,9 +60,16 @@ namespace UnityEngine
 		internal static readonly List<string> openedUrls = new List<string>();
 		internal static bool quitRequested;
 
+		/// <summary>
+		/// Android, the build's target, unless the setting UNITY_PLATFORM names another (e.g. WindowsPlayer).
+		/// </summary>
 		public static RuntimePlatform platform
 		{
-			get { return RuntimePlatform.Android; }
+			get
+			{
+				RuntimePlatform named;
+				return Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out named) ? named : RuntimePlatform.Android;
+			}
 		}
 
 		public static string unityVersion
