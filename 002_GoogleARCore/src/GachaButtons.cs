@@ -160,7 +160,7 @@ public class GachaButtons : MonoBehaviour
 			case "CRYSTAL":
 				if (buttonData.currency == "CRYSTAL_YURYO") button.NotFree.SetActive(true);
 				button.Icon.gameObject.SetActive(true);	// icon
-				button.Icon.sprite = ItemDataManager.Instance.GetImage("CRYSTAL");
+				button.Icon.sprite = ItemDataManager.Instance.GetImage("CRYSTAL", 0);
 				button.Icon.color = Color.white;
 				// 価格
 				if(buttonData.price > 0)
@@ -179,7 +179,7 @@ public class GachaButtons : MonoBehaviour
 				break;
 			case "GOLD":
 				button.Icon.gameObject.SetActive(true); // icon
-				button.Icon.sprite = ItemDataManager.Instance.GetImage("GOLD");
+				button.Icon.sprite = ItemDataManager.Instance.GetImage("GOLD", 0);
 				button.Icon.color = Color.white;
 				// 価格
 				if(buttonData.price > 0)

@@ -28,7 +28,7 @@ public class GachaCurrencyItem : MonoBehaviour
 		if (itemType == "CRYSTAL_YURYO")
 		{
 			itemImage.gameObject.SetActive(true);
-			itemImage.sprite = ItemDataManager.Instance.GetImage("CRYSTAL");
+			itemImage.sprite = ItemDataManager.Instance.GetImage("CRYSTAL", 0);
 			itemText.text    = "有償ジェム";
 		}
 		else if (itemType == "ITEM")

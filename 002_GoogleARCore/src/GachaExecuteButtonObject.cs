@@ -29,7 +29,7 @@ public class GachaExecuteButtonObject : MonoBehaviour
 
 	//ボタンタイプ
 	[SerializeField]
-	private GachaSceneManager.ButtonType buttonType;
+	private GachaManagerVer3.ButtonType buttonType;
 
 	/// <summary>
 	/// UISettingの初期化も担っている
@@ -38,7 +38,7 @@ public class GachaExecuteButtonObject : MonoBehaviour
 	/// <param name="someSprite"></param>消費アイテムスプライト
 	/// <param name="someResourceCount"></param>消費数量
 	/// <param name="someGrayoutActive"></param>灰色化Activeフラグ
-	public void Init(string someGuide, Sprite someSprite,string someResourceCount,bool someGrayoutActive,GachaSceneManager.ButtonType someButtonType, System.Action<GachaSceneManager.ButtonType> someButtonAction)
+	public void Init(string someGuide, Sprite someSprite,string someResourceCount,bool someGrayoutActive,GachaManagerVer3.ButtonType someButtonType, System.Action<GachaManagerVer3.ButtonType> someButtonAction)
 	{
 		txtGuide.SetText(someGuide);
 		imgItemIcon.sprite = someSprite;

@@ -10,7 +10,7 @@ public class GachaManagerVer3 : SceneRoot
 
     #region Enum
 
-    private enum ButtonType
+    public enum ButtonType
     {
         Common_Back,
         Common_CrystalGachaView,
