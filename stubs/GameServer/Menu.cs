@@ -1,6 +1,5 @@
 // Stand-in for the game's server: the menu's codes (gft1110, gft1120, gft1210, pnt1120, pnt1230): presents,
-// their history, the purchase history and the challenge-point refill; and the store's purchase check and receipt
-// (pnt1130, pnt1211) that fill the purchase history.
+// their history, the purchase history (filled by the shop's pnt1211) and the challenge-point refill.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +14,7 @@ namespace GameServer
 		public List<PresentData> Gifts = new List<PresentData>();
 		public List<PresentData> GiftHistory = new List<PresentData>();
 		public int LastGiftId;
-		/// <summary>Gem packs bought, for pnt1120.</summary>
+		/// <summary>Gem packs bought (pnt1211), for pnt1120.</summary>
 		public List<NodeDataPNT1120.purchaseList> Purchases = new List<NodeDataPNT1120.purchaseList>();
 
 		/// <summary>Sends a present that stays receivable for the given days.</summary>
