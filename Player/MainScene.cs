@@ -36,7 +36,7 @@ namespace Player
 		static readonly string[] Managers =
 		{
 			"GameManager", "PrideTor.NetworkManager", "SoundManager", "ModalWindow", "AssetBundleManager",
-			"EffectController", "PerticleEffectController", "ItemDataManager", "ZalrovelPurchaseManager", "Receiver",
+			"EffectController", "PerticleEffectController", "ItemDataManager", "ZalrovelPurchaseManager", "Receiver", "SocketManager",
 		};
 
 		// The particle prefabs PerticleEffectController plays by name
@@ -74,6 +74,7 @@ namespace Player
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
 			ShapeHeader(controller);
+			BuildArcade(controller);
 			foreach (string name in Managers)
 			{
 				Type type = Game.GetType(name);
@@ -83,6 +84,7 @@ namespace Player
 				}
 			}
 			ShapeBattle(controller);
+			ShapeAdventurer(controller);
 			// The dialogs' prefabs: ModalWindow's own (BG, Base, title, message, buttons) and the login modals.
 			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));
 			foreach (string name in new[] { "modal1ButtonPrefab", "modal2ButtonPrefab", "modalOnetimePrefab" })

@@ -62,6 +62,9 @@ namespace GameServer
 			AddDeckHandlers();
 			AddQuestHandlers();
 			AddChallengeHandlers();
+			AddArcadeHandlers();
+			AddArcadeBattleHandlers();
+			AddAdventurerHandlers();
 		}
 
 		public void Start()
@@ -127,7 +130,7 @@ namespace GameServer
 				{
 					return;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Serve(context));
+				ThreadPool.QueueUserWorkItem(_ => { if (context.Request.IsWebSocketRequest) BattleSocket(context); else Serve(context); });
 			}
 		}
 

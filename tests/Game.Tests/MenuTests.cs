@@ -233,8 +233,9 @@ namespace Game.Tests
 				bool bought = false;
 				ZalrovelPurchaseManager.Instance.Initialize(products => { }, () => { });
 				world.RunUntil(() => ZalrovelPurchaseManager.Instance.GetProducts() != null);
-				// The shop's age check passed as an adult (no monthly limit), as its age confirmation leaves it.
-				EncryptedPlayerPrefs.SetInt("AgeCheck", 1);
+				// The shop reads the month's limit (pnt1130) before it sells: none for a player who gave no age.
+				ZalrovelPurchaseManager.Instance.IsMonthLimitFee(0);
+				world.RunUntil(() => UserData.Instance.MonthLimitFee < 0);
 				StandIn.Store.Paid = true;
 				try
 				{
