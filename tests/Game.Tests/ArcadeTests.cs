@@ -158,5 +158,180 @@ namespace Game.Tests
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2ReplaySelectPopup(Clone)"), 20);
 			}
 		}
+	
+		/// <summary>A second device speaking the game's protocol to the same server: registered and logged in under a name.</summary>
+		sealed class Device
+		{
+			readonly string url;
+			readonly string sid = System.Guid.NewGuid().ToString("N");
+			public string Guid;
+			string lid;
+
+			public Device(GameServer.Server server, string name)
+			{
+				url = server.Url + "api";
+				Send("usr1210", "name", name, "platform_type", 2);
+				JsonData login = Send("usr1110", "platform_type", 2);
+				Guid = (string)login["guid"];
+				lid = (string)login["lid"];
+			}
+
+			/// <summary>Sends the code with these name/value pairs; returns its node_data.</summary>
+			public JsonData Send(string code, params object[] pairs)
+			{
+				var param = new Dictionary<string, object> { { "code", code }, { "sid", sid }, { "guid", Guid }, { "lid", lid } };
+				for (int i = 0; i < pairs.Length; i += 2)
+				{
+					param[(string)pairs[i]] = pairs[i + 1];
+				}
+				ConnectionCode connection = (ConnectionCode)System.Enum.Parse(typeof(ConnectionCode), code);
+				byte[] body = SolnoTo.NetworkData.ConvertToBinaryData(new Dictionary<string, object> { { "node_param", param } }, connection, true);
+				using (var http = new HttpClient())
+				{
+					byte[] reply = http.PostAsync(url, new ByteArrayContent(body)).Result.Content.ReadAsByteArrayAsync().Result;
+					int headerLength = 0;
+					int start = SolnoTo.NetworkData.DecodeResponseHeader(reply, ref headerLength)[0][SolnoTo.HeaderDataKey.DataStartPos];
+					return JsonMapper.ToObject(System.Text.Encoding.UTF8.GetString(SolnoTo.NetworkData.RemoveDataHeader(reply, start)))["node_data"];
+				}
+			}
+
+			/// <summary>This device's entry in the room's poll, or null.</summary>
+			public JsonData Member(JsonData room, string guid)
+			{
+				return Enumerable.Range(0, room["lobby"].Count).Select(i => room["lobby"][i]).FirstOrDefault(m => (string)m["guid"] == guid);
+			}
+		}
+
+		/// <summary>Taps each path once input is on again: in a room, the poll's request switches it off every 4 s while it runs.</summary>
+		static void Tap(World world, params string[] paths)
+		{
+			foreach (string path in paths)
+			{
+				world.RunUntil(() => UnityEngine.EventSystems.EventSystem.current != null, 5);
+				world.Do("tap " + path, "wait 1");
+			}
+		}
+
+		[Fact]
+		public void APrivateRoomIsCreatedAndShared_JoinedByID_ItsStatesShow_TheGuestIsExpelledAndTheRoomDissolved()
+		{
+			using (var world = AtTheTop(0))
+			{
+				Tap(world, Top + "btnPrivateMatch", Arena + "ArcadeVer2RoomSelect/btnRoomCreate");
+				int number = world.Server.Players.Single().RoomNum;
+				Assert.Equal("ID : " + number, Text(Room + "txtRoomID"));
+				Tap(world, Room + "btnTwitterLink");
+				Assert.Contains(number.ToString(), StandIn.Engine.OpenedUrls.Last());
+
+				var guest = new Device(world.Server, "ゲスト");
+				Assert.Equal(1, (int)guest.Send("prm1220", "room_num", number)["result"]);
+				world.Do("wait 5");
+				Assert.Equal(new[] { "ゲスト", "準備中" }, new[] { Text(Room + "txtOpponentName"), Text(Room + "txtOpponentPreparatoryState") });
+
+				Tap(world, Room + "btnChangePreparation");
+				Assert.Equal("準備解除", Text(Room + "txtChangePreparation"));
+				Tap(world, Room + "btnChangePreparation", Room + "btnMessageSelect", World.Modals + "ArcadeVer2MessagePopup(Clone)/scrollContent/prefabScrollItem(Clone)#2/btnMessage");
+				Assert.Equal("ありがとうございました", Text(Room + "txtMyselfMessage"));
+				Tap(world, Room + "deckSelectModule/btnModeChange");
+				JsonData host = guest.Member(guest.Send("prm1280"), UserData.Instance.UserID);
+				Assert.Equal(new[] { GameServer.Server.ChoosingDeck, 2 }, new[] { (int)host["status"], (int)host["message_id"] });
+				Tap(world, Room + "deckSelectModule/deckDataObjectList3/btnSelect");
+				Assert.Equal(GameServer.Server.Preparing, (int)guest.Member(guest.Send("prm1280"), UserData.Instance.UserID)["status"]);
+
+				Tap(world, Room + "btnExpel", TwoButton + "btn2");
+				world.RunUntil(() => World.Showing("ゲストをルームから追い出しました"), 5);
+				Assert.True(Player.GameConsole.Find(Room + "objOpponentAbsenceParent").activeSelf);
+				Assert.Null(guest.Member(guest.Send("prm1280"), guest.Guid));
+				Tap(world, OneButton + "btn1", World.Modals + "headerPrefab(Clone)/BackButton", TwoButton + "btn2");
+				world.RunUntil(() => World.Showing("ルームが解散されました"), 5);
+				Assert.True(Player.GameConsole.Find(Top.TrimEnd('/')).activeSelf);
+				Assert.Equal(GameServer.Server.RoomNotFound, (int)guest.Send("prm1220", "room_num", number)["result"]);
+			}
+		}
+
+		static void TypeRoomId(World world, int number)
+		{
+			Tap(world, Top + "btnPrivateMatch", Arena + "ArcadeVer2RoomSelect/btnRoomEntry");
+			Tap(world, number.ToString().Select(digit => Arena + "ArcadeVer2RoomIDInput/btnInput" + digit).Concat(new[] { Arena + "ArcadeVer2RoomIDInput/btnDecision" }).ToArray());
+			world.Do("wait 2");
+		}
+
+		[Fact]
+		public void AWrongRoomIDShowsTheCodesMessage_AGuestJoinsAndLeaves_ARoomItsHostDissolvesIsReported()
+		{
+			using (var world = AtTheTop(0))
+			{
+				var host = new Device(world.Server, "ホスト");
+				int number = (int)host.Send("prm1210")["room_num"];
+				TypeRoomId(world, number == 999999 ? 100000 : number + 1);
+				Assert.True(World.Showing("ルームが見つかりませんでした"));
+				Tap(world, OneButton + "btn1");
+				TypeRoomId(world, number);
+				Assert.Equal(new[] { "GUEST", "ホスト" }, new[] { Text(Room + "txtMyselfPosition"), Text(Room + "txtOpponentName") });
+				Assert.NotNull(host.Member(host.Send("prm1280"), UserData.Instance.UserID));
+
+				Tap(world, World.Modals + "headerPrefab(Clone)/BackButton", TwoButton + "btn2");
+				world.RunUntil(() => Player.GameConsole.Find(Top.TrimEnd('/')).activeSelf, 5);
+				Assert.Null(host.Member(host.Send("prm1280"), UserData.Instance.UserID));
+
+				TypeRoomId(world, number);
+				host.Send("prm1230");
+				world.RunUntil(() => World.Showing("ルームが解散されました"), 10);
+			}
+		}
+
+		[Fact]
+		public void ARankedResultMovesTheGradePoints_NotBelowZero_AGradeReachedPaysOnce_CasualMovesNone()
+		{
+			using (var world = new World())
+			{
+				var device = new Device(world.Server, "AI");
+				GameServer.PlayerState player = world.Server.Players.Single();
+				player.GradePoint = 40;
+				System.Func<int, int, JsonData> battle = (type, win) =>
+				{
+					device.Send("lby1210", "battle_type", type, "deck_id", player.Decks[0].deck_id);
+					while ((int)device.Send("lby1220")["result"] != GameServer.Server.ResultNoOpponent)
+					{
+					}
+					device.Send("lby1230");
+					device.Send("abt1210", "deck_id", player.Decks[0].deck_id);
+					return device.Send("abt1220", "win", win, "battle_log", new Dictionary<string, object> { { "player_hp", 3 } }, "actarray", new List<object>());
+				};
+				int gold = player.Gold;
+				JsonData won = battle(32, 1);
+				Assert.Equal(new[] { 70, 2, 1, 30 }, new[] { (int)won["point"], (int)won["grade"], (int)won["grade_promote"], (int)won["reward"]["point"] });
+				Assert.Equal(gold + 100 + 500, player.Gold);
+				player.GradePoint = 55;
+				JsonData lost = battle(32, 2);
+				Assert.Equal(new[] { 45, 1, 2, -10 }, new[] { (int)lost["point"], (int)lost["grade"], (int)lost["grade_promote"], (int)lost["reward"]["point"] });
+				player.GradePoint = 60;
+				Assert.Equal(0, battle(32, 1)["reward"]["g_reward"].Count);
+				player.GradePoint = 4;
+				Assert.Equal(0, (int)battle(32, 2)["point"]);
+				Assert.Equal(0, (int)battle(31, 1)["point"]);
+				Assert.Equal(0, (int)device.Send("abt1220", "win", 1)["result"]);
+			}
+		}
+
+		[Fact]
+		public void ARoomRefusesAFullOrUnknownNumber_OnlyItsHostExpels_ItsGuestsSeeItDissolved()
+		{
+			using (var world = new World())
+			{
+				var host = new Device(world.Server, "ホスト");
+				var guest = new Device(world.Server, "ゲスト");
+				var third = new Device(world.Server, "三人目");
+				int number = (int)host.Send("prm1210")["room_num"];
+				Assert.InRange(number, 100000, 999999);
+				Assert.Equal(GameServer.Server.RoomNotFound, (int)third.Send("prm1220", "room_num", number == 999999 ? 100000 : number + 1)["result"]);
+				guest.Send("prm1220", "room_num", number);
+				Assert.Equal(GameServer.Server.RoomNoVacancy, (int)third.Send("prm1220", "room_num", number)["result"]);
+				guest.Send("prm1270", "tguid", host.Guid);
+				Assert.Equal(2, host.Send("prm1280")["lobby"].Count);
+				host.Send("prm1230");
+				Assert.Equal(GameServer.Server.RoomDissolved, (int)guest.Send("prm1280")["result"]);
+			}
+		}
 	}
 }
