@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the menu's codes (gft1110, gft1120, gft1210, pnt1120, pnt1230): presents,
-// their history, the purchase history and the challenge-point refill.
+// their history, the purchase history and the challenge-point refill; and the store's purchase check and receipt
+// (pnt1130, pnt1211) that fill the purchase history.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,7 +40,7 @@ namespace GameServer
 			Give(ItemType.mCrystal, 0, 50, "ようこそ！ジェムのプレゼントです");
 			Give(ItemType.mGold, 0, 3000, "ようこそ！ゴールドのプレゼントです");
 			Give(ItemType.mItem, 1, 5, "LPポーションのプレゼントです");
-			Give(ItemType.mCard, 2003, 1, "カードのプレゼントです");
+			Give(ItemType.mCard, 1011, 1, "カードのプレゼントです");
 		}
 	}
 

@@ -58,9 +58,12 @@ namespace GameServer
 			AddCardCollectionHandlers();
 			AddTutorialHandlers();
 			AddMenuHandlers();
+			AddShopHandlers();
 			AddDeckHandlers();
 			AddQuestHandlers();
+			AddChallengeHandlers();
 			AddArcadeHandlers();
+			AddArcadeBattleHandlers();
 			AddAdventurerHandlers();
 		}
 
@@ -127,7 +130,7 @@ namespace GameServer
 				{
 					return;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Serve(context));
+				ThreadPool.QueueUserWorkItem(_ => { if (context.Request.IsWebSocketRequest) BattleSocket(context); else Serve(context); });
 			}
 		}
 
@@ -168,7 +171,7 @@ namespace GameServer
 				{
 					response.StatusCode = 500;
 				}
-				catch (ObjectDisposedException)
+				catch (Exception)
 				{
 					// The server stopped while the request was answered.
 				}
