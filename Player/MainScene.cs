@@ -84,6 +84,7 @@ namespace Player
 				}
 			}
 			ShapeBattle(controller);
+			ShapeArcadeBattle(controller);
 			ShapeAdventurer(controller);
 			// The dialogs' prefabs: ModalWindow's own (BG, Base, title, message, buttons) and the login modals.
 			var modals = (ModalWindow)UnityEngine.Object.FindObjectOfType(typeof(ModalWindow));

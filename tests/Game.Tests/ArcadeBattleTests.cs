@@ -10,6 +10,7 @@ namespace Game.Tests
 	public class ArcadeBattleTests
 	{
 		const string Top = "SceneController/SceneRootObject/Arcade/ArcadeVer2Top/";
+		const string Stamps = "SceneController/SceneRootObject/BattleMain/battleUICanvas/mainRect/battleStampUIPrefab(Clone)";
 
 		/// <summary>The second player, spoken by the test through the protocol: registered, its requests and its battle socket.</summary>
 		sealed class Rival
@@ -85,7 +86,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TwoPlayersWaitingAtOnceArePaired_TheBattleStartsForBoth_AStampReachesTheOtherSide()
+		public void TwoPlayersWaitingAtOnceArePaired_TheBattleStartsForBoth_StampsReachTheOtherSide()
 		{
 			using (var world = AtTheTop())
 			{
@@ -103,8 +104,13 @@ namespace Game.Tests
 				JsonData sent = rival.Speak("mbt1220", "mid", 0, "input", new Dictionary<string, object> { { "stamp", new Dictionary<string, object> { { "no", 3 }, { "group", 2 } } } });
 				Assert.Equal(1, (int)sent["input_num"]);
 				string stamp = BattleStamp.GetStampImageName(JOBSTATUS.JobDic[(int)setUp["pc_status"][1]["job_id"]].JOB_TYPE, 3);
-				world.RunUntil(() => World.Showing(stamp), 20);
+				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
+				world.RunUntil(() => shown.sprite != null && shown.sprite.name == stamp, 20);
 				Assert.Contains("\"stamp\"", rival.Reports.Single());
+
+				world.Do("tap " + Stamps + "#1/stamp5", "wait 1");
+				world.RunUntil(() => rival.Reports.Count == 2);
+				Assert.Contains("\"stamp\":{\"no\":5", rival.Reports[1]);
 				rival.Socket.Dispose();
 			}
 		}
