@@ -70,6 +70,7 @@ namespace Player
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 			BuildQuest(controller);
+			ShapeLeftovers(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
