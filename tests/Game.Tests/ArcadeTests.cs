@@ -109,9 +109,9 @@ namespace Game.Tests
 			{
 				PlayTheAI(world);
 				GameServer.PlayerState player = world.Server.Players.Single();
-				bool won = UserData.Instance.Battledata.Win == 1 || player.GradePoint > 120;
-				Assert.Equal(won ? 150 : 110, player.GradePoint);
-				Assert.Equal(won ? "+30" : "-10", Text(Arena + "ArcadeVer2Result/txtTrophy"));
+				int win = player.ArcadeResult.win;
+				Assert.Equal(win == 1 ? 150 : win == 2 ? 110 : 120, player.GradePoint);
+				Assert.Equal(win == 1 ? "+30" : win == 2 ? "-10" : " 0", Text(Arena + "ArcadeVer2Result/txtTrophy"));
 				world.Do("tap " + Arena + "ArcadeVer2Result/BtnOk", "wait 3");
 				Assert.True(World.Showing("勝敗報酬"));
 				world.Do("tap " + Arena + "ArcadeVer2ResultReward/BtnDisplay", "wait 3");
