@@ -28,16 +28,29 @@ namespace GameServer
 			handlers["rcp1110"] = Rcp1110;
 		}
 
-		/// <summary>A new player's default deck: the starting deck's cards as the FIGHTER's deck below the saved ids.</summary>
-		public static void AddDefaultDeck(PlayerState p)
+		/// <summary>
+		/// Each hero's default deck (101 to 104, below the saved ids), which deck edit's default mode copies: the
+		/// fighter's is the starting deck, each other hero's the new player's cards of that hero and common ones.
+		/// </summary>
+		void AddDefaultDecks(PlayerState p)
 		{
-			UserDeckData deck = new UserDeckData();
-			deck.deck_id = SavedDeckIds - 99;
-			deck.deck_name = "ファイター";
-			deck.job_id = StarterKit.DeckJobId;
-			deck.card_map = new List<int>(p.Decks.Find(d => d.deck_id == StarterKit.DeckId).card_map);
-			deck.leader_id = deck.card_map[0];
-			p.Decks.Add(deck);
+			foreach (JsonData job in Rows("job_status", "jobData"))
+			{
+				int jobId = (int)job["JOB_ID"];
+				if (jobId % 10 != 1 || JobOf(jobId) == null)
+				{
+					continue;
+				}
+				UserDeckData deck = new UserDeckData();
+				deck.deck_id = SavedDeckIds - 100 + jobId / 10;
+				deck.deck_name = (string)job["NAME"];
+				deck.job_id = jobId;
+				deck.card_map = jobId == StarterKit.DeckJobId
+					? new List<int>(p.Decks.Find(d => d.deck_id == StarterKit.DeckId).card_map)
+					: p.Cards.Where(card => IsDeckCard(p, card.index, jobId)).Select(card => card.index).Take(DeckSize).ToList();
+				deck.leader_id = deck.card_map[0];
+				p.Decks.Add(deck);
+			}
 		}
 
 		/// <summary>

@@ -105,6 +105,7 @@ namespace GameServer
 			userCount++;
 			PlayerState p = StarterKit.NewPlayer(NewId(), name, (100000000 + userCount).ToString(), NewSupportCode());
 			p.TutorialCount = Settings.TutorialCount;
+			AddDefaultDecks(p);
 			playersByGuid[p.Guid] = p;
 			LinkDevice(p, request.Sid);
 			request.Player = p;

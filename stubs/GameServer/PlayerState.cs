@@ -121,7 +121,6 @@ namespace GameServer
 			deck.leader_id = cardMap[0];
 			p.Decks.Add(deck);
 			p.DeckDisplay = DeckId;
-			Server.AddDefaultDeck(p);
 
 			UserItemData potion = new UserItemData();
 			potion.item_id = PotionId;
