@@ -30,16 +30,16 @@ namespace Player
 			for (int i = 0; i < 8; i++)
 			{
 				string place = i < 6 ? "card" + (i + 1) : "player" + (i - 5);
-				Field<RectTransform>(main.BattleFieldCanvas, place + "Rect").localPosition = i < 6 ? new Vector3((i % 3 - 1) * 250, i < 3 ? -150 : 150, 0) : new Vector3(0, i == 6 ? -400 : 400, 0);
+				Held<RectTransform>(main.BattleFieldCanvas, place + "Rect").localPosition = i < 6 ? new Vector3((i % 3 - 1) * 250, i < 3 ? -150 : 150, 0) : new Vector3(0, i == 6 ? -400 : 400, 0);
 				if (i < 6)
 				{
-					GameObject label = Child(Field<RectTransform>(main.BattleFieldCanvas, place + "Level"), "label");
+					GameObject label = Child(Held<RectTransform>(main.BattleFieldCanvas, place + "Level"), "label");
 					label.AddComponent<Text>();
 					label.AddComponent<GradationText>();
 				}
 			}
 			// The enemy's hero lies first in the field's order, under the rest; the player's above.
-			Field<RectTransform>(main.BattleFieldCanvas, "player2Rect").SetAsFirstSibling();
+			Held<RectTransform>(main.BattleFieldCanvas, "player2Rect").SetAsFirstSibling();
 			// The controls that call BattleMain themselves: the quest's stop button on its object, the battle log beside it, its lines on its panel.
 			Prefab(main.BattleUICanvas, "questStopObject").AddComponent<BattleQuestStopUI>();
 			var log = Child(main.BattleUICanvas.transform, "battleLogUI").AddComponent<BattleLogUI>();
@@ -60,7 +60,7 @@ namespace Player
 			var vs = Prefab(main.BattleFieldCanvas, "BattleVSEffectPrefab").AddComponent<BattleVSEffect>();
 			foreach (string side in new[] { "playerRect", "enemyRect" })
 			{
-				Child(Field<RectTransform>(vs, side), "image").AddComponent<Image>();
+				Child(Held<RectTransform>(vs, side), "image").AddComponent<Image>();
 			}
 
 			// The effects.
@@ -94,11 +94,6 @@ namespace Player
 			FillArray(image, "skillIconObjects1", 5);
 			FillArray(image, "skillIconObjects2", 5);
 			FillArray(image, "SkillIconSprites", 10);
-		}
-
-		static T Field<T>(object owner, string field)
-		{
-			return (T)owner.GetType().GetField(field, Private).GetValue(owner);
 		}
 
 		// Fills an array field with `count` placeholders: blank sprites, or objects under the owner with an Image and these children, each with an Image.

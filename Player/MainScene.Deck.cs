@@ -57,7 +57,7 @@ namespace Player
 			SwitchButtons(edit, "jobSwitchButton", 3);
 			SwitchButtons(edit, "modeSwitchButton", 2);
 			CardImage(edit, "cardImageUIPrefab");
-			var cardPopups = Field<System.Collections.Generic.List<GameObject>>(Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>(), "popupObjectList");
+			var cardPopups = Held<System.Collections.Generic.List<GameObject>>(Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>(), "popupObjectList");
 			for (int i = 0; i < CardDialogs.Length; i++)
 			{
 				PutField(edit, CardDialogs[i], cardPopups[Array.IndexOf(CardCollectionPopups, CardDialogTypes[i])]);

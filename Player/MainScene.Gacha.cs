@@ -29,7 +29,7 @@ namespace Player
 			displays.ForEach(display => display.SetActive(false));
 			Set(gacha, "displayObject", displays);
 			// The card's detail, sell and level-up dialogs are the prefabs the card collection holds.
-			var cardPopups = Field<System.Collections.Generic.List<GameObject>>(Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>(), "popupObjectList");
+			var cardPopups = Held<System.Collections.Generic.List<GameObject>>(Prefab(controller, "CardManagementScene").GetComponent<CardCollectionSceneManager>(), "popupObjectList");
 			Set(gacha, "popupObjectList", GachaPopups.Select(type => CardCollectionPopups.Contains(type) ? cardPopups[Array.IndexOf(CardCollectionPopups, type)]
 				: Dialog(StandIn.Engine.Template(type.Name, type), "Modal BG", "Modal Main").parent.gameObject).ToList());
 			Button(Child(Dialog(SetTemplate(gacha, "webViewModal", typeof(WebviewModal)), "Modal BG", "Modal Main"), "Btn Close"));
@@ -45,11 +45,11 @@ namespace Player
 			for (int i = 0; i < GachaResultSlots; i++)
 			{
 				GameObject slot = Button(Child(multiple, "card" + i));
-				Field<System.Collections.Generic.List<Button>>(gacha, "multipleCardBtn").Add(slot.GetComponent<Button>());
-				Field<System.Collections.Generic.List<GameObject>>(gacha, "cardImageForMultipleParent").Add(Child(slot.transform, "cardImage"));
-				Field<System.Collections.Generic.List<Image>>(gacha, "imgNewIconForMultiple").Add(Child(slot.transform, "imgNewIcon").AddComponent<Image>());
+				Held<System.Collections.Generic.List<Button>>(gacha, "multipleCardBtn").Add(slot.GetComponent<Button>());
+				Held<System.Collections.Generic.List<GameObject>>(gacha, "cardImageForMultipleParent").Add(Child(slot.transform, "cardImage"));
+				Held<System.Collections.Generic.List<Image>>(gacha, "imgNewIconForMultiple").Add(Child(slot.transform, "imgNewIcon").AddComponent<Image>());
 			}
-			Field<Button>(gacha, "btnEffectSkip").gameObject.SetActive(false);
+			Held<Button>(gacha, "btnEffectSkip").gameObject.SetActive(false);
 
 			var effects = (EffectController)UnityEngine.Object.FindObjectOfType(typeof(EffectController));
 			effects.ScriptSpriteStudioPartsRoot = (effects.ScriptSpriteStudioPartsRoot ?? new GameObject[0]).Concat(GachaEffects.Select(name => Effect(name, name == GachaEffects[0] ? 7 : 3))).ToArray();

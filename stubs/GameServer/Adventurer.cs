@@ -108,16 +108,6 @@ namespace GameServer
 			JsonData floor = Floor(p.LeagueFloor);
 			JsonData rivalRow = floor["rivals"][rival.number - 1];
 			UserJobData job = Job(p, deck.job_id);
-			List<object> hand = new List<object>();
-			List<object> rest = new List<object>();
-			foreach (int index in deck.card_map)
-			{
-				UserCardData card = p.Cards.Find(c => c.index == index);
-				if (card != null)
-				{
-					(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, card.index));
-				}
-			}
 			List<object> enemyHand = new List<object>();
 			List<object> enemyRest = new List<object>();
 			foreach (JsonData row in Rows("enemydeck", "enemyDeckData"))
@@ -132,16 +122,9 @@ namespace GameServer
 				}
 			}
 			data["result"] = 1;
-			data["seed"] = random.Next(1, 100000);
-			data["player"] = 1;
-			data["time"] = 300;
-			data["attack_speed"] = 3;
-			data["bg"] = "battle_bg_01";
-			data["bgm"] = "bgm002";
+			Deal(data, p, deck);
 			data["pc_status"] = Fighter(1, p.Name, deck.job_id, job.job_type, job.lv, 1001);
 			data["npc_status"] = Fighter(2, rival.name, (int)rivalRow["job_id"], JobType((int)rivalRow["job_id"]), (int)floor["lv"], 1002);
-			data["hand_cards"] = new Dictionary<string, object> { { "cardarray", hand } };
-			data["deck_cards"] = new Dictionary<string, object> { { "cardarray", rest } };
 			data["enemy_hand_cards"] = new Dictionary<string, object> { { "cardarray", enemyHand } };
 			data["enemy_deck_cards"] = new Dictionary<string, object> { { "cardarray", enemyRest } };
 			return data;

@@ -230,12 +230,6 @@ namespace GameServer
 			JsonData aiJob = jobs[random.Next(jobs.Count)];
 			JsonData decks = Rows("enemydeck", "enemyDeckData");
 			JsonData aiDeck = decks[random.Next(decks.Count)];
-			List<object> hand = new List<object>();
-			List<object> rest = new List<object>();
-			foreach (UserCardData card in deck.card_map.Select(index => p.Cards.Find(c => c.index == index)).Where(c => c != null))
-			{
-				(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, card.index));
-			}
 			List<object> aiHand = new List<object>();
 			List<object> aiRest = new List<object>();
 			for (int i = 0; aiDeck.ContainsKey("card_id" + i); i++)
@@ -243,16 +237,9 @@ namespace GameServer
 				(aiHand.Count < HandSize ? aiHand : aiRest).Add(BattleCard((int)aiDeck["card_id" + i], (int)aiDeck["card_lv" + i], 2001 + i));
 			}
 			data["result"] = 1;
-			data["seed"] = random.Next(1, 100000);
-			data["player"] = 1;
-			data["time"] = 300;
-			data["attack_speed"] = 3;
-			data["bg"] = "battle_bg_01";
-			data["bgm"] = "bgm002";
+			Deal(data, p, deck);
 			data["pc_status"] = Fighter(1, p.Name, deck.job_id, job.job_type, job.lv, 1001);
 			data["npc_status"] = Fighter(2, (string)aiJob["NAME"], (int)aiJob["JOB_ID"], (string)aiJob["JOB_TYPE"], job.lv, 1002);
-			data["hand_cards"] = new Dictionary<string, object> { { "cardarray", hand } };
-			data["deck_cards"] = new Dictionary<string, object> { { "cardarray", rest } };
 			data["enemy_hand_cards"] = new Dictionary<string, object> { { "cardarray", aiHand } };
 			data["enemy_deck_cards"] = new Dictionary<string, object> { { "cardarray", aiRest } };
 			p.ArcadeBattle = data;

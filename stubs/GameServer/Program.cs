@@ -13,6 +13,7 @@
 //   GAME_SERVER_ERROR        a code (e.g. usr1110), several separated by commas, or "all": those requests are
 //                            answered with a node_error
 //   GAME_SERVER_TUTORIAL_COUNT  the tutorial_count new players start at (default 0); 4: the tutorial is done
+//   GAME_SERVER_LEAGUE_OVER  1: the adventurer league's season is over, and its reward is due (leg1230)
 // Players live in memory for the run.
 using System;
 using System.Threading;

@@ -125,6 +125,18 @@ namespace GameServer
 			enemy["def"] = EnemyHp;
 			enemy["index"] = 1002;
 
+			Deal(data, p, deck);
+			data["pc_status"] = new List<object> { player };
+			data["npc_status"] = new List<object> { enemy };
+			return data;
+		}
+
+		/// <summary>
+		/// What every offline battle's set-up holds beside its two sides: a new seed, the player as side 1, the clock
+		/// and the field, and the player's deck dealt, its first HandSize cards to the hand.
+		/// </summary>
+		void Deal(Dictionary<string, object> data, PlayerState p, UserDeckData deck)
+		{
 			List<object> hand = new List<object>();
 			List<object> rest = new List<object>();
 			foreach (int index in deck.card_map)
@@ -132,11 +144,7 @@ namespace GameServer
 				UserCardData card = p.Cards.Find(c => c.index == index);
 				if (card != null)
 				{
-					Dictionary<string, object> one = new Dictionary<string, object>();
-					one["card_id"] = card.card_id;
-					one["lv"] = card.card_lv;
-					one["index"] = card.index;
-					(hand.Count < HandSize ? hand : rest).Add(new Dictionary<string, object> { { "card", one } });
+					(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, card.index));
 				}
 			}
 			data["seed"] = random.Next(1, 100000);
@@ -145,11 +153,8 @@ namespace GameServer
 			data["attack_speed"] = 3;
 			data["bg"] = "battle_bg_01";
 			data["bgm"] = "bgm002";
-			data["pc_status"] = new List<object> { player };
-			data["npc_status"] = new List<object> { enemy };
 			data["hand_cards"] = new Dictionary<string, object> { { "cardarray", hand } };
 			data["deck_cards"] = new Dictionary<string, object> { { "cardarray", rest } };
-			return data;
 		}
 
 		/// <summary>
