@@ -30,7 +30,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Each hero's default deck (101 to 104, below the saved ids), which deck edit's default mode copies: the
-		/// fighter's is the starting deck, each other hero's the new player's cards of that hero and common ones.
+		/// fighter's is the starting deck, each other hero's the new player's cards of that hero.
 		/// </summary>
 		void AddDefaultDecks(PlayerState p)
 		{
@@ -47,7 +47,7 @@ namespace GameServer
 				deck.job_id = jobId;
 				deck.card_map = jobId == StarterKit.DeckJobId
 					? new List<int>(p.Decks.Find(d => d.deck_id == StarterKit.DeckId).card_map)
-					: p.Cards.Where(card => IsDeckCard(p, card.index, jobId)).Select(card => card.index).Take(DeckSize).ToList();
+					: p.Cards.Where(card => CardMaster(card.card_id).job == JobOf(jobId)).Select(card => card.index).Take(DeckSize).ToList();
 				deck.leader_id = deck.card_map[0];
 				p.Decks.Add(deck);
 			}
