@@ -18,10 +18,7 @@ namespace Game.Tests
 		static World InLeague()
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS || SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+			world.PastTheTutorial();
 			world.Do("wait 3");
 			Enter(world);
 			return world;

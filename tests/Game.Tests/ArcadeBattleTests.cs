@@ -62,33 +62,10 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A player past the tutorial, through the login bonus and the footer's Arcade to the top, its explanation read.</summary>
-		static World AtTheTop()
-		{
-			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			for (int calendar = 0; calendar < 2; calendar++)
-			{
-				world.RunUntil(() => World.Showing("LoginBonusReceiveModal(Clone)"));
-				world.Do("tap " + World.Modals + "LoginBonusReceiveModal(Clone)/btnOK", "wait 1");
-			}
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
-			world.Do("wait 3", "tap " + World.Modals + "footerPrefab(Clone)/footerButton4");
-			world.RunUntil(() => World.Showing("アリーナページ紹介"));
-			for (int page = 0; page < 3; page++)
-			{
-				world.Do("tap " + World.Modals + "modalOnetimePrefab(Clone)/rightObject");
-			}
-			world.Do("tap " + World.Modals + "modalOnetimePrefab(Clone)/nextButtonObject", "wait 1");
-			return world;
-		}
-
 		[Fact]
 		public void TwoPlayersWaitingAtOnceArePaired_TheBattleStartsForBoth_StampsReachTheOtherSide()
 		{
-			using (var world = AtTheTop())
+			using (var world = ArcadeTests.AtTheTop(0))
 			{
 				var rival = new Rival(world);
 				rival.Speak("lby1210", "battle_type", 31);

@@ -16,19 +16,11 @@ namespace Game.Tests
 		const string Replays = World.Modals + "ArcadeVer2ReplaySelectPopup(Clone)/";
 
 		/// <summary>A player past the tutorial with these grade points, through the login bonus and the footer's Arcade to the top, its explanation read.</summary>
-		static World AtTheTop(int points)
+		internal static World AtTheTop(int points)
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.Server.Players.Single().GradePoint = points;
-			world.FinishDownload();
-			for (int calendar = 0; calendar < 2; calendar++)
-			{
-				world.RunUntil(() => World.Showing("LoginBonusReceiveModal(Clone)"));
-				world.Do("tap " + World.Modals + "LoginBonusReceiveModal(Clone)/btnOK", "wait 1");
-			}
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+			world.PastTheTutorial(player => player.GradePoint = points);
+			world.ThroughTheLoginBonus();
 			world.Do("wait 3", "tap " + World.Modals + "footerPrefab(Clone)/footerButton4");
 			world.RunUntil(() => World.Showing("アリーナページ紹介"));
 			for (int page = 0; page < 3; page++)

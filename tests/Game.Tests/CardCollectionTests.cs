@@ -20,17 +20,8 @@ namespace Game.Tests
 		static World Enter()
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() =>
-			{
-				if (World.Showing("LoginBonusReceiveModal(Clone)"))
-				{
-					world.Do("tap " + World.Modals + "LoginBonusReceiveModal(Clone)/btnOK");
-				}
-				return SceneController.Instance.CurrentScene == SceneName.MAINPAGE;
-			}, 60);
+			world.PastTheTutorial();
+			world.ThroughTheLoginBonus();
 			world.Do("wait 3", "tap " + Footer + "footerButton3");
 			world.RunUntil(() => World.Showing("modalOnetimePrefab(Clone)"));
 			world.Do("tap " + World.Modals + "modalOnetimePrefab(Clone)/rightObject", "wait 1", "tap " + World.Modals + "modalOnetimePrefab(Clone)/nextButtonObject", "wait 2");

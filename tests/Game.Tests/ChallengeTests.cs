@@ -20,10 +20,7 @@ namespace Game.Tests
 		static World OnChallengeList(Action<World> before = null)
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS || SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+			world.PastTheTutorial();
 			if (before != null)
 			{
 				before(world);

@@ -13,15 +13,8 @@ namespace Game.Tests
 		static World AtGacha()
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			// The login bonus's rewards, each with its OK, then the main page.
-			world.RunUntil(() =>
-			{
-				world.Do("tap " + World.Modals + "LoginBonusReceiveModal(Clone)/btnOK");
-				return SceneController.Instance.CurrentScene == SceneName.MAINPAGE;
-			});
+			world.PastTheTutorial();
+			world.ThroughTheLoginBonus();
 			world.Do("wait 5", "tap " + Footer + (int)FooterVer2.ButtonType.Gacha);
 			world.RunUntil(() => ShowingDisplay("CrysyalGacha"));
 			return world;

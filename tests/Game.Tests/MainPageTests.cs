@@ -41,18 +41,8 @@ namespace Game.Tests
 		static World OnMainPage(GameServer.Server server = null, System.Action<GameServer.PlayerState> before = null)
 		{
 			var world = new World(server);
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			if (before != null)
-			{
-				before(world.Server.Players.Single());
-			}
-			world.FinishDownload();
-			for (int calendar = 0; calendar < 2; calendar++)
-			{
-				world.RunUntil(() => World.Showing("LoginBonusReceiveModal(Clone)"));
-				world.Do("tap " + World.Modals + "LoginBonusReceiveModal(Clone)/btnOK", "wait 1");
-			}
+			world.PastTheTutorial(before);
+			world.ThroughTheLoginBonus();
 			world.RunUntil(() => World.Showing("メインページ紹介"));
 			for (int page = 1; page < 7; page++)
 			{

@@ -14,10 +14,7 @@ namespace Game.Tests
 		static World LoggedInPastTheTutorial()
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
+			world.PastTheTutorial();
 			return world;
 		}
 

@@ -14,10 +14,7 @@ namespace Game.Tests
 		static World Enter(string link = "MENU", World world = null)
 		{
 			world = world ?? new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
+			world.PastTheTutorial();
 			Open(world, link);
 			return world;
 		}
@@ -264,14 +261,8 @@ namespace Game.Tests
 			using (var world = new World())
 			{
 				const string Footer = Popups + "footerPrefab(Clone)/footerButton";
-				world.Server.Settings.TutorialCount = 4;
-				world.Register();
-				world.FinishDownload();
-				world.RunUntil(() =>
-				{
-					world.Do("tap " + Popups + "LoginBonusReceiveModal(Clone)/btnOK", "wait 1");
-					return SceneController.Instance.CurrentScene == SceneName.MAINPAGE;
-				}, 60);
+				world.PastTheTutorial();
+				world.ThroughTheLoginBonus();
 				// The main page's one-time explanation, paged to its end and closed.
 				world.RunUntil(() =>
 				{

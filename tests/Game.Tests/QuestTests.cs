@@ -24,10 +24,7 @@ namespace Game.Tests
 		static World OnQuestMap(int cleared = 0, Action<GameServer.PlayerState> state = null)
 		{
 			var world = new World();
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS || SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+			world.PastTheTutorial();
 			world.Server.Players.Single().ClearQuestId = cleared;
 			UserData.Instance.ClearQuestID = cleared;
 			if (state != null)

@@ -25,10 +25,7 @@ namespace Game.Tests
 			{
 				typeof(ZalrovelPurchaseManager).GetField(store, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 			}
-			world.Server.Settings.TutorialCount = 4;
-			world.Register();
-			world.FinishDownload();
-			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS);
+			world.PastTheTutorial();
 			Open(world, link, title);
 			return world;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Game.Tests
 {
@@ -63,6 +64,35 @@ namespace Game.Tests
 		{
 			RunUntil(() => Showing("100.00%"));
 			Do("wait 3", "tap " + Modals + "downloadManagerPrefab(Clone)/btnOk");
+		}
+
+		/// <summary>
+		/// From the start: a new player past the tutorial (tutorial_count 4), its server state set by `before` once
+		/// registered, logged in to the login bonus (or the main page when none is due).
+		/// </summary>
+		public void PastTheTutorial(Action<GameServer.PlayerState> before = null)
+		{
+			Server.Settings.TutorialCount = 4;
+			Register();
+			if (before != null)
+			{
+				before(Server.Players.Single());
+			}
+			FinishDownload();
+			RunUntil(() => SceneController.Instance.CurrentScene == SceneName.LOGINBONUS || SceneController.Instance.CurrentScene == SceneName.MAINPAGE);
+		}
+
+		/// <summary>From the login bonus: OK on each receipt until the main page.</summary>
+		public void ThroughTheLoginBonus()
+		{
+			RunUntil(() =>
+			{
+				if (Showing("LoginBonusReceiveModal(Clone)"))
+				{
+					Do("tap " + Modals + "LoginBonusReceiveModal(Clone)/btnOK", "wait 1");
+				}
+				return SceneController.Instance.CurrentScene == SceneName.MAINPAGE;
+			}, 60);
 		}
 
 		/// <summary>Runs frames until the condition holds, or fails after the given seconds of the stand-in clock.</summary>
