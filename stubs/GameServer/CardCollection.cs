@@ -1,8 +1,6 @@
 // Stand-in for the game's server: the card codes of the card collection and the card detail
 // (crd1210 level up, crd1220 sell one, crd1230 bulk sell, crd1240 lock, crd1250 favourite card, cft1110 craft pickups, cft1210 craft).
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using LitJson;
 
 namespace GameServer
@@ -57,21 +55,12 @@ namespace GameServer
 		}
 
 		/// <summary>The rows of a master-data table of data/bundles/csv.json, as the game's row class.</summary>
-		List<T> MasterRows<T>(string table)
+		List<T> MasterRows<T>(string table, string field)
 		{
 			List<T> rows = new List<T>();
-			foreach (JsonData asset in JsonMapper.ToObject(File.ReadAllText(Path.Combine(DataDir, "bundles", "csv.json")))["assets"])
+			foreach (JsonData row in Rows(table, field))
 			{
-				if ((string)asset["name"] == table)
-				{
-					foreach (DictionaryEntry list in (IDictionary)asset["fields"])
-					{
-						foreach (JsonData row in (JsonData)list.Value)
-						{
-							rows.Add(JsonMapper.ToObject<T>(row.ToJson()));
-						}
-					}
-				}
+				rows.Add(JsonMapper.ToObject<T>(row.ToJson()));
 			}
 			return rows;
 		}
@@ -81,7 +70,7 @@ namespace GameServer
 			if (cardMaster == null)
 			{
 				cardMaster = new Dictionary<int, CardData>();
-				foreach (CardData card in MasterRows<CardData>("cardstatus"))
+				foreach (CardData card in MasterRows<CardData>("cardstatus", "cardData"))
 				{
 					cardMaster[card.card_id] = card;
 				}
@@ -95,7 +84,7 @@ namespace GameServer
 		{
 			if (levelupMaster == null)
 			{
-				levelupMaster = MasterRows<CardLevelupData>("cardlevelup");
+				levelupMaster = MasterRows<CardLevelupData>("cardlevelup", "cardLevelupData");
 			}
 			int rare = CardMaster(card.card_id).rare;
 			return levelupMaster.Find(row => row.rarity == rare && row.level == card.card_lv);

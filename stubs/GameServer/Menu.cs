@@ -2,7 +2,6 @@
 // their history, the purchase history (filled by the shop's pnt1211) and the challenge-point refill.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LitJson;
 
@@ -174,15 +173,9 @@ namespace GameServer
 			if (itemMaster == null)
 			{
 				itemMaster = new Dictionary<int, JsonData>();
-				foreach (JsonData table in JsonMapper.ToObject(File.ReadAllText(Path.Combine(DataDir, "bundles", "csv.json")))["assets"])
+				foreach (JsonData row in Rows("item", "itemData"))
 				{
-					if ((string)table["name"] == "item")
-					{
-						foreach (JsonData row in table["fields"]["itemData"])
-						{
-							itemMaster[(int)row["item_id"]] = row;
-						}
-					}
+					itemMaster[(int)row["item_id"]] = row;
 				}
 			}
 			JsonData found;
