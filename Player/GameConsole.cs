@@ -112,6 +112,10 @@ namespace Player
 				{
 					text.Append(((Button)c).interactable ? " [button]" : " [button disabled]");
 				}
+				else if (c is AudioSource && ((AudioSource)c).clip != null)
+				{
+					text.Append(" sound=").Append(((AudioSource)c).clip.name).Append(" volume=").Append(((AudioSource)c).volume.ToString(CultureInfo.InvariantCulture));
+				}
 			}
 			text.AppendLine();
 			foreach (Transform child in t)

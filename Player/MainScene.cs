@@ -70,7 +70,6 @@ namespace Player
 			SetChild(tutorial, "textPrefab", Prefab(tutorial, "opening").transform, typeof(UnityEngine.UI.Text));
 			SetChild(tutorial, "selectPrefab", tutorial.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button), typeof(TutorialSelect)).SetActive(false);
 			BuildQuest(controller);
-			ShapeLeftovers(controller);
 
 			ShapeLoginBonus(controller);
 			ShapeMainPage(controller);
@@ -115,6 +114,7 @@ namespace Player
 				.SetValue(effects, Effects.Select(name => StandIn.Engine.Template(name, typeof(ParticleSystem))).ToArray());
 			BuildGacha(controller);
 			BuildShop(controller);
+			ShapeLeftovers(controller);
 			holder.SetActive(true);
 		}
 

@@ -1,6 +1,8 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent family and UnityAction delegates: runtime listeners invoked in the order added.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent family and UnityAction delegates: the calls a scene or prefab wired (a method
+// by name with a string argument), then the runtime listeners in the order added.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -30,6 +32,31 @@ namespace UnityEngine.Events
 			calls.Add(call);
 		}
 
+		// The calls wired in the editor are serialized: a copy made by Instantiate keeps them, pointed at the copy's objects.
+		[Serializable]
+		sealed class PersistentCall
+		{
+			public Object target;
+			public string method;
+			public string argument;
+		}
+
+		List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+		internal void AddPersistent(Object target, string method, string argument)
+		{
+			persistentCalls.Add(new PersistentCall { target = target, method = method, argument = argument });
+		}
+
+		internal void InvokePersistent()
+		{
+			foreach (PersistentCall call in persistentCalls)
+			{
+				call.target.GetType().GetMethod(call.method, BindingFlags.Instance | BindingFlags.Public, null, new[] { typeof(string) }, null)
+					.Invoke(call.target, new object[] { call.argument });
+			}
+		}
+
 		// A copy, so listeners added or removed while invoking take effect on the next Invoke.
 		internal Delegate[] Calls()
 		{
@@ -55,6 +82,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate call in Calls())
 			{
 				((UnityAction)call)();

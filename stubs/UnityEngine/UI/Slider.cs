@@ -1,10 +1,12 @@
-// Stand-in for Unity's UnityEngine.UI.Slider and Scrollbar: a value kept within its range; the slider raises onValueChanged when the value changes.
+// Stand-in for Unity's UnityEngine.UI.Slider and Scrollbar: a value kept within its range; the slider raises onValueChanged when the value changes,
+// and a press or a drag on it moves the value to the pointer's place across its width.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Slider : Selectable
+	public class Slider : Selectable, IPointerDownHandler, IDragHandler
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
@@ -35,6 +37,19 @@ namespace UnityEngine.UI
 		{
 			get { return changed; }
 			set { changed = value; }
+		}
+
+		public void OnPointerDown(PointerEventData eventData)
+		{
+			OnDrag(eventData);
+		}
+
+		// The left end is the minimum, the right end the maximum; a slider of no width takes its middle.
+		public void OnDrag(PointerEventData eventData)
+		{
+			float width = ((RectTransform)transform).sizeDelta.x;
+			float x = eventData.position.x - Screen.width / 2f - transform.position.x;
+			value = Mathf.Lerp(minValue, maxValue, width > 0f ? x / width + 0.5f : 0.5f);
 		}
 	}
 
