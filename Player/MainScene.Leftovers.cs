@@ -33,7 +33,7 @@ namespace Player
 			Put(badge.gameObject.AddComponent<BadgeScaleAnimation>(), "target", badge.gameObject);
 
 			// The settings' SE and voice sliders play a sample at the new volume when let go.
-			var config = Held<List<GameObject>>(Prefab(controller, "MenuScene").GetComponent<MenuSceneManager2>(), "displayObjectList")[8].GetComponent<MenuConfigDisplay>();
+			var config = Held<List<GameObject>>(Prefab(controller, "MenuScene").GetComponent<MenuSceneManager2>(), "displayObjectList").Find(page => page.name == "Config").GetComponent<MenuConfigDisplay>();
 			var se = config.sliderForSE.gameObject.AddComponent<SliderDrag>();
 			UnityEventTools.AddStringPersistentListener(Held<UnityEvent>(se, "EndDragEvent"), se.SoundSETest, "se101");
 			var voice = config.sliderForVOICE.gameObject.AddComponent<SliderDrag>();
