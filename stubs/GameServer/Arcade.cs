@@ -19,6 +19,8 @@ namespace GameServer
 		/// <summary>The lobby the player waits in (31 casual, 32 ranked; 0 none) and the polls answered since.</summary>
 		public int LobbyType;
 		public int LobbyPolls;
+		/// <summary>The deck the player takes into a battle against another player (lby1210, prm1262).</summary>
+		public int ArcadeDeckId;
 		/// <summary>The AI battle abt1210 set up, its battle type, and the last reported result (mbt1240).</summary>
 		public Dictionary<string, object> ArcadeBattle;
 		public int ArcadeBattleType;
@@ -167,12 +169,13 @@ namespace GameServer
 			return data;
 		}
 
-		/// <summary>Enters the lobby of the battle type (31 casual, 32 ranked).</summary>
+		/// <summary>Enters the lobby of the battle type (31 casual, 32 ranked) with the deck of deck_id.</summary>
 		object Lby1210(Request request)
 		{
 			PlayerState p = request.Player;
 			p.LobbyType = request.Int("battle_type");
 			p.LobbyPolls = 0;
+			p.ArcadeDeckId = request.Int("deck_id");
 			return new NodeDataLBY1210 { result = 1 };
 		}
 
@@ -254,14 +257,23 @@ namespace GameServer
 		object Abt1220(Request request)
 		{
 			PlayerState p = request.Player;
-			NodeDataMBT1240 data = new NodeDataMBT1240();
-			data.reward = new RewardMBT1240 { j_exp = new List<JExp>(), j_reward = new List<RewardDefault>(), w_reward = new List<RewardDefault>(), s_reward = new List<RewardDefault>(), p_reward = new List<RewardDefault>(), g_reward = new List<RewardDefault>(), dw_reward = new List<RewardDefault>() };
 			if (p.ArcadeBattle == null)
 			{
-				data.result = 0;
-				return data;
+				return new NodeDataMBT1240 { result = 0, reward = new RewardMBT1240() };
 			}
 			int win = request.Int("win");
+			int before = Grade(p.GradePoint);
+			NodeDataMBT1240 data = Settle(p, win);
+			Keep(p, before, win, request.Param["battle_log"], request.Param["actarray"]);
+			p.ArcadeBattle = null;
+			return data;
+		}
+
+		/// <summary>The player's arcade result of a battle of its ArcadeBattleType, kept for mbt1240.</summary>
+		NodeDataMBT1240 Settle(PlayerState p, int win)
+		{
+			NodeDataMBT1240 data = new NodeDataMBT1240();
+			data.reward = new RewardMBT1240 { j_exp = new List<JExp>(), j_reward = new List<RewardDefault>(), w_reward = new List<RewardDefault>(), s_reward = new List<RewardDefault>(), p_reward = new List<RewardDefault>(), g_reward = new List<RewardDefault>(), dw_reward = new List<RewardDefault>() };
 			int before = Grade(p.GradePoint);
 			if (p.ArcadeBattleType == RankedMatch)
 			{
@@ -293,8 +305,6 @@ namespace GameServer
 			data.ranking = Ranking().IndexOf(p) + 1;
 			data.streak = p.ArcadeStreak;
 			data.user_job_data = p.Jobs;
-			Keep(p, before, win, request.Param["battle_log"], request.Param["actarray"]);
-			p.ArcadeBattle = null;
 			p.ArcadeResult = data;
 			return data;
 		}

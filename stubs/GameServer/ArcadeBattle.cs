@@ -19,16 +19,17 @@ namespace GameServer
 		public WebSocket BattleSocket;
 	}
 
-	/// <summary>A paired battle: its two players (sides 1 and 2), their set-ups, the numbered acts and inputs.</summary>
+	/// <summary>A paired battle: its two players (sides 1 and 2), their set-ups, the engine that runs it and the acts so far.</summary>
 	public class ArcadeMatch
 	{
 		public PlayerState[] Sides;
 		public int BattleType;
-		public int Seed;
-		public List<Dictionary<string, object>> Acts = new List<Dictionary<string, object>>();
-		public int InputNum;
 		public Dictionary<string, object>[] SetUps = new Dictionary<string, object>[2];
+		public BattleEngine Engine;
+		public List<Dictionary<string, object>> Acts = new List<Dictionary<string, object>>();
 		public bool[] Started = new bool[2];
+		public Timer Clock;
+		public bool Ended;
 
 		public int Side(PlayerState p)
 		{
@@ -43,6 +44,10 @@ namespace GameServer
 		public const int ResultStillMatching = 14;
 		/// <summary>node_head.battle_scene while paired and in battle.</summary>
 		const int SceneBattle = 30;
+		/// <summary>The private room's battle (BattleMode.FRIEND).</summary>
+		const int RoomMatch = 34;
+		/// <summary>The engine's step: one second of the battle.</summary>
+		const int StepMs = 1000;
 
 		void AddArcadeBattleHandlers()
 		{
@@ -55,22 +60,40 @@ namespace GameServer
 			handlers["mbt1270"] = Mbt1270;
 		}
 
-		/// <summary>Pairs the player with another one waiting in the same lobby and not yet paired.</summary>
+		static bool Free(PlayerState p)
+		{
+			return p.Match == null || p.Match.Ended;
+		}
+
+		/// <summary>
+		/// Pairs the player with the other member of its private room once both are ready, else with another player
+		/// waiting in the same lobby and not yet paired.
+		/// </summary>
 		object Mch1211(Request request)
 		{
 			PlayerState p = request.Player;
-			PlayerState other = Players.FirstOrDefault(o => o != p && o.Match == null && p.LobbyType != 0 && o.LobbyType == p.LobbyType);
-			if (p.Match == null && other != null)
+			NodeDataPRM1280 room = p.RoomNum > 0 ? Room(p) : null;
+			if (room != null && room.is_start == 1 && Free(p))
+			{
+				Pair(room.lobby.Select(m => Player(m.guid)).ToArray(), RoomMatch);
+				room.lobby.ForEach(m => m.status = Preparing);
+				return new NodeData { result = 1 };
+			}
+			PlayerState other = Players.FirstOrDefault(o => o != p && Free(o) && p.LobbyType != 0 && o.LobbyType == p.LobbyType);
+			if (Free(p) && other != null)
 			{
 				Pair(new[] { p, other }, p.LobbyType);
 			}
 			return new NodeData { result = 1 };
 		}
 
-		/// <summary>Starts a battle between two players: both go to the battle scene of the battle type.</summary>
+		/// <summary>
+		/// Starts a battle between two players: both go to the battle scene of the battle type, and the engine is set up
+		/// from both decks.
+		/// </summary>
 		public ArcadeMatch Pair(PlayerState[] sides, int battleType)
 		{
-			ArcadeMatch match = new ArcadeMatch { Sides = sides, BattleType = battleType, Seed = random.Next(1, 100000) };
+			ArcadeMatch match = new ArcadeMatch { Sides = sides, BattleType = battleType };
 			foreach (PlayerState side in sides)
 			{
 				side.Match = match;
@@ -78,6 +101,12 @@ namespace GameServer
 				side.BattleType = battleType;
 				side.BattleScene = SceneBattle;
 			}
+			match.SetUps[0] = SetUp(match, 1);
+			match.SetUps[1] = SetUp(match, 2);
+			Dictionary<string, object> both = new Dictionary<string, object>(match.SetUps[0]);
+			both["enemy_hand_cards"] = match.SetUps[1]["hand_cards"];
+			both["enemy_deck_cards"] = match.SetUps[1]["deck_cards"];
+			match.Engine = new BattleEngine((Dictionary<string, object>)MiniJSON.Json.Deserialize(JsonMapper.ToJson(both)), DataDir);
 			return match;
 		}
 
@@ -86,16 +115,16 @@ namespace GameServer
 		{
 			PlayerState p = request.Player;
 			MCH1110 data = new MCH1110 { result = 1, lobby = new List<Lobby>() };
-			if (p.Match != null)
+			if (!Free(p))
 			{
 				data.is_start = 1;
 				foreach (PlayerState side in p.Match.Sides)
 				{
-					UserDeckData deck = side.Decks.FirstOrDefault();
+					UserDeckData deck = BattleDeck(side);
 					data.lobby.Add(new Lobby { guid = side.Guid, name = side.Name, lv = side.Lv, job_id = deck == null ? 0 : deck.job_id, is_host = side == p.Match.Sides[0] ? 1 : 0, is_ok = 1 });
 				}
 			}
-			else if (p.LobbyType == 0)
+			else if (p.LobbyType == 0 && p.RoomNum <= 0)
 			{
 				data.result = ResultNoMatch;
 			}
@@ -106,7 +135,7 @@ namespace GameServer
 		object Mch1220(Request request)
 		{
 			PlayerState p = request.Player;
-			if (p.Match != null)
+			if (!Free(p))
 			{
 				return new NodeData { result = ResultStillMatching };
 			}
@@ -117,29 +146,33 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The battle's set-up for this side: the seed, the side's number, both players with their decks' jobs and HP,
-		/// and the side's own hand and deck from its chosen deck. Not paired: result 0.
+		/// The battle's set-up for this side; once both sides have asked, the engine's clock starts. Not paired: result 0.
 		/// </summary>
 		object Mbt1210(Request request)
 		{
 			PlayerState p = request.Player;
 			ArcadeMatch match = p.Match;
-			if (match == null)
+			if (Free(p))
 			{
 				return new Dictionary<string, object> { { "result", 0 } };
 			}
 			int side = match.Side(p);
 			match.Started[side - 1] = true;
-			if (match.Started.All(s => s))
+			if (match.Started.All(s => s) && match.Clock == null)
 			{
 				foreach (PlayerState one in match.Sides)
 				{
 					one.LobbyType = 0;
 				}
+				match.Clock = new Timer(_ => Step(match), null, StepMs, StepMs);
 			}
-			return match.SetUps[side - 1] ?? (match.SetUps[side - 1] = SetUp(match, side));
+			return match.SetUps[side - 1];
 		}
 
+		/// <summary>
+		/// The seed, the side's number, both players with their decks' jobs and HP, and the side's own hand (numbered
+		/// 1 to 4 for side 1 and 5 to 8 for side 2, as the engine numbers the opening hands) and deck.
+		/// </summary>
 		Dictionary<string, object> SetUp(ArcadeMatch match, int side)
 		{
 			List<object> status = new List<object>();
@@ -153,68 +186,102 @@ namespace GameServer
 				status.Add(fighter);
 			}
 			PlayerState p = match.Sides[side - 1];
-			List<object> hand = new List<object>();
-			List<object> rest = new List<object>();
-			foreach (UserCardData card in BattleDeck(p).card_map.Select(index => p.Cards.Find(c => c.index == index)).Where(c => c != null))
-			{
-				(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, card.index));
-			}
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data["result"] = 1;
-			data["seed"] = match.Seed;
+			Deal(data, p, BattleDeck(p));
+			data["seed"] = match.SetUps[0] == null ? data["seed"] : match.SetUps[0]["seed"];
 			data["player"] = side;
-			data["time"] = 300;
-			data["attack_speed"] = 3;
-			data["bg"] = "battle_bg_01";
-			data["bgm"] = "bgm002";
 			data["pc_status"] = status;
-			data["hand_cards"] = new Dictionary<string, object> { { "cardarray", hand } };
-			data["deck_cards"] = new Dictionary<string, object> { { "cardarray", rest } };
+			List<object> hand = (List<object>)((Dictionary<string, object>)data["hand_cards"])["cardarray"];
+			for (int i = 0; i < hand.Count; i++)
+			{
+				((Dictionary<string, object>)((Dictionary<string, object>)hand[i])["card"])["index"] = (side - 1) * HandSize + i + 1;
+			}
 			return data;
 		}
 
 		static UserDeckData BattleDeck(PlayerState p)
 		{
-			return p.Decks.FirstOrDefault();
+			return p.Decks.Find(d => d.deck_id == p.ArcadeDeckId) ?? p.Decks.FirstOrDefault();
 		}
 
 		/// <summary>
-		/// One input of a side: numbered in the battle's order and answered with its number at once; the report of the
-		/// input (and the acts it led to) goes to both sides on the socket. Not in a battle: ResultNoMatch.
+		/// One input of a side, handed to the engine for its next step and answered with its number at once; whether
+		/// the engine applied it goes to both sides with the step's acts. Not in a battle: ResultNoMatch.
 		/// </summary>
 		object Mbt1220(Request request)
 		{
 			PlayerState p = request.Player;
-			ArcadeMatch match = p.Match;
-			if (match == null)
+			if (Free(p))
 			{
 				return new Dictionary<string, object> { { "result", ResultNoMatch } };
 			}
-			int inputNum = ++match.InputNum;
 			Dictionary<string, object> input = (Dictionary<string, object>)MiniJSON.Json.Deserialize(request.Param["input"].ToJson());
-			List<Dictionary<string, object>> acts = new List<Dictionary<string, object>>();
-			bool accepted = input.ContainsKey("stamp");
-			if (accepted)
-			{
-				input["player"] = (long)match.Side(p);
-				acts.Add(Act(match, input));
-			}
-			Dictionary<string, object> report = new Dictionary<string, object>
-			{
-				{ "actarray", acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() },
-				{ "input_array", new List<object> { new Dictionary<string, object> { { "player", match.Side(p) }, { "input_num", inputNum }, { "result", accepted ? 1 : 0 } } } },
-				{ "error", 0 },
-			};
-			Push(match, report);
+			int inputNum = p.Match.Engine.Input(p.Match.Side(p), input);
 			return new Dictionary<string, object> { { "result", 1 }, { "input_num", inputNum } };
 		}
 
-		/// <summary>Numbers an act in the battle's order (from 1) and keeps it for mbt1270 and mbt1260.</summary>
-		Dictionary<string, object> Act(ArcadeMatch match, Dictionary<string, object> act)
+		/// <summary>
+		/// A second of the battle: the engine's step, its acts kept and pushed to both sides with the inputs it
+		/// applied or refused; at the battle's end each side's result is settled and the battle kept as a replay.
+		/// </summary>
+		void Step(ArcadeMatch match)
 		{
-			act["num"] = (long)(match.Acts.Count + 1);
-			match.Acts.Add(act);
-			return act;
+			lock (gate)
+			{
+				if (match.Ended || !listener.IsListening)
+				{
+					match.Clock.Dispose();
+					return;
+				}
+				List<object> inputs = new List<object>();
+				List<Dictionary<string, object>> acts = match.Engine.Step(inputs);
+				match.Acts.AddRange(acts);
+				if (acts.Count > 0 || inputs.Count > 0)
+				{
+					Push(match, new Dictionary<string, object>
+					{
+						{ "actarray", acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() },
+						{ "input_array", inputs }, { "error", 0 },
+					});
+				}
+				Dictionary<string, object> end = acts.Find(a => a.ContainsKey("b_end"));
+				if (end != null)
+				{
+					End(match, (int)(long)((Dictionary<string, object>)end["b_end"])["win"]);
+				}
+			}
+		}
+
+		/// <summary>Settles each side (win 1, lose 2, draw 0, as the winning group says) and keeps the battle for both.</summary>
+		void End(ArcadeMatch match, int winGroup)
+		{
+			match.Ended = true;
+			List<RepGroupList> groups = new List<RepGroupList>();
+			for (int side = 1; side <= 2; side++)
+			{
+				Dictionary<string, object> fighter = (Dictionary<string, object>)((List<object>)match.SetUps[0]["pc_status"])[side - 1];
+				groups.Add(Side(fighter, match.Sides[side - 1].UserCode));
+				groups[side - 1].last_hp = match.Engine.Hp(side);
+			}
+			for (int side = 1; side <= 2; side++)
+			{
+				PlayerState p = match.Sides[side - 1];
+				int before = Grade(p.GradePoint);
+				int win = winGroup == 0 ? 0 : winGroup == side ? 1 : 2;
+				Settle(p, win);
+				p.BattleType = 0;
+				p.BattleScene = 0;
+				Dictionary<string, object> setUp = new Dictionary<string, object>(match.SetUps[side - 1]);
+				setUp["enemy_hand_cards"] = match.SetUps[2 - side]["hand_cards"];
+				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = setUp, Acts = match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() };
+				replay.Entry = new RepReplayList
+				{
+					replay_id = replays.Count + 1, battle_type = match.BattleType, home_group = side, home_player = side - 1,
+					winner = winGroup, start_date = Today.ToString("yyyy/MM/dd HH:mm"), group_list = groups,
+				};
+				replays.Add(replay);
+			}
 		}
 
 		/// <summary>The kept acts of the numbers asked for.</summary>
@@ -224,10 +291,10 @@ namespace GameServer
 			List<object> acts = new List<object>();
 			foreach (JsonData num in request.Param["act_nums"])
 			{
-				int n = (int)num;
-				if (match != null && n >= 1 && n <= match.Acts.Count)
+				Dictionary<string, object> act = match == null ? null : match.Acts.Find(a => (long)a["num"] == (int)num);
+				if (act != null)
 				{
-					acts.Add(new Dictionary<string, object> { { "act", match.Acts[n - 1] } });
+					acts.Add(new Dictionary<string, object> { { "act", act } });
 				}
 			}
 			return new Dictionary<string, object> { { "result", 1 }, { "actarray", acts } };
@@ -237,18 +304,16 @@ namespace GameServer
 		object Mbt1260(Request request)
 		{
 			PlayerState p = request.Player;
-			ArcadeMatch match = p.Match;
-			if (match == null)
+			if (Free(p))
 			{
 				p.BattleType = 0;
 				p.BattleScene = 0;
 				return new Dictionary<string, object> { { "result", ResultNoMatch } };
 			}
-			int side = match.Side(p);
 			return new Dictionary<string, object>
 			{
-				{ "result", 1 }, { "init_data", match.SetUps[side - 1] ?? (match.SetUps[side - 1] = SetUp(match, side)) },
-				{ "actarray", match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() },
+				{ "result", 1 }, { "init_data", p.Match.SetUps[p.Match.Side(p) - 1] },
+				{ "actarray", p.Match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() },
 			};
 		}
 

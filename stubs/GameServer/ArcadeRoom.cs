@@ -40,7 +40,7 @@ namespace GameServer
 			handlers["prm1280"] = Prm1280;
 		}
 
-		/// <summary>The room as the client reads it (every prm reply has the shape of NodeDataPRM1280); a room that is gone: RoomDissolved.</summary>
+		/// <summary>The room as the client reads it (every prm reply has the shape of NodeDataPRM1280), is_start 1 once both are ready; a room that is gone: RoomDissolved.</summary>
 		NodeDataPRM1280 Room(PlayerState p, int result = 1)
 		{
 			List<PRMLobby> lobby;
@@ -48,7 +48,8 @@ namespace GameServer
 			{
 				return new NodeDataPRM1280 { result = RoomDissolved, room_num = p.RoomNum, lobby = new List<PRMLobby>() };
 			}
-			return new NodeDataPRM1280 { result = result, room_num = p.RoomNum, lobby = lobby };
+			int start = lobby.Count == RoomSize && lobby.All(m => m.status == Ready) ? 1 : 0;
+			return new NodeDataPRM1280 { result = result, is_start = start, room_num = p.RoomNum, lobby = lobby };
 		}
 
 		/// <summary>The player as a room lists it, with the job of its first deck.</summary>
@@ -182,6 +183,7 @@ namespace GameServer
 			if (me != null && deck != null)
 			{
 				me.job_id = deck.job_id;
+				p.ArcadeDeckId = deck.deck_id;
 			}
 			return DeckChoice(p, Preparing);
 		}

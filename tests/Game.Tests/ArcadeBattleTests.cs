@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using LitJson;
 using SocketIOClient;
 using Xunit;
@@ -9,86 +8,123 @@ namespace Game.Tests
 {
 	public class ArcadeBattleTests
 	{
-		const string Top = "SceneController/SceneRootObject/Arcade/ArcadeVer2Top/";
-		const string Stamps = "SceneController/SceneRootObject/BattleMain/battleUICanvas/mainRect/battleStampUIPrefab(Clone)";
+		const string Arena = "SceneController/SceneRootObject/Arcade/";
+		const string Top = Arena + "ArcadeVer2Top/";
+		const string Battle = "SceneController/SceneRootObject/BattleMain/";
+		const string Stamps = Battle + "battleUICanvas/mainRect/battleStampUIPrefab(Clone)";
+		const string Hand = Battle + "battleHandCardsCanvas/mainRect/battleHandCardUIObject(Clone)#0";
 
-		/// <summary>The second player, spoken by the test through the protocol: registered, its requests and its battle socket.</summary>
+		/// <summary>The second player, spoken by the test through the protocol: a device of its own, and its battle socket.</summary>
 		sealed class Rival
 		{
-			readonly World world;
+			public readonly ArcadeTests.Device Device;
 			public readonly GameServer.PlayerState State;
-			public readonly List<string> Reports = new List<string>();
-			public SocketIO Socket;
+			public readonly List<JsonData> Reports = new List<JsonData>();
+			SocketIO socket;
 
 			public Rival(World world)
 			{
-				this.world = world;
-				Speak("usr1210", "name", "Rival");
-				State = world.Server.Player("rival-device");
-			}
-
-			public JsonData Speak(string code, params object[] keysAndValues)
-			{
-				var param = new Dictionary<string, object> { { "code", code }, { "sid", "rival-device" } };
-				if (State != null)
-				{
-					param["guid"] = State.Guid;
-				}
-				for (int i = 0; i < keysAndValues.Length; i += 2)
-				{
-					param[(string)keysAndValues[i]] = keysAndValues[i + 1];
-				}
-				byte[] body = SolnoTo.NetworkData.ConvertToBinaryData(new Dictionary<string, object> { { "node_param", param } }, ConnectionCode.None, true);
-				using (var http = new HttpClient())
-				{
-					byte[] reply = http.PostAsync(world.Server.Url + "api", new ByteArrayContent(body)).Result.Content.ReadAsByteArrayAsync().Result;
-					int headerLength = 0;
-					int start = SolnoTo.NetworkData.DecodeResponseHeader(reply, ref headerLength)[0][SolnoTo.HeaderDataKey.DataStartPos];
-					return JsonMapper.ToObject(System.Text.Encoding.UTF8.GetString(SolnoTo.NetworkData.RemoveDataHeader(reply, start)))["node_data"];
-				}
+				Device = new ArcadeTests.Device(world.Server, "Rival");
+				State = world.Server.Player(Device.Guid);
 			}
 
 			/// <summary>mbt1210, then the battle socket as the game opens it: connected with its guid, "mbt2110", listening on "mbt3110".</summary>
-			public JsonData StartBattle()
+			public JsonData StartBattle(World world)
 			{
-				JsonData setUp = Speak("mbt1210", "mid", 0);
+				JsonData setUp = Device.Send("mbt1210", "mid", 0);
 				var options = new SocketIOOptions { Transport = SocketIOClient.Common.TransportProtocol.WebSocket };
 				options.Query = new System.Collections.Specialized.NameValueCollection { { "guid", State.Guid } };
-				Socket = new SocketIO(new System.Uri(world.Server.Url), options);
-				Socket.On("mbt3110", context => { lock (Reports) { Reports.Add(context.GetValue<string>(0)); } return System.Threading.Tasks.Task.CompletedTask; });
-				Socket.ConnectAsync().Wait();
-				Socket.EmitAsync("mbt2110", new object[] { new Dictionary<string, string> { { "a", "1" } } }).Wait();
+				socket = new SocketIO(new System.Uri(world.Server.Url), options);
+				socket.On("mbt3110", context => { lock (Reports) { Reports.Add(JsonMapper.ToObject(context.GetValue<string>(0))); } return System.Threading.Tasks.Task.CompletedTask; });
+				socket.ConnectAsync().Wait();
+				socket.EmitAsync("mbt2110", new object[] { new Dictionary<string, string> { { "a", "1" } } }).Wait();
 				return setUp;
+			}
+
+			public JsonData Input(string key, object value)
+			{
+				return Device.Send("mbt1220", "mid", 0, "input", new Dictionary<string, object> { { key, value } });
+			}
+
+			/// <summary>The acts reported so far that hold this key.</summary>
+			public List<JsonData> Acts(string key)
+			{
+				lock (Reports)
+				{
+					return Reports.SelectMany(r => Enumerable.Range(0, r["actarray"].Count).Select(i => r["actarray"][i]["act"])).Where(a => a.ContainsKey(key)).ToList();
+				}
+			}
+
+			public void Close()
+			{
+				socket.Dispose();
+			}
+		}
+
+		/// <summary>The game at the arcade's top and a rival waiting in the lobby of the battle type, paired as the game taps its match.</summary>
+		static Rival Paired(World world, int battleType, string match)
+		{
+			var rival = new Rival(world);
+			rival.Device.Send("lby1210", "battle_type", battleType, "deck_id", 0);
+			world.Do("tap " + Top + match);
+			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE && UserData.Instance.Battletype == BattleMode.ARCADE, 30);
+			Assert.Equal(1, (int)rival.Device.Send("mch1110")["is_start"]);
+			return rival;
+		}
+
+		[Fact]
+		public void TwoPlayersInTheRankedLobbyArePaired_BothPlayCards_TheRivalRetires_BothSeeTheirResultWithPointsMoved_TheReplayIsKeptForBoth()
+		{
+			using (var world = ArcadeTests.AtTheTop(100))
+			{
+				Rival rival = Paired(world, 32, "btnClassMatch");
+				rival.State.GradePoint = 100;
+				JsonData setUp = rival.StartBattle(world);
+				Assert.Equal(2, (int)setUp["player"]);
+				Assert.Equal(new[] { world.Server.Players[0].Name, "Rival" }, new[] { (string)setUp["pc_status"][0]["name"], (string)setUp["pc_status"][1]["name"] });
+				world.RunUntil(() => World.Showing("Rival"));
+
+				world.RunUntil(() =>
+				{
+					world.Do("drag " + Hand + " " + Battle + "battleFieldCanvas/card1Rect", "wait 1");
+					return rival.Acts("put").Any(a => (int)a["player"] == 1);
+				}, 120);
+				int card = (int)setUp["hand_cards"]["cardarray"][0]["card"]["index"];
+				world.RunUntil(() =>
+				{
+					rival.Input("put", new Dictionary<string, object> { { "index", card }, { "pos", 1 }, { "select", 0 } });
+					world.Do("wait 2");
+					return rival.Acts("put").Any(a => (int)a["player"] == 2);
+				}, 120);
+				rival.Input("retire", 1);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Result"), 120);
+
+				Assert.Equal(new[] { 1, 2 }, new[] { (int)world.Server.Players[0].ArcadeResult.win, (int)rival.Device.Send("mbt1240")["win"] });
+				Assert.True(world.Server.Players[0].GradePoint > 100 && rival.State.GradePoint < 100);
+				Assert.Equal(1, rival.Device.Send("rep1110")["replay_list"].Count);
+				JsonData grades = rival.Device.Send("rep1130")["grade_list"];
+				Assert.Equal(2, Enumerable.Range(0, grades.Count).Sum(i => grades[i]["replay_list"].Count));
+				rival.Close();
 			}
 		}
 
 		[Fact]
-		public void TwoPlayersWaitingAtOnceArePaired_TheBattleStartsForBoth_StampsReachTheOtherSide()
+		public void AStampSentInBattleShowsOnTheOtherSide()
 		{
 			using (var world = ArcadeTests.AtTheTop(0))
 			{
-				var rival = new Rival(world);
-				rival.Speak("lby1210", "battle_type", 31);
-				world.Do("tap " + Top + "btnFreeMatch");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE && UserData.Instance.Battletype == BattleMode.ARCADE, 30);
-				Assert.Equal(1, (int)rival.Speak("mch1110")["is_start"]);
-				JsonData setUp = rival.StartBattle();
-				Assert.Equal(2, (int)setUp["player"]);
-				Assert.Equal(new[] { world.Server.Players[0].Name, "Rival" }, new[] { (string)setUp["pc_status"][0]["name"], (string)setUp["pc_status"][1]["name"] });
+				Rival rival = Paired(world, 31, "btnFreeMatch");
+				JsonData setUp = rival.StartBattle(world);
 				world.RunUntil(() => world.Server.Players[0].BattleSocket != null);
-				Assert.Contains("Rival", Player.GameConsole.Show());
 
-				JsonData sent = rival.Speak("mbt1220", "mid", 0, "input", new Dictionary<string, object> { { "stamp", new Dictionary<string, object> { { "no", 3 }, { "group", 2 } } } });
-				Assert.Equal(1, (int)sent["input_num"]);
+				rival.Input("stamp", new Dictionary<string, object> { { "no", 3 }, { "group", 2 } });
 				string stamp = BattleStamp.GetStampImageName(JOBSTATUS.JobDic[(int)setUp["pc_status"][1]["job_id"]].JOB_TYPE, 3);
 				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
-				world.RunUntil(() => shown.sprite != null && shown.sprite.name == stamp, 20);
-				Assert.Contains("\"stamp\"", rival.Reports.Single());
+				world.RunUntil(() => shown.sprite != null && shown.sprite.name == stamp, 120);
 
 				world.Do("tap " + Stamps + "#1/stamp5", "wait 1");
-				world.RunUntil(() => rival.Reports.Count == 2);
-				Assert.Contains("\"stamp\":{\"no\":5", rival.Reports[1]);
-				rival.Socket.Dispose();
+				world.RunUntil(() => rival.Acts("stamp").Any(a => (int)a["player"] == 1 && (int)a["stamp"]["no"] == 5), 120);
+				rival.Close();
 			}
 		}
 	}

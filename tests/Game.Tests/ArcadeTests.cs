@@ -152,7 +152,7 @@ namespace Game.Tests
 		}
 	
 		/// <summary>A second device speaking the game's protocol to the same server: registered and logged in under a name.</summary>
-		sealed class Device
+		internal sealed class Device
 		{
 			readonly string url;
 			readonly string sid = System.Guid.NewGuid().ToString("N");
@@ -195,7 +195,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>Taps each path once input is on again: in a room, the poll's request switches it off every 4 s while it runs.</summary>
-		static void Tap(World world, params string[] paths)
+		internal static void Tap(World world, params string[] paths)
 		{
 			foreach (string path in paths)
 			{
