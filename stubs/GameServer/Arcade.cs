@@ -309,10 +309,10 @@ namespace GameServer
 			return data;
 		}
 
-		/// <summary>The last arcade battle's result, as abt1220 answered it; result 0 when there is none.</summary>
+		/// <summary>The last arcade battle's result, as it was settled; ResultNoMatch when there is none (a battle cancelled).</summary>
 		object Mbt1240(Request request)
 		{
-			return request.Player.ArcadeResult ?? new NodeDataMBT1240 { result = 0 };
+			return request.Player.ArcadeResult ?? new NodeDataMBT1240 { result = ResultNoMatch };
 		}
 
 		/// <summary>

@@ -97,6 +97,7 @@ namespace GameServer
 			foreach (PlayerState side in sides)
 			{
 				side.Match = match;
+				side.ArcadeResult = null;
 				side.ArcadeBattleType = battleType;
 				side.BattleType = battleType;
 				side.BattleScene = SceneBattle;

@@ -127,5 +127,85 @@ namespace Game.Tests
 				rival.Close();
 			}
 		}
+
+		[Fact]
+		public void BothReadyInAPrivateRoom_TheirBattleRunsToItsEnd_AndTheGameReturnsToTheRoom()
+		{
+			using (var world = ArcadeTests.AtTheTop(0))
+			{
+				ArcadeTests.Tap(world, Top + "btnPrivateMatch", Arena + "ArcadeVer2RoomSelect/btnRoomCreate");
+				var rival = new Rival(world);
+				rival.Device.Send("prm1220", "room_num", world.Server.Players[0].RoomNum);
+				rival.Device.Send("prm1240");
+				ArcadeTests.Tap(world, Arena + "ArcadeVer2Room/btnChangePreparation");
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE, 60);
+				Assert.Equal(BattleType.PRIVATE, UserData.Instance.Battledata.Battletype);
+				Assert.Equal(1, (int)rival.Device.Send("mch1110")["is_start"]);
+				rival.StartBattle(world);
+				world.RunUntil(() => World.Showing("Rival"));
+				rival.Input("retire", 1);
+				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("txtRoomID"), 120);
+				Assert.Equal(1, world.Server.Players[0].ArcadeResult.win);
+				rival.Close();
+			}
+		}
+
+		[Fact]
+		public void AGameStoppedMidBattleResumesItAtLogin_ABattleTheServerCancelledReturnsToTheArcade()
+		{
+			using (var world = ArcadeTests.AtTheTop(0))
+			{
+				Rival rival = Paired(world, 31, "btnFreeMatch");
+				rival.StartBattle(world);
+				world.RunUntil(() => rival.Acts("a_end").Count > 2, 120);
+
+				StandIn.Engine.Reset();
+				var again = new World(world.Server, world.Home);
+				again.TapToStart();
+				again.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE && World.Showing("Rival"), 120);
+				rival.Input("stamp", new Dictionary<string, object> { { "no", 2 }, { "group", 2 } });
+				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
+				again.RunUntil(() => shown.sprite != null, 120);
+
+				world.Server.Players[0].Match.Ended = true;
+				StandIn.Engine.Reset();
+				var third = new World(world.Server, world.Home);
+				third.TapToStart();
+				third.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Top"), 120);
+				rival.Close();
+			}
+		}
+
+		/// <summary>
+		/// Acts are numbered from 1 without a gap, and mbt1270 answers them again; acts the game missed (its socket
+		/// gone a while) are fetched and played; an input the engine refuses is undone on the player's side.
+		/// </summary>
+		[Fact]
+		public void ActsAreNumberedInOrder_AMissedActIsFetchedAgain_ARefusedInputIsUndone()
+		{
+			using (var world = ArcadeTests.AtTheTop(0))
+			{
+				Rival rival = Paired(world, 31, "btnFreeMatch");
+				rival.StartBattle(world);
+				world.RunUntil(() => world.Server.Players[0].BattleSocket != null, 120);
+				var socket = world.Server.Players[0].BattleSocket;
+				world.Server.Players[0].BattleSocket = null;
+				System.Threading.Thread.Sleep(2500);
+				world.Server.Players[0].BattleSocket = socket;
+				rival.Input("stamp", new Dictionary<string, object> { { "no", 4 }, { "group", 2 } });
+				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
+				world.RunUntil(() => shown.sprite != null, 120);
+
+				List<int> nums = rival.Acts("num").Select(a => (int)a["num"]).ToList();
+				Assert.Equal(Enumerable.Range(1, nums.Count), nums);
+				JsonData again = rival.Device.Send("mbt1270", "act_nums", new List<object> { 2, 3 });
+				Assert.Equal(new[] { 2, 3 }, new[] { (int)again["actarray"][0]["act"]["num"], (int)again["actarray"][1]["act"]["num"] });
+
+				bool undone = false;
+				BattleMain.Instance.ActManagerInput(BattleMain.IDictionaryPut(99, 1, 0), () => undone = true);
+				world.RunUntil(() => undone, 120);
+				rival.Close();
+			}
+		}
 	}
 }
