@@ -104,8 +104,10 @@ namespace GameServer
 			}
 			match.SetUps[0] = SetUp(match, 1);
 			match.SetUps[1] = SetUp(match, 2);
+			// Each side knows the other's opening hand, as a put that draws names the put card before the cards it brings.
+			match.SetUps[0]["enemy_hand_cards"] = match.SetUps[1]["hand_cards"];
+			match.SetUps[1]["enemy_hand_cards"] = match.SetUps[0]["hand_cards"];
 			Dictionary<string, object> both = new Dictionary<string, object>(match.SetUps[0]);
-			both["enemy_hand_cards"] = match.SetUps[1]["hand_cards"];
 			both["enemy_deck_cards"] = match.SetUps[1]["deck_cards"];
 			match.Engine = new BattleEngine((Dictionary<string, object>)MiniJSON.Json.Deserialize(JsonMapper.ToJson(both)), DataDir);
 			return match;
@@ -249,6 +251,7 @@ namespace GameServer
 				Dictionary<string, object> end = acts.Find(a => a.ContainsKey("b_end"));
 				if (end != null)
 				{
+					WriteLog("battle end " + JsonMapper.ToJson(end) + " after " + match.Acts.Count + " acts");
 					End(match, (int)(long)((Dictionary<string, object>)end["b_end"])["win"]);
 				}
 			}
@@ -273,9 +276,7 @@ namespace GameServer
 				Settle(p, win);
 				p.BattleType = 0;
 				p.BattleScene = 0;
-				Dictionary<string, object> setUp = new Dictionary<string, object>(match.SetUps[side - 1]);
-				setUp["enemy_hand_cards"] = match.SetUps[2 - side]["hand_cards"];
-				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = setUp, Acts = match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() };
+				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = match.SetUps[side - 1], Acts = match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() };
 				replay.Entry = new RepReplayList
 				{
 					replay_id = replays.Count + 1, battle_type = match.BattleType, home_group = side, home_player = side - 1,

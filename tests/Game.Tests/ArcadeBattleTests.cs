@@ -61,6 +61,12 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Runs the game until the condition holds, in step with the server's engine, whose seconds are real ones (a minute at most).</summary>
+		static void InStep(World world, System.Func<bool> done)
+		{
+			world.RunUntil(() => { System.Threading.Thread.Sleep(2); return done(); }, 1000);
+		}
+
 		/// <summary>The game at the arcade's top and a rival waiting in the lobby of the battle type, paired as the game taps its match.</summary>
 		static Rival Paired(World world, int battleType, string match)
 		{
@@ -96,6 +102,7 @@ namespace Game.Tests
 					world.Do("wait 2");
 					return rival.Acts("put").Any(a => (int)a["player"] == 2);
 				}, 120);
+				InStep(world, () => System.Text.RegularExpressions.Regex.Matches(Player.GameConsole.Show(), "BattleCard UI\\(Clone\\)").Count == 2);
 				rival.Input("retire", 1);
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Result"), 120);
 
