@@ -309,10 +309,19 @@ namespace GameServer
 			return data;
 		}
 
-		/// <summary>The last arcade battle's result, as it was settled; ResultNoMatch when there is none (a battle cancelled).</summary>
+		/// <summary>
+		/// The last arcade battle's result, as it was settled, which ends the player's battle; ResultNoMatch when there
+		/// is none (a battle cancelled).
+		/// </summary>
 		object Mbt1240(Request request)
 		{
-			return request.Player.ArcadeResult ?? new NodeDataMBT1240 { result = ResultNoMatch };
+			PlayerState p = request.Player;
+			if (p.ArcadeResult != null)
+			{
+				p.BattleType = 0;
+				p.BattleScene = 0;
+			}
+			return p.ArcadeResult ?? new NodeDataMBT1240 { result = ResultNoMatch };
 		}
 
 		/// <summary>

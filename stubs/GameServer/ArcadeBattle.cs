@@ -274,8 +274,6 @@ namespace GameServer
 				int before = Grade(p.GradePoint);
 				int win = winGroup == 0 ? 0 : winGroup == side ? 1 : 2;
 				Settle(p, win);
-				p.BattleType = 0;
-				p.BattleScene = 0;
 				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = match.SetUps[side - 1], Acts = match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() };
 				replay.Entry = new RepReplayList
 				{
