@@ -76,7 +76,6 @@ namespace GameServer
 			if (room != null && room.is_start == 1 && Free(p))
 			{
 				Pair(room.lobby.Select(m => Player(m.guid)).ToArray(), RoomMatch);
-				room.lobby.ForEach(m => m.status = Preparing);
 				return new NodeData { result = 1 };
 			}
 			PlayerState other = Players.FirstOrDefault(o => o != p && Free(o) && p.LobbyType != 0 && o.LobbyType == p.LobbyType);
@@ -257,10 +256,17 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Settles each side (win 1, lose 2, draw 0, as the winning group says) and keeps the battle for both.</summary>
+		/// <summary>
+		/// Settles each side (win 1, lose 2, draw 0, as the winning group says) and keeps the battle for both; in a
+		/// private room both are preparing again.
+		/// </summary>
 		void End(ArcadeMatch match, int winGroup)
 		{
 			match.Ended = true;
+			foreach (PRMLobby member in match.Sides.Select(Me).Where(m => m != null))
+			{
+				member.status = Preparing;
+			}
 			List<RepGroupList> groups = new List<RepGroupList>();
 			for (int side = 1; side <= 2; side++)
 			{

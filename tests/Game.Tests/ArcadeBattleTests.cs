@@ -147,6 +147,7 @@ namespace Game.Tests
 				ArcadeTests.Tap(world, Arena + "ArcadeVer2Room/btnChangePreparation");
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE, 60);
 				Assert.Equal(BattleType.PRIVATE, UserData.Instance.Battledata.Battletype);
+				Assert.Equal(1, (int)rival.Device.Send("prm1280")["is_start"]);
 				Assert.Equal(1, (int)rival.Device.Send("mch1110")["is_start"]);
 				rival.StartBattle(world);
 				world.RunUntil(() => World.Showing("Rival"));
