@@ -90,21 +90,21 @@ namespace Game.Tests
 				Assert.Equal(new[] { world.Server.Players[0].Name, "Rival" }, new[] { (string)setUp["pc_status"][0]["name"], (string)setUp["pc_status"][1]["name"] });
 				world.RunUntil(() => World.Showing("Rival"));
 
-				world.RunUntil(() =>
+				InStep(world, () =>
 				{
 					world.Do("drag " + Hand + " " + Battle + "battleFieldCanvas/card1Rect", "wait 1");
 					return rival.Acts("put").Any(a => (int)a["player"] == 1);
-				}, 120);
+				});
 				int card = (int)setUp["hand_cards"]["cardarray"][0]["card"]["index"];
-				world.RunUntil(() =>
+				InStep(world, () =>
 				{
 					rival.Input("put", new Dictionary<string, object> { { "index", card }, { "pos", 1 }, { "select", 0 } });
 					world.Do("wait 2");
 					return rival.Acts("put").Any(a => (int)a["player"] == 2);
-				}, 120);
+				});
 				InStep(world, () => System.Text.RegularExpressions.Regex.Matches(Player.GameConsole.Show(), "BattleCard UI\\(Clone\\)").Count == 2);
 				rival.Input("retire", 1);
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Result"), 120);
+				InStep(world, () => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Result"));
 
 				Assert.Equal(new[] { 1, 2 }, new[] { (int)world.Server.Players[0].ArcadeResult.win, (int)rival.Device.Send("mbt1240")["win"] });
 				Assert.True(world.Server.Players[0].GradePoint > 100 && rival.State.GradePoint < 100);
@@ -122,15 +122,15 @@ namespace Game.Tests
 			{
 				Rival rival = Paired(world, 31, "btnFreeMatch");
 				JsonData setUp = rival.StartBattle(world);
-				world.RunUntil(() => world.Server.Players[0].BattleSocket != null);
+				InStep(world, () => world.Server.Players[0].BattleSocket != null);
 
 				rival.Input("stamp", new Dictionary<string, object> { { "no", 3 }, { "group", 2 } });
 				string stamp = BattleStamp.GetStampImageName(JOBSTATUS.JobDic[(int)setUp["pc_status"][1]["job_id"]].JOB_TYPE, 3);
 				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
-				world.RunUntil(() => shown.sprite != null && shown.sprite.name == stamp, 120);
+				InStep(world, () => shown.sprite != null && shown.sprite.name == stamp);
 
 				world.Do("tap " + Stamps + "#1/stamp5", "wait 1");
-				world.RunUntil(() => rival.Acts("stamp").Any(a => (int)a["player"] == 1 && (int)a["stamp"]["no"] == 5), 120);
+				InStep(world, () => rival.Acts("stamp").Any(a => (int)a["player"] == 1 && (int)a["stamp"]["no"] == 5));
 				rival.Close();
 			}
 		}
@@ -152,7 +152,7 @@ namespace Game.Tests
 				rival.StartBattle(world);
 				world.RunUntil(() => World.Showing("Rival"));
 				rival.Input("retire", 1);
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("txtRoomID"), 120);
+				InStep(world, () => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("txtRoomID"));
 				Assert.Equal(1, world.Server.Players[0].ArcadeResult.win);
 				rival.Close();
 			}
@@ -165,21 +165,21 @@ namespace Game.Tests
 			{
 				Rival rival = Paired(world, 31, "btnFreeMatch");
 				rival.StartBattle(world);
-				world.RunUntil(() => rival.Acts("a_end").Count > 2, 120);
+				InStep(world, () => rival.Acts("a_end").Count > 2);
 
 				StandIn.Engine.Reset();
 				var again = new World(world.Server, world.Home);
 				again.TapToStart();
-				again.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE && World.Showing("Rival"), 120);
+				InStep(again, () => SceneController.Instance.CurrentScene == SceneName.BATTLE && World.Showing("Rival"));
 				rival.Input("stamp", new Dictionary<string, object> { { "no", 2 }, { "group", 2 } });
 				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
-				again.RunUntil(() => shown.sprite != null, 120);
+				InStep(again, () => shown.sprite != null);
 
 				world.Server.Players[0].Match.Ended = true;
 				StandIn.Engine.Reset();
 				var third = new World(world.Server, world.Home);
 				third.TapToStart();
-				third.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Top"), 120);
+				InStep(third, () => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2Top"));
 				rival.Close();
 			}
 		}
@@ -195,14 +195,14 @@ namespace Game.Tests
 			{
 				Rival rival = Paired(world, 31, "btnFreeMatch");
 				rival.StartBattle(world);
-				world.RunUntil(() => world.Server.Players[0].BattleSocket != null, 120);
+				InStep(world, () => world.Server.Players[0].BattleSocket != null);
 				var socket = world.Server.Players[0].BattleSocket;
 				world.Server.Players[0].BattleSocket = null;
 				System.Threading.Thread.Sleep(2500);
 				world.Server.Players[0].BattleSocket = socket;
 				rival.Input("stamp", new Dictionary<string, object> { { "no", 4 }, { "group", 2 } });
 				var shown = Player.GameConsole.Find(Stamps + "#0/stampImage").GetComponent<UnityEngine.UI.Image>();
-				world.RunUntil(() => shown.sprite != null, 120);
+				InStep(world, () => shown.sprite != null);
 
 				List<int> nums = rival.Acts("num").Select(a => (int)a["num"]).ToList();
 				Assert.Equal(Enumerable.Range(1, nums.Count), nums);
@@ -211,7 +211,7 @@ namespace Game.Tests
 
 				bool undone = false;
 				BattleMain.Instance.ActManagerInput(BattleMain.IDictionaryPut(99, 1, 0), () => undone = true);
-				world.RunUntil(() => undone, 120);
+				InStep(world, () => undone);
 				rival.Close();
 			}
 		}
