@@ -243,7 +243,7 @@ namespace GameServer
 				{
 					Push(match, new Dictionary<string, object>
 					{
-						{ "actarray", acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() },
+						{ "actarray", ActArray(acts) },
 						{ "input_array", inputs }, { "error", 0 },
 					});
 				}
@@ -280,7 +280,7 @@ namespace GameServer
 				int before = Grade(p.GradePoint);
 				int win = winGroup == 0 ? 0 : winGroup == side ? 1 : 2;
 				Settle(p, win);
-				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = match.SetUps[side - 1], Acts = match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() };
+				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = match.SetUps[side - 1], Acts = ActArray(match.Acts) };
 				replay.Entry = new RepReplayList
 				{
 					replay_id = replays.Count + 1, battle_type = match.BattleType, home_group = side, home_player = side - 1,
@@ -294,16 +294,16 @@ namespace GameServer
 		object Mbt1270(Request request)
 		{
 			ArcadeMatch match = request.Player.Match;
-			List<object> acts = new List<object>();
+			List<Dictionary<string, object>> acts = new List<Dictionary<string, object>>();
 			foreach (JsonData num in request.Param["act_nums"])
 			{
 				Dictionary<string, object> act = match == null ? null : match.Acts.Find(a => (long)a["num"] == (int)num);
 				if (act != null)
 				{
-					acts.Add(new Dictionary<string, object> { { "act", act } });
+					acts.Add(act);
 				}
 			}
-			return new Dictionary<string, object> { { "result", 1 }, { "actarray", acts } };
+			return new Dictionary<string, object> { { "result", 1 }, { "actarray", ActArray(acts) } };
 		}
 
 		/// <summary>Rebuilds the side's battle after a restart: its set-up and every act so far; ResultNoMatch when there is none.</summary>
@@ -319,8 +319,14 @@ namespace GameServer
 			return new Dictionary<string, object>
 			{
 				{ "result", 1 }, { "init_data", p.Match.SetUps[p.Match.Side(p) - 1] },
-				{ "actarray", p.Match.Acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList() },
+				{ "actarray", ActArray(p.Match.Acts) },
 			};
+		}
+
+		/// <summary>Acts as a report, mbt1260, mbt1270 and a replay carry them: each under "act".</summary>
+		static List<object> ActArray(IEnumerable<Dictionary<string, object>> acts)
+		{
+			return acts.Select(a => (object)new Dictionary<string, object> { { "act", a } }).ToList();
 		}
 
 		/// <summary>Sends a report, as the JSON text BattleMain reads, to each side listening on the socket.</summary>

@@ -24,14 +24,11 @@ namespace GameServer
 				data.result = 3;
 				return data;
 			}
-			if (p.Crystal + p.CrystalFree < LpRecoveryGems)
+			if (!p.Take(ItemType.mCrystal, 0, LpRecoveryGems))
 			{
 				data.result = 7;
 				return data;
 			}
-			int free = System.Math.Min(p.CrystalFree, LpRecoveryGems);
-			p.CrystalFree -= free;
-			p.Crystal -= LpRecoveryGems - free;
 			p.ActionPoint += p.ActionPointMax;
 			data.result = 1;
 			return data;

@@ -201,14 +201,11 @@ namespace GameServer
 				data.result = 3;
 				return data;
 			}
-			if (p.Crystal + p.CrystalFree < RefillCost)
+			if (!p.Take(ItemType.mCrystal, 0, RefillCost))
 			{
 				data.result = 7;
 				return data;
 			}
-			int free = Math.Min(p.CrystalFree, RefillCost);
-			p.CrystalFree -= free;
-			p.Crystal -= RefillCost - free;
 			p.ArcadePoint = p.ArcadePointMax;
 			data.result = 1;
 			return data;
