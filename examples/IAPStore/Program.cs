@@ -42,7 +42,7 @@ namespace IAPStore
 			this.controller = controller;
 			foreach (Product product in controller.products.all)
 			{
-				Lines.Add("product " + product.definition.id + " " + product.metadata.localizedPriceString + " " + product.metadata.isoCurrencyCode);
+				Lines.Add("product " + product.definition.id + " " + (product.availableToPurchase ? product.metadata.localizedPriceString + " " + product.metadata.isoCurrencyCode : "not available"));
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the EvraNix SDK's payment service: offers the products asked for and declines every purchase unless a test set StandIn.Store.Paid.
+// Stand-in for the EvraNix SDK's payment service: offers the products asked for that its catalogue holds and declines every purchase unless a test set StandIn.Store.Paid.
 using System;
 using System.Collections.Generic;
 using EvraNix.UnityIAP;
@@ -19,11 +19,20 @@ namespace EvraNix
 		{
 			StandIn.Store.Calls.Add("products " + string.Join(",", productIds));
 			List<Product> products = new List<Product>();
+			List<string> invalidProductIds = new List<string>();
 			foreach (string id in productIds)
 			{
-				products.Add(new Product(id, id, string.Empty, new Price(StandIn.Store.PriceOf(id), StandIn.Store.Currency)));
+				decimal price;
+				if (StandIn.Store.Prices.TryGetValue(id, out price))
+				{
+					products.Add(new Product(id, id, string.Empty, new Price(price, StandIn.Store.Currency)));
+				}
+				else
+				{
+					invalidProductIds.Add(id);
+				}
 			}
-			callback(null, products, new List<string>());
+			callback(null, products, invalidProductIds);
 		}
 
 		public static void GetPurchases(Action<Error, List<Purchase>> callback)
