@@ -51,13 +51,14 @@ namespace Player
 			Put(select, "noLpAlertPopUpObj", Popup("noLpAlertPopUpObj", typeof(NoLpAlertPopUp), "NoLpAlertPopUp", "Bg", null));
 		}
 
-		/// <summary>A BattleResult2 prefab: three record slots, the reward item it copies, the level-up and surprise-gacha popups.</summary>
+		/// <summary>A BattleResult2 prefab: three record slots, the reward item it copies, the level-up and surprise-gacha popups (its button to the gacha).</summary>
 		static void Result(object result)
 		{
 			FillArrays((Component)result, 3);
 			Held<Component>(result, "rewardItemPrototype").gameObject.SetActive(false);
 			Put(result, "LevelUpModal", Popup("LevelUpModal", typeof(LevelUp), null, "BG", "CloseBtn"));
-			Put(result, "surpriseGachaPopup", Popup("surpriseGachaPopup", typeof(SurpriseGachaPopup), "Modal BG", "Modal Main", "CloseButton"));
+			GameObject surprise = Put(result, "surpriseGachaPopup", Popup("surpriseGachaPopup", typeof(SurpriseGachaPopup), "Modal BG", "Modal Main", "CloseButton"));
+			UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(Button(Child(surprise.transform, "GachaButton")).GetComponent<Button>().onClick, surprise.GetComponent<SurpriseGachaPopup>().OnGachaPage);
 		}
 
 		// The quest detail popup (EpisodeNode's and PlayStyleSelect's DetailModal): three record rows.

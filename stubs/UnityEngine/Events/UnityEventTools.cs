@@ -9,5 +9,10 @@ namespace UnityEditor.Events
 		{
 			unityEvent.AddPersistent((UnityEngine.Object)call.Target, call.Method.Name, argument);
 		}
+
+		public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call)
+		{
+			unityEvent.AddPersistent((UnityEngine.Object)call.Target, call.Method.Name, null);
+		}
 	}
 }
