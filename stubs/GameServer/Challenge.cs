@@ -177,6 +177,7 @@ namespace GameServer
 				p.Gold += data.reward.gold;
 				if (!p.Challenges.Exists(c => c.challenge_id == id && c.quest_id == p.ChallengeQuestId))
 				{
+					data.reward.gs_reward = Surprise(p.ChallengeQuestId);
 					p.Challenges.Add(new UserChallengeData { challenge_id = id, quest_id = p.ChallengeQuestId });
 				}
 				ChallengeRewards rewards = Rewards(id);

@@ -26,6 +26,8 @@ namespace GameServer
 		public int price_paid;
 		/// <summary>Whether it has the once-a-day draw (gacha_type 2, costing price_paid in paid gems).</summary>
 		public bool daily;
+		/// <summary>The quest (or challenge quest) whose first win offers this gacha (gs_reward); 0 for none.</summary>
+		public int surprise_quest;
 		public List<LotteryEntry> lottery;
 	}
 
@@ -116,6 +118,12 @@ namespace GameServer
 			}
 			data.user_card_data = p.Cards;
 			return data;
+		}
+
+		/// <summary>The gachas a first win of this quest offers, as a battle's reward sends them.</summary>
+		List<GS_Reward> Surprise(int questId)
+		{
+			return Gachas.FindAll(g => g.surprise_quest == questId).ConvertAll(g => new GS_Reward { gacha_id = g.gacha_id });
 		}
 
 		static bool DrawnToday(PlayerState p, GachaTable table)

@@ -195,6 +195,7 @@ namespace GameServer
 			{
 				if (p.QuestId > ClearedQuest(p, p.QuestDifficulty))
 				{
+					data.reward.gs_reward = Surprise(p.QuestId);
 					if (p.QuestDifficulty == 0)
 					{
 						p.ClearQuestId = p.QuestId;
