@@ -6,6 +6,12 @@ using LitJson;
 
 namespace GameServer
 {
+	public static partial class StarterKit
+	{
+		/// <summary>The commons that fill each other hero's default deck; not the top-level common, whose copies the bulk sell finds.</summary>
+		public static readonly int[] DeckCommons = { 5002, 5003 };
+	}
+
 	public partial class Server
 	{
 		/// <summary>Deck ids of saved decks start here; below are the heroes' default decks.</summary>
@@ -30,7 +36,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Each hero's default deck (101 to 104, below the saved ids), which deck edit's default mode copies: the
-		/// fighter's is the starting deck, each other hero's the new player's cards of that hero.
+		/// fighter's is the starting deck, each other hero's a full deck of its first cards and the kit's commons,
+		/// given to the new player where not owned.
 		/// </summary>
 		void AddDefaultDecks(PlayerState p)
 		{
@@ -47,10 +54,24 @@ namespace GameServer
 				deck.job_id = jobId;
 				deck.card_map = jobId == StarterKit.DeckJobId
 					? new List<int>(p.Decks.Find(d => d.deck_id == StarterKit.DeckId).card_map)
-					: p.Cards.Where(card => CardMaster(card.card_id).job == JobOf(jobId)).Select(card => card.index).Take(DeckSize).ToList();
+					: DefaultDeck(p, MasterRows<CardData>("cardstatus", "cardData").Where(card => card.job == JobOf(jobId)).Select(card => card.card_id)
+						.Take(DeckSize - StarterKit.DeckCommons.Length).Concat(StarterKit.DeckCommons));
 				deck.leader_id = deck.card_map[0];
 				p.Decks.Add(deck);
 			}
+		}
+
+		/// <summary>The owned-card indexes of these card ids, each given to the player first when not owned.</summary>
+		static List<int> DefaultDeck(PlayerState p, IEnumerable<int> cardIds)
+		{
+			return cardIds.Select(id =>
+			{
+				if (p.Cards.All(card => card.card_id != id))
+				{
+					p.Give(ItemType.mCard, id, 1);
+				}
+				return p.Cards.Find(card => card.card_id == id).index;
+			}).ToList();
 		}
 
 		/// <summary>

@@ -41,9 +41,10 @@ namespace Game.Tests
 			return Regex.Matches(list, "sprite=card(\\d+)").Select(match => int.Parse(match.Groups[1].Value)).ToList();
 		}
 
-		/// <summary>Taps the card in the list and waits for its detail.</summary>
+		/// <summary>Taps the card in the list, on its job's tab (FIGHTER 1 to PRIEST 4), and waits for its detail.</summary>
 		static void OpenCard(World world, int index)
 		{
+			world.Do("tap " + Scene + "btnViewTypeChange" + (int)UserData.Instance.Usercarddata.First(c => c.index == index).jobType, "wait 1");
 			CardCollectionCard card = Object.FindObjectsOfType(typeof(CardCollectionCard)).Cast<CardCollectionCard>()
 				.First(c => c.gameObject.activeInHierarchy && c.cardStatus.index == index);
 			world.Do("tap " + Scene + "objCardViewParent/prefabCardView(Clone)#" + card.transform.parent.parent.GetSiblingIndex()
@@ -56,12 +57,13 @@ namespace Game.Tests
 		{
 			using (var world = Enter())
 			{
-				Assert.True(World.Showing("txtPageCount text=\"1 / 2\""));
-				Assert.Equal(State(world).Cards.Select(card => card.card_id).OrderBy(id => id), Shown().OrderBy(id => id));
+				Assert.True(World.Showing("txtPageCount text=\"1 / 4\""));
+				// The page and the next are built: 24 owned cards.
+				Assert.Equal(24, Shown().Intersect(State(world).Cards.Select(card => card.card_id)).Count());
 				world.Do("tap " + Scene + "btnRightSlide", "wait 1");
-				Assert.True(World.Showing("txtPageCount text=\"2 / 2\""));
+				Assert.True(World.Showing("txtPageCount text=\"2 / 4\""));
 				world.Do("tap " + Scene + "btnViewTypeChange2", "wait 1");
-				Assert.Equal(new[] { 2001, 2002 }, Shown().OrderBy(id => id));
+				Assert.Equal(Enumerable.Range(2001, 8), Shown().OrderBy(id => id));
 				Assert.True(World.Showing("txtPageCount text=\"1 / 1\""));
 				world.Do("tap " + Scene + "btnViewModeChange", "wait 1");
 				Assert.True(World.Showing("所持ブルーエーテル\n" + GameServer.StarterKit.CraftPoint));
@@ -77,7 +79,7 @@ namespace Game.Tests
 			{
 				int all = Shown().Count;
 				world.Do("tap " + World.Modals + "headerPrefab(Clone)/SortButton", "tap " + Sort + "btnFilterRareUR", "tap " + Sort + "btnDecision", "wait 1");
-				Assert.Equal(new[] { 1010 }, Shown());
+				Assert.Equal(new[] { 1010, 2008, 3008, 4008 }, Shown());
 				world.Do("tap " + World.Modals + "headerPrefab(Clone)/SortButton", "tap " + Sort + "btnReset", "tap " + Sort + "btnStateAtk",
 					"tap " + Sort + "btnOrderDescend", "tap " + Sort + "btnDecision", "wait 1");
 				List<int> atk = Shown().Select(id => UserData.Instance.Usercarddata.First(card => card.cardId == id).atk).ToList();

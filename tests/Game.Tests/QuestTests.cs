@@ -113,23 +113,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ABattleEpisodeChoosesADeckByJobShowsItsDetailAndStartsOnceLpIsRefilled()
+		public void ABattleEpisodeChoosesADeckByJobShowsItsDetailStartsOnceLpIsRefilledAndAPutDraws()
 		{
-			// A second deck, a Ninja one of the same cards.
-			Action<GameServer.PlayerState> ninja = player =>
-			{
-				var deck = new UserDeckData { deck_id = 202, deck_name = "デッキ2", job_id = 21, card_map = player.Decks[0].card_map, leader_id = 1 };
-				player.Decks.Add(deck);
-				UserData.Instance.Userdeckdata.Add(deck);
-			};
-			using (var world = OnQuestMap(1, ninja))
+			using (var world = OnQuestMap(1))
 			{
 				GameServer.PlayerState player = world.Server.Players.Single();
 				OpenNewestEpisode(world);
 				const string Decks = Select + "/Deckselectmodule/";
 				world.Do("tap " + Decks + "btnModeChange", "wait 1", "tap " + Decks + "btnNinjyaView", "tap " + Decks + "deckDataObjectList0/btnSelect", "wait 2");
-				Assert.Equal(202, UserData.Instance.NowSelectDeckID);
-				Assert.Equal(202, player.DeckDisplay);
+				// The ninja's default deck.
+				Assert.Equal(102, UserData.Instance.NowSelectDeckID);
+				Assert.Equal(102, player.DeckDisplay);
 				world.Do("call " + Select + " PlayStyleSelect.OnClickDetailButton", "wait 1");
 				Assert.True(World.Showing("10ターン以内に勝利する"));
 				world.Do("tap " + World.Modals + "DetailModal(Clone)/CloseButton", "wait 1");
@@ -145,6 +139,10 @@ namespace Game.Tests
 				world.Do("tap " + World.Modals + "modal1ButtonPrefab(Clone)/Base/Right", "wait 1", "call " + Select + " PlayStyleSelect.OnClickSinglePlayButton");
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE);
 				Assert.Equal(refilled - 5, player.ActionPoint);
+				world.RunUntil(() => World.Showing("battleHandCardUIObject(Clone)"));
+				world.Do("wait 2", "drag " + Hand + " " + Field);
+				world.RunUntil(() => BattleInstance.BattleActarray.Select(a => (Dictionary<string, object>)a["act"]).Any(a => a.ContainsKey("put") && (long)a["player"] == 1
+					&& (long)((Dictionary<string, object>)a["put"])["draw_card"] != 0));
 			}
 		}
 
