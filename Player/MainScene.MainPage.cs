@@ -8,9 +8,8 @@ namespace Player
 	public static partial class MainScene
 	{
 		// The main page prefab: the banner carousel (the infinite scroll is the fixed scroll's content, its item a banner),
-		// the mission window with its panel and reward popup, the profile dialog with its ten deck slots and rename
-		// dialog, the notices dialog with its row and text dialog; and the main scene's objects the page reaches: the one
-		// that reports achievements, the camera the one-time explanation looks up by name.
+		// the mission window with its panel (its reward card image) and reward popup, the profile and notices dialogs; and the
+		// main scene's objects the page reaches: the one that reports achievements, the camera the one-time explanation looks up by name.
 		static void ShapeMainPage(SceneController controller)
 		{
 			new GameObject("GPGSManager").AddComponent<GPGSManager>();
@@ -33,12 +32,19 @@ namespace Player
 			GameObject window = SetTemplate(missions, "MissonPopUp", typeof(MissionWindow));
 			Button(Child(Dialog(window, "Modal BG", "Modal Main"), "CloseButton"));
 			var panel = Held<MissionPanel>(window.GetComponent<MissionWindow>(), "missonPanelPrefab");
+			CardImage(panel, "m_cardImageUIPrefab");
 			UnityEngine.Object.DestroyImmediate(panel.MissionCheckpopup);
 			panel.MissionCheckpopup = StandIn.Engine.Template("MissionCheckpopup", typeof(MissionCheckPopup));
 			Button(Child(Dialog(panel.MissionCheckpopup, "Modal BG", "MissionCheckPopUpMain"), "CloseButton"));
 
-			var profile = Held<ProfileButton>(page, "m_profileButton");
-			GameObject dialog = SetTemplate(profile, "profileModal", typeof(ProfileModal));
+			ShapeProfile(Held<ProfileButton>(page, "m_profileButton"));
+			ShapeNotices(page);
+		}
+
+		// The profile dialog with its ten deck slots and rename dialog, as the main page's profile button and the menu hold it.
+		static void ShapeProfile(object owner)
+		{
+			GameObject dialog = SetTemplate(owner, "profileModal", typeof(ProfileModal));
 			Button(Child(Dialog(dialog, "Modal BG", "Modal Main"), "Btn Close"));
 			var modal = dialog.GetComponent<ProfileModal>();
 			FillLists(modal, 10);
@@ -49,8 +55,12 @@ namespace Player
 				levels[i] = Child(dialog.transform, "cardLevel" + i).AddComponent<Text>();
 			}
 			Dialog(SetTemplate(modal, "renameModal", typeof(MenuConfigPLNameChangePopup)), "Modal BG", "Modal Main");
+		}
 
-			GameObject notices = SetTemplate(page, "infoMenuModal", typeof(InfoMenuScrollModal));
+		// The notices dialog with its row and text dialog, as the main page and the menu hold it.
+		static void ShapeNotices(object owner)
+		{
+			GameObject notices = SetTemplate(owner, "infoMenuModal", typeof(InfoMenuScrollModal));
 			Button(Child(Dialog(notices, "Modal BG", "Modal Main"), "Btn Close"));
 			var rows = Held<infoScrollController>(notices.GetComponent<InfoMenuScrollModal>(), "infoController");
 			var row = Held<GameObject>(rows, "ScrollPrefab");

@@ -56,8 +56,8 @@ namespace Player
 				Dialog(template, "Modal BG", "Modal Main");
 				popups.Add(template);
 			}
-			Dialog(SetTemplate(menu, "profileModal", typeof(ProfileModal)), "Modal BG", "Modal Main");
-			Dialog(SetTemplate(menu, "infoMenuModal", typeof(InfoMenuScrollModal)), "Modal BG", "Modal Main");
+			ShapeProfile(menu);
+			ShapeNotices(menu);
 			Dialog(SetTemplate(menu, "HelpMenuModal", typeof(HelpMenuModal)), "Modal BG", "Modal Main");
 			Dialog(SetTemplate(menu, "RuleMenuModal", typeof(RuleMenuModal)), "Modal BG", "Modal Main");
 			CardImage(menu, "cardImageUi");

@@ -115,7 +115,21 @@ namespace Player
 			BuildGacha(controller);
 			BuildShop(controller);
 			ShapeLeftovers(controller);
+			foreach (NumberUI number in StandIn.Engine.RootObjects.SelectMany(o => o.GetComponentsInChildren<NumberUI>(true)))
+			{
+				Digits(number);
+			}
 			holder.SetActive(true);
+		}
+
+		// A number drawn by NumberUI, as its prefab held it: four digit places, and each sprite list's digits 0-9, minus and plus.
+		static void Digits(NumberUI number)
+		{
+			Set(number, "_digits", 4);
+			foreach (FieldInfo field in typeof(NumberUI).GetFields(Private).Where(f => f.FieldType == typeof(System.Collections.Generic.List<Sprite>)))
+			{
+				((System.Collections.Generic.List<Sprite>)field.GetValue(number)).AddRange("0123456789-+".Select(digit => Resources.Load<Sprite>("image/" + field.Name + digit)));
+			}
 		}
 
 		const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -143,11 +157,13 @@ namespace Player
 			return Replace(owner, field, child);
 		}
 
-		// Destroys the object the field holds and sets the replacement in its place.
+		// Destroys the object the field holds and sets the replacement (or its component of the field's type) in its place.
 		static GameObject Replace(object owner, string field, GameObject replacement)
 		{
-			UnityEngine.Object.DestroyImmediate(Prefab(owner, field));
-			owner.GetType().GetField(field, Private).SetValue(owner, replacement);
+			FieldInfo info = owner.GetType().GetField(field, Private);
+			object held = info.GetValue(owner);
+			UnityEngine.Object.DestroyImmediate(held is Component ? ((Component)held).gameObject : (GameObject)held);
+			info.SetValue(owner, info.FieldType == typeof(GameObject) ? (object)replacement : replacement.GetComponent(info.FieldType));
 			return replacement;
 		}
 
