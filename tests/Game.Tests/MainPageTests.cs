@@ -109,21 +109,23 @@ namespace Game.Tests
 			{
 				GameServer.PlayerState player = world.Server.Players.Single();
 				int potions = player.Items.Single(i => i.item_id == 1).num;
-				int gems = player.CrystalFree;
+				int gold = player.Gold;
 				world.Do("call " + Page + "m_missionButton MissionButton.OnClickThisButton");
 				world.RunUntil(() => World.Showing("ゲームにログインしよう"), 3);
 				world.Do("call " + Missions + "/content/missonPanelPrefab(Clone)#1 MissionPanel.OnClickGetButton", "wait 1");
 				Assert.True(World.Showing("LPポーション×1を受け取りました"));
 				Assert.Equal(potions + 1, player.Items.Single(i => i.item_id == 1).num);
 				Assert.True(Player.GameConsole.Find(Missions + "/content/missonPanelPrefab(Clone)#1/CheckTextObject").activeSelf);
-				world.Do("tap " + Ok, "call " + Missions + " MissionWindow.OnClickEventButton", "wait 1");
-				Assert.True(World.Showing("イベント期間中に5日ログインしよう"));
-				world.Do("call " + Missions + " MissionWindow.OnClickAchievementButton", "wait 1", "call " + Missions + " MissionWindow.OnClickAllGetButton", "wait 1");
+				// The Event tab: a done mission, then one whose reward is a card.
+				world.Do("tap " + Ok, "call " + Missions + " MissionWindow.OnClickEventButton", "wait 1", "call " + Missions + "/content/missonPanelPrefab(Clone)#1 MissionPanel.OnClickInfoButton", "wait 1");
+				Assert.Equal("剣聖", Text(World.Modals + "MissionCheckpopup(Clone)/ItemName"));
+				Assert.True(World.Showing("allGetButton [button]\n"));
+				world.Do("tap " + World.Modals + "MissionCheckpopup(Clone)/MissionCheckPopUpMain/CloseButton", "call " + Missions + " MissionWindow.OnClickAllGetButton", "wait 1");
 				Assert.True(World.Showing("達成済みの報酬を全て受け取りました"));
-				Assert.Equal(gems + 10, player.CrystalFree);
-				Assert.Equal(player.CrystalFree.ToString(), Text(Header + "Txt Gem Count"));
-				world.Do("tap " + Ok, "call " + Missions + "/content/missonPanelPrefab(Clone)#2 MissionPanel.OnClickInfoButton", "wait 1");
-				Assert.Equal("ガチャチケット", Text(World.Modals + "MissionCheckpopup(Clone)/ItemName"));
+				Assert.Equal(gold + 1000, player.Gold);
+				Assert.Equal(player.Gold.ToString(), Text(Header + "txtGoldCount"));
+				// The mission button's count of done missions, drawn as digit sprites.
+				Assert.Equal("whiteBNumberSprites2", Player.GameConsole.Find(Page + "m_missionButton/ClearMissionNumber/NumberImage(Clone)#0").GetComponent<UnityEngine.UI.Image>().sprite.name);
 			}
 		}
 

@@ -52,7 +52,14 @@ namespace Game.Tests
 				Assert.True(World.Showing("txtPresentAttension text=\"4\""));
 				world.Do("tap " + Menu + "Entrance/btnOpenInfo", "wait 2");
 				Assert.True(World.Showing("サービス開始のお知らせ"));
-				world.Do("tap " + Popups + "infoMenuModal(Clone)/Modal BG", "wait 1", "tap " + Menu + "Entrance/btnOpenHelp", "wait 1");
+				world.Do("tap " + Popups + "infoMenuModal(Clone)/infoController/NodeContent/ScrollPrefab(Clone)#1/btnGoEvents", "wait 1");
+				Assert.True(World.Showing("txtMainContent text=\"ジェム100個とゴールドのお得なパック"));
+				world.Do("tap " + Popups + "NodeContentModalPrefab(Clone)/btnClose", "wait 1", "tap " + Popups + "infoMenuModal(Clone)/Modal BG", "wait 1");
+				world.Do("tap " + Menu + "Entrance/btnOpenProfile", "wait 2");
+				Assert.True(World.Showing("txtUserName text=\"" + Player(world).Name + "\""));
+				world.Do("tap " + Popups + "profileModal(Clone)/btnClose", "wait 1");
+				Assert.False(World.Showing("NodeContentModalPrefab(Clone)") || World.Showing("infoMenuModal(Clone)") || World.Showing("profileModal(Clone)"));
+				world.Do("tap " + Menu + "Entrance/btnOpenHelp", "wait 1");
 				Assert.True(World.Showing("txtTitle text=\"ヘルプ\""));
 				world.Do("tap " + Popups + "HelpMenuModal(Clone)/Modal BG", "wait 1", "tap " + Menu + "Entrance/btnOpenRule", "wait 2");
 				Assert.True(World.Showing("資金決済法に基づく表示"));
