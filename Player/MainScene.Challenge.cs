@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using UnityEditor.Events;
 using UnityEngine;
 
 namespace Player
@@ -42,6 +43,10 @@ namespace Player
 			var ranking = Template(Held<object>(scene, "challengeRanking"), "scrollItemPrefab", typeof(ChallengeRankingScrollItem));
 			var slide = Held<SlideInAnimation>(ranking, "slideInAnimation");
 			Set(slide, "canvasGroup", slide.gameObject.AddComponent<CanvasGroup>());
+			// Its page buttons call its handlers, as the prefab wired them (a disabled one takes no tap).
+			var board = Held<ChallengeRanking>(scene, "challengeRanking");
+			UnityEventTools.AddPersistentListener(Held<UnityEngine.UI.Button>(board, "previousPageButton").onClick, board.OnPreviousPageClicked);
+			UnityEventTools.AddPersistentListener(Held<UnityEngine.UI.Button>(board, "nextPageButton").onClick, board.OnNextPageClicked);
 			Template(Template(Held<object>(scene, "challengeReward"), "rewardScrollItemPrefab", typeof(ChallengeRewardScrollItem)), "rewardItemPrefab", typeof(ChallengeRewardItem));
 			Set(scene, "emblemIcons", new[] { Resources.Load<Sprite>("image/emblem1"), Resources.Load<Sprite>("image/emblem2"), Resources.Load<Sprite>("image/emblem3") });
 

@@ -127,10 +127,10 @@ namespace Game.Tests
 				world.Do("call " + Page("Ranking") + " RankingChallengeQuestSelect.OnRankingButtonClicked", "wait 3");
 				Assert.True(World.Showing("pageText text=\"1 / 2\""));
 				Assert.Equal(GameServer.Server.RankingPage, Rows("scrollItemPrefab(Clone)"));
-				world.Do("call " + Ranking + " ChallengeRanking.OnNextPageClicked", "wait 2");
+				world.Do("tap " + Ranking + "/nextPageButton", "wait 2", "tap " + Ranking + "/nextPageButton", "wait 2");
 				Assert.True(World.Showing("pageText text=\"2 / 2\""));
 				Assert.Equal(11, Rows("scrollItemPrefab(Clone)"));
-				world.Do("call " + Ranking + " ChallengeRanking.OnPreviousPageClicked", "wait 2");
+				world.Do("tap " + Ranking + "/previousPageButton", "wait 2");
 				Assert.True(World.Showing("rankingText text=\"1\""));
 				world.Do("call " + Ranking + " ChallengeRanking.OnMyRankingClicked", "wait 2");
 				Assert.True(World.Showing("announcesText text=\"あなた\""));

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Events.UnityEvent family and UnityAction delegates: the calls a scene or prefab wired (a method
-// by name with a string argument), then the runtime listeners in the order added.
+// by name, with no argument or a string one), then the runtime listeners in the order added.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -52,8 +52,8 @@ namespace UnityEngine.Events
 		{
 			foreach (PersistentCall call in persistentCalls)
 			{
-				call.target.GetType().GetMethod(call.method, BindingFlags.Instance | BindingFlags.Public, null, new[] { typeof(string) }, null)
-					.Invoke(call.target, new object[] { call.argument });
+				call.target.GetType().GetMethod(call.method, BindingFlags.Instance | BindingFlags.Public, null, call.argument == null ? Type.EmptyTypes : new[] { typeof(string) }, null)
+					.Invoke(call.target, call.argument == null ? null : new object[] { call.argument });
 			}
 		}
 

@@ -5,6 +5,11 @@ namespace UnityEditor.Events
 {
 	public static class UnityEventTools
 	{
+		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
+		{
+			unityEvent.AddPersistent((UnityEngine.Object)call.Target, call.Method.Name, null);
+		}
+
 		public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument)
 		{
 			unityEvent.AddPersistent((UnityEngine.Object)call.Target, call.Method.Name, argument);
