@@ -102,7 +102,7 @@ namespace Player
 				}
 				else if (c is Image)
 				{
-					text.Append(" sprite=").Append(((Image)c).sprite != null ? ((Image)c).sprite.name : "none").Append(((Image)c).enabled ? "" : " off");
+					text.Append(" sprite=").Append(((Image)c).sprite != null ? ((Image)c).sprite.name : "none").Append(((Image)c).enabled && ((Image)c).color.a > 0 ? "" : " off");
 				}
 				else if (c is InputField)
 				{
