@@ -58,7 +58,7 @@ namespace Player
 			Held<Component>(result, "rewardItemPrototype").gameObject.SetActive(false);
 			Put(result, "LevelUpModal", Popup("LevelUpModal", typeof(LevelUp), null, "BG", "CloseBtn"));
 			GameObject surprise = Put(result, "surpriseGachaPopup", Popup("surpriseGachaPopup", typeof(SurpriseGachaPopup), "Modal BG", "Modal Main", "CloseButton"));
-			UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(Button(Child(surprise.transform, "GachaButton")).GetComponent<Button>().onClick, surprise.GetComponent<SurpriseGachaPopup>().OnGachaPage);
+			UnityEditor.Events.UnityEventTools.AddPersistentListener(Button(Child(surprise.transform, "GachaButton")).GetComponent<Button>().onClick, surprise.GetComponent<SurpriseGachaPopup>().OnGachaPage);
 		}
 
 		// The quest detail popup (EpisodeNode's and PlayStyleSelect's DetailModal): three record rows.
