@@ -125,7 +125,7 @@ namespace Game.Tests
 				Assert.Equal(gold + 1000, player.Gold);
 				Assert.Equal(player.Gold.ToString(), Text(Header + "txtGoldCount"));
 				// The mission button's count of done missions, drawn as digit sprites.
-				Assert.Equal("whiteBNumberSprites2", Player.GameConsole.Find(Page + "m_missionButton/ClearMissionNumber/NumberImage(Clone)#0").GetComponent<UnityEngine.UI.Image>().sprite.name);
+				Assert.Equal("whiteBNumberSprites3", Player.GameConsole.Find(Page + "m_missionButton/ClearMissionNumber/NumberImage(Clone)#0").GetComponent<UnityEngine.UI.Image>().sprite.name);
 			}
 		}
 
