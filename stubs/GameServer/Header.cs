@@ -1,10 +1,14 @@
-// Stand-in for the game's server: the header's LP recovery with gems (pnt1220).
+// Stand-in for the game's server: the header's LP recovery with gems (pnt1220) and over time.
+using System;
+
 namespace GameServer
 {
 	public partial class Server
 	{
 		/// <summary>pnt1220: the gems one full LP recovery costs (Header.ShopRecoverySetting).</summary>
 		public const int LpRecoveryGems = 5;
+		/// <summary>The seconds one LP takes to come back (UserData.ActionPointRemainTime).</summary>
+		public const int LpSeconds = 180;
 
 		void AddHeaderHandlers()
 		{
@@ -32,6 +36,25 @@ namespace GameServer
 			p.ActionPoint += p.ActionPointMax;
 			data.result = 1;
 			return data;
+		}
+
+		/// <summary>
+		/// Gives back one LP per LpSeconds of the server's clock since ActionPointTime, up to the maximum (while full the
+		/// count starts now); answers the seconds to the next point, -1 when full (node_head.action_point_gain_time).
+		/// </summary>
+		int Regain(PlayerState p)
+		{
+			DateTime now = Now;
+			int points = (int)((now - p.ActionPointTime).TotalSeconds / LpSeconds);
+			if (p.ActionPoint + points >= p.ActionPointMax)
+			{
+				p.ActionPoint = Math.Max(p.ActionPoint, p.ActionPointMax);
+				p.ActionPointTime = now;
+				return -1;
+			}
+			p.ActionPoint += points;
+			p.ActionPointTime = p.ActionPointTime.AddSeconds(points * LpSeconds);
+			return LpSeconds - (int)(now - p.ActionPointTime).TotalSeconds;
 		}
 	}
 }

@@ -81,10 +81,19 @@ namespace GameServer
 		/// <summary>Days the stand-in's date runs ahead of the machine's.</summary>
 		public int Days;
 
+		/// <summary>Seconds the stand-in's clock runs ahead of the machine's, besides Days.</summary>
+		public int Seconds;
+
+		/// <summary>The stand-in's clock: LP comes back by it (Regain).</summary>
+		public DateTime Now
+		{
+			get { return DateTime.Now.AddDays(Days).AddSeconds(Seconds); }
+		}
+
 		/// <summary>The stand-in's date: the first login of a day (usr1110) and the login bonus stamp go by it.</summary>
 		public DateTime Today
 		{
-			get { return DateTime.Now.Date.AddDays(Days); }
+			get { return Now.Date; }
 		}
 
 		void AddLoginBonusHandlers()

@@ -26,6 +26,8 @@ namespace GameServer
 		public int CrystalShard;
 		public int ActionPoint;
 		public int ActionPointMax;
+		/// <summary>The server time the next LP counts from (Server.Regain).</summary>
+		public DateTime ActionPointTime;
 		public int ArcadePoint;
 		public int ArcadePointMax;
 		public int CraftPoint;

@@ -237,6 +237,10 @@ namespace GameServer
 				request.Player = player;
 			}
 			// A handler refuses a request the player's state does not allow by answering null.
+			if (request.Player != null)
+			{
+				Regain(request.Player);
+			}
 			object data = handler(request);
 			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
@@ -278,6 +282,7 @@ namespace GameServer
 			{
 				head.action_point = p.ActionPoint;
 				head.action_point_max = p.ActionPointMax;
+				head.action_point_gain_time = Regain(p);
 				head.arcade_point = p.ArcadePoint;
 				head.arcade_point_max = p.ArcadePointMax;
 				head.crystal = p.Crystal;

@@ -160,15 +160,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheLpButtonRecoversLpForFiveGems_TheGoldButtonOpensTheShop_WithTooFewGemsTheGemShopIsOffered()
+		public void LpComesBackAPointEach180sOfTheServersClock_TheLpButtonRecoversLpForFiveGems_TheGoldButtonOpensTheShop_WithTooFewGemsTheGemShopIsOffered()
 		{
 			using (var world = OnMainPage(before: player => player.ActionPoint = 3))
 			{
 				GameServer.PlayerState player = world.Server.Players.Single();
 				int gems = player.CrystalFree;
-				world.Do("tap " + Notices + "Modal Main/Btn Close", "tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
+				Assert.InRange(UserData.Instance.Nodehead.action_point_gain_time, 1, GameServer.Server.LpSeconds);
+				world.Server.Seconds += GameServer.Server.LpSeconds;
+				world.Do("tap " + Notices + "Modal Main/Btn Close", "tap " + Footer + "footerButton1");
+				world.RunUntil(() => Text(Header + "txtLpCount") == "4 / 20" && Text(Header + "txtLpGainTime").StartsWith("あと 0"));
+				world.Do("tap " + Header + "btnLpRecovery", "wait 1", "tap " + World.Modals + "ShopRecoveryModal(Clone)/btnOk", "wait 1");
 				Assert.True(World.Showing("LPを回復しました"));
-				Assert.Equal(new[] { "23 / 20", (gems - 5).ToString() }, new[] { Text(Header + "txtLpCount"), Text(Header + "Txt Gem Count") });
+				Assert.Equal(new[] { "24 / 20", (gems - 5).ToString() }, new[] { Text(Header + "txtLpCount"), Text(Header + "Txt Gem Count") });
 				world.Do("tap " + Ok, "wait 1", "tap " + Header + "btnGotoShopForGold");
 				Assert.Equal(2, UserData.Instance.mMenuDirectTransition);
 				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.SHOP);
