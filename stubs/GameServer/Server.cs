@@ -236,11 +236,11 @@ namespace GameServer
 				}
 				request.Player = player;
 			}
-			// A handler refuses a request the player's state does not allow by answering null.
 			if (request.Player != null)
 			{
 				Regain(request.Player);
 			}
+			// A handler refuses a request the player's state does not allow by answering null.
 			object data = handler(request);
 			return data == null ? Error(request, ErrorRefused) : Reply(request, data);
 		}
