@@ -18,6 +18,8 @@ namespace Player
 					break;
 				}
 			}
+			// The player closes the app: OnApplicationQuit, as Unity sends it.
+			UnityEngine.Application.Quit();
 			if (server != null)
 			{
 				server.Stop();
