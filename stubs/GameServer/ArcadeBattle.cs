@@ -42,7 +42,8 @@ namespace GameServer
 		/// <summary>mch1110: the pairing is gone; mbt1260: no battle to rebuild; mch1220: still pairing.</summary>
 		public const int ResultNoMatch = 12;
 		public const int ResultStillMatching = 14;
-		/// <summary>node_head.battle_scene while paired and in battle.</summary>
+		/// <summary>node_head.battle_scene once paired (the game polls mch1110 and shows the opponent), and in battle.</summary>
+		const int ScenePaired = 20;
 		const int SceneBattle = 30;
 		/// <summary>The private room's battle (BattleMode.FRIEND).</summary>
 		const int RoomMatch = 34;
@@ -87,8 +88,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Starts a battle between two players: both go to the battle scene of the battle type, and the engine is set up
-		/// from both decks.
+		/// Starts a battle between two players: both are paired in the battle type, to see each other before the battle,
+		/// and the engine is set up from both decks.
 		/// </summary>
 		public ArcadeMatch Pair(PlayerState[] sides, int battleType)
 		{
@@ -99,7 +100,7 @@ namespace GameServer
 				side.ArcadeResult = null;
 				side.ArcadeBattleType = battleType;
 				side.BattleType = battleType;
-				side.BattleScene = SceneBattle;
+				side.BattleScene = ScenePaired;
 			}
 			match.SetUps[0] = SetUp(match, 1);
 			match.SetUps[1] = SetUp(match, 2);
@@ -160,6 +161,7 @@ namespace GameServer
 			}
 			int side = match.Side(p);
 			match.Started[side - 1] = true;
+			p.BattleScene = SceneBattle;
 			if (match.Started.All(s => s) && match.Clock == null)
 			{
 				foreach (PlayerState one in match.Sides)
@@ -283,7 +285,7 @@ namespace GameServer
 				Replay replay = new Replay { Owner = p.Guid, Grade = before, SetUp = match.SetUps[side - 1], Acts = ActArray(match.Acts) };
 				replay.Entry = new RepReplayList
 				{
-					replay_id = replays.Count + 1, battle_type = match.BattleType, home_group = side, home_player = side - 1,
+					replay_id = replays.Count + 1, battle_type = match.BattleType, home_group = side, home_player = 0,
 					winner = winGroup, start_date = Today.ToString("yyyy/MM/dd HH:mm"), group_list = groups,
 				};
 				replays.Add(replay);
@@ -375,6 +377,10 @@ namespace GameServer
 				}
 				if (received.MessageType == WebSocketMessageType.Close)
 				{
+					lock (socket)
+					{
+						socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).Wait();
+					}
 					break;
 				}
 				string message = Encoding.UTF8.GetString(buffer, 0, received.Count);

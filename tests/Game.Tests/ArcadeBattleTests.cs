@@ -13,6 +13,13 @@ namespace Game.Tests
 		const string Battle = "SceneController/SceneRootObject/BattleMain/";
 		const string Stamps = Battle + "battleUICanvas/mainRect/battleStampUIPrefab(Clone)";
 		const string Hand = Battle + "battleHandCardsCanvas/mainRect/battleHandCardUIObject(Clone)#0";
+		const string Replays = World.Modals + "ArcadeVer2ReplaySelectPopup(Clone)/";
+		const string Rows = Replays + "scrollContent/prefabScrollItem(Clone)";
+
+		static string Name(string row)
+		{
+			return Player.GameConsole.Find(row + "/txtPlayer1Name").GetComponent<UnityEngine.UI.Text>().text;
+		}
 
 		/// <summary>The second player, spoken by the test through the protocol: a device of its own, and its battle socket.</summary>
 		sealed class Rival
@@ -67,40 +74,53 @@ namespace Game.Tests
 			world.RunUntil(() => { System.Threading.Thread.Sleep(2); return done(); }, 1000);
 		}
 
-		/// <summary>The game at the arcade's top and a rival waiting in the lobby of the battle type, paired as the game taps its match.</summary>
-		static Rival Paired(World world, int battleType, string match)
+		/// <summary>
+		/// The game at the arcade's top and a rival in the lobby of the battle type, paired as the game taps its match
+		/// (the rival waiting, or coming after the game): the game shows the rival as its opponent, then the battle.
+		/// </summary>
+		static Rival Paired(World world, int battleType, string match, bool gameFirst = false)
 		{
 			var rival = new Rival(world);
-			rival.Device.Send("lby1210", "battle_type", battleType, "deck_id", 0);
+			if (!gameFirst)
+			{
+				rival.Device.Send("lby1210", "battle_type", battleType, "deck_id", 0);
+			}
 			world.Do("tap " + Top + match);
+			if (gameFirst)
+			{
+				world.RunUntil(() => World.Showing("ArcadeVer2Matching"));
+				rival.Device.Send("lby1210", "battle_type", battleType, "deck_id", 0);
+				rival.Device.Send("mch1211");
+			}
+			world.RunUntil(() => World.Showing("ArcadeVer2Opponent") && Player.GameConsole.Find(Arena + "ArcadeVer2Opponent/txtName").GetComponent<UnityEngine.UI.Text>().text == "Rival");
 			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE && UserData.Instance.Battletype == BattleMode.ARCADE, 30);
 			Assert.Equal(1, (int)rival.Device.Send("mch1110")["is_start"]);
 			return rival;
 		}
 
 		[Fact]
-		public void TwoPlayersInTheRankedLobbyArePaired_BothPlayCards_TheRivalRetires_BothSeeTheirResultWithPointsMoved_TheReplayIsKeptForBoth()
+		public void TwoPlayersInTheRankedLobbyArePaired_BothPlayCards_TheRivalRetires_BothSeeTheirResultWithPointsMoved_TheReplayIsKeptForBoth_EachReadsAndPlaysAsItsOwnSide()
 		{
 			using (var world = ArcadeTests.AtTheTop(100))
 			{
-				Rival rival = Paired(world, 32, "btnClassMatch");
+				Rival rival = Paired(world, 32, "btnClassMatch", true);
 				rival.State.GradePoint = 100;
 				JsonData setUp = rival.StartBattle(world);
-				Assert.Equal(2, (int)setUp["player"]);
-				Assert.Equal(new[] { world.Server.Players[0].Name, "Rival" }, new[] { (string)setUp["pc_status"][0]["name"], (string)setUp["pc_status"][1]["name"] });
+				Assert.Equal(1, (int)setUp["player"]);
+				Assert.Equal(new[] { "Rival", world.Server.Players[0].Name }, new[] { (string)setUp["pc_status"][0]["name"], (string)setUp["pc_status"][1]["name"] });
 				world.RunUntil(() => World.Showing("Rival"));
 
 				InStep(world, () =>
 				{
 					world.Do("drag " + Hand + " " + Battle + "battleFieldCanvas/card1Rect", "wait 1");
-					return rival.Acts("put").Any(a => (int)a["player"] == 1);
+					return rival.Acts("put").Any(a => (int)a["player"] == 2);
 				});
 				int card = (int)setUp["hand_cards"]["cardarray"][0]["card"]["index"];
 				InStep(world, () =>
 				{
 					rival.Input("put", new Dictionary<string, object> { { "index", card }, { "pos", 1 }, { "select", 0 } });
 					world.Do("wait 2");
-					return rival.Acts("put").Any(a => (int)a["player"] == 2);
+					return rival.Acts("put").Any(a => (int)a["player"] == 1);
 				});
 				InStep(world, () => System.Text.RegularExpressions.Regex.Matches(Player.GameConsole.Show(), "BattleCard UI\\(Clone\\)").Count == 2);
 				rival.Input("retire", 1);
@@ -112,6 +132,19 @@ namespace Game.Tests
 				JsonData grades = rival.Device.Send("rep1130")["grade_list"];
 				Assert.Equal(2, Enumerable.Range(0, grades.Count).Sum(i => grades[i]["replay_list"].Count));
 				rival.Close();
+
+				// The game, second in the pairing, reads its row as its own side in its list and the top players' (both sides' rows), and both play.
+				world.Do("tap " + Arena + "ArcadeVer2Result/BtnOk", "wait 3", "tap " + Arena + "ArcadeVer2ResultReward/BtnDisplay", "wait 3", "tap " + Top + "btnReplay", "wait 3");
+				Assert.Equal(world.Server.Players[0].Name, Name(Rows));
+				world.Do("tap " + Replays + "btnTopPlayer", "wait 2");
+				Assert.Equal(new[] { world.Server.Players[0].Name, "Rival" }, new[] { Name(Rows + "#0"), Name(Rows + "#1") });
+				foreach (string row in new[] { Rows + "#1", Rows + "#0" })
+				{
+					world.Do("tap " + row + "/btnGotoReplay");
+					world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE && UserData.Instance.Battletype == BattleMode.REPLAY, 20);
+					world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.ARCADE && World.Showing("ArcadeVer2ReplaySelectPopup(Clone)"), 120);
+					world.Do("wait 3");
+				}
 			}
 		}
 
