@@ -343,13 +343,17 @@ namespace GameServer
 
 		static void Send(WebSocket socket, string text)
 		{
-			if (socket == null || socket.State != WebSocketState.Open)
+			if (socket == null)
 			{
 				return;
 			}
 			byte[] bytes = Encoding.UTF8.GetBytes(text);
 			lock (socket)
 			{
+				if (socket.State != WebSocketState.Open)
+				{
+					return;
+				}
 				socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
 			}
 		}

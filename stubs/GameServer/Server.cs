@@ -83,13 +83,17 @@ namespace GameServer
 			loop.Start();
 		}
 
+		/// <summary>Closes the listener (and its battle sockets) between two of the arcade battle's steps.</summary>
 		public void Stop()
 		{
-			if (listener.IsListening)
+			lock (gate)
 			{
-				listener.Stop();
+				if (listener.IsListening)
+				{
+					listener.Stop();
+				}
+				listener.Close();
 			}
-			listener.Close();
 		}
 
 		/// <summary>The player with this guid, or the one this device (sid) logs in to; null if none.</summary>
