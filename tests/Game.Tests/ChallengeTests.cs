@@ -105,10 +105,13 @@ namespace Game.Tests
 				}
 				world.RunUntil(() => World.Showing("goldValueText text=\"100\""));
 				Assert.True(World.Showing("questName text=\"道場 初段\""));
-				for (int i = 0; i < 10 && World.Showing("battleResultPrefab2(Clone)"); i++)
+				for (int i = 0; i < 10 && !World.Showing("surpriseGachaPopup(Clone)"); i++)
 				{
 					world.Do("tap " + Hub + "screenButtonForBattleResult", "wait 3");
 				}
+				// The first win offers the surprise gacha; closing it leaves the result for the list.
+				world.Do("tap " + World.Modals + "surpriseGachaPopup(Clone)/CloseButton", "wait 3");
+				Assert.False(World.Showing("battleResultPrefab2(Clone)"));
 				Assert.True(World.Showing("normalChallengeQuestSelect"));
 				Assert.True(World.Showing("ClearStory") || World.Showing("ClearQuest"));
 				Assert.Contains(player.Challenges, c => c.challenge_id == 2 && c.quest_id == 201);
