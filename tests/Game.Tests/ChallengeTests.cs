@@ -17,7 +17,7 @@ namespace Game.Tests
 		const string Field = "SceneController/SceneRootObject/BattleMain/battleFieldCanvas/card1Rect";
 
 		/// <summary>A player past the tutorial, logged in, then on the challenge list through a scene link.</summary>
-		static World OnChallengeList(Action<World> before = null)
+		internal static World OnChallengeList(Action<World> before = null)
 		{
 			var world = new World();
 			world.PastTheTutorial();
@@ -41,6 +41,32 @@ namespace Game.Tests
 		static string Page(string type)
 		{
 			return Hub + char.ToLower(type[0]) + type.Substring(1) + "ChallengeQuestSelect";
+		}
+
+		/// <summary>From the list: the Normal challenge's first quest (道場 初段) started with the selected deck.</summary>
+		internal static void StartTheFirstNormalQuest(World world)
+		{
+			Open(world, "Normal");
+			world.Do("tap " + Page("Normal") + "/content/questNode(Clone)#0", "wait 2", "call " + Select + " PlayStyleSelect.OnClickSinglePlayButton");
+			world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE);
+		}
+
+		/// <summary>Plays the newest hand card every 3 s until the battle's result shows.</summary>
+		internal static void PlayToTheResult(World world)
+		{
+			for (int i = 0; i < 200 && !World.Showing("battleResultPrefab2(Clone)"); i++)
+			{
+				world.Do("drag " + Hand + " " + Field, "wait 3");
+			}
+		}
+
+		/// <summary>Taps the result on until this shows.</summary>
+		internal static void TapTheResultUntil(World world, string shown)
+		{
+			for (int i = 0; i < 10 && !World.Showing(shown); i++)
+			{
+				world.Do("tap " + Hub + "screenButtonForBattleResult", "wait 3");
+			}
 		}
 
 		static int Rows(string name)
@@ -95,20 +121,12 @@ namespace Game.Tests
 			using (var world = OnChallengeList())
 			{
 				GameServer.PlayerState player = world.Server.Players.Single();
-				Open(world, "Normal");
-				world.Do("tap " + Page("Normal") + "/content/questNode(Clone)#0", "wait 2", "call " + Select + " PlayStyleSelect.OnClickSinglePlayButton");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE);
+				StartTheFirstNormalQuest(world);
 				Assert.Equal(17, player.ActionPoint);
-				for (int i = 0; i < 200 && SceneController.Instance.CurrentScene != SceneName.CHALLENGE; i++)
-				{
-					world.Do("drag " + Hand + " " + Field, "wait 3");
-				}
+				PlayToTheResult(world);
 				world.RunUntil(() => World.Showing("goldValueText text=\"100\""));
 				Assert.True(World.Showing("questName text=\"道場 初段\""));
-				for (int i = 0; i < 10 && !World.Showing("surpriseGachaPopup(Clone)"); i++)
-				{
-					world.Do("tap " + Hub + "screenButtonForBattleResult", "wait 3");
-				}
+				TapTheResultUntil(world, "surpriseGachaPopup(Clone)");
 				// The first win offers the surprise gacha; closing it leaves the result for the list.
 				world.Do("tap " + World.Modals + "surpriseGachaPopup(Clone)/CloseButton", "wait 3");
 				Assert.False(World.Showing("battleResultPrefab2(Clone)"));

@@ -133,24 +133,11 @@ namespace Game.Tests
 		[Fact]
 		public void AChallengeQuestsFirstWinOffersTheSurpriseGachaWhoseButtonOpensItsTabAndTheFooterLeavesToTheMainPage()
 		{
-			using (var world = new World())
+			using (var world = ChallengeTests.OnChallengeList())
 			{
-				const string Challenge = "SceneController/SceneRootObject/Challenge/", Battle = "SceneController/SceneRootObject/BattleMain/";
-				world.PastTheTutorial();
-				world.Do("wait 3", "call SceneController SceneController.JumpLink CHALLENGE");
-				world.RunUntil(() => World.Showing("normalChallengeListItem(Clone)"));
-				world.Do("wait 2", "tap " + Challenge + "challengeSelect/content/normalChallengeListItem(Clone)/button", "wait 2");
-				world.Do("tap " + Challenge + "normalChallengeQuestSelect/content/questNode(Clone)#0", "wait 2");
-				world.Do("call " + Challenge + "playStyleSelectBase/playStyleSelectPrefab(Clone) PlayStyleSelect.OnClickSinglePlayButton");
-				world.RunUntil(() => SceneController.Instance.CurrentScene == SceneName.BATTLE);
-				for (int i = 0; i < 200 && !World.Showing("battleResultPrefab2(Clone)"); i++)
-				{
-					world.Do("drag " + Battle + "battleHandCardsCanvas/mainRect/battleHandCardUIObject(Clone)#0 " + Battle + "battleFieldCanvas/card1Rect", "wait 3");
-				}
-				for (int i = 0; i < 10 && !World.Showing("surpriseGachaPopup(Clone)"); i++)
-				{
-					world.Do("tap " + Challenge + "screenButtonForBattleResult", "wait 3");
-				}
+				ChallengeTests.StartTheFirstNormalQuest(world);
+				ChallengeTests.PlayToTheResult(world);
+				ChallengeTests.TapTheResultUntil(world, "surpriseGachaPopup(Clone)");
 				world.Do("tap " + World.Modals + "surpriseGachaPopup(Clone)/GachaButton");
 				world.RunUntil(() => ShowingDisplay("GoldGacha"));
 				world.Do("wait 2", "tap " + Footer + (int)FooterVer2.ButtonType.Main);
