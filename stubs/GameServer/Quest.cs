@@ -133,7 +133,8 @@ namespace GameServer
 
 		/// <summary>
 		/// What every offline battle's set-up holds beside its two sides: a new seed, the player as side 1, the clock
-		/// and the field, and the player's deck dealt, its first HandSize cards to the hand.
+		/// and the field, and the player's deck dealt, its first HandSize cards to the hand, numbered 1 to HandSize as
+		/// the engine reserves the opening hand's indexes (it numbers every later card from there).
 		/// </summary>
 		void Deal(Dictionary<string, object> data, PlayerState p, UserDeckData deck)
 		{
@@ -144,7 +145,7 @@ namespace GameServer
 				UserCardData card = p.Cards.Find(c => c.index == index);
 				if (card != null)
 				{
-					(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, card.index));
+					(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, hand.Count < HandSize ? hand.Count + 1 : card.index));
 				}
 			}
 			data["seed"] = random.Next(1, 100000);

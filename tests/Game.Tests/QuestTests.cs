@@ -113,7 +113,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ABattleEpisodeChoosesADeckByJobShowsItsDetailStartsOnceLpIsRefilledAndAPutDraws()
+		public void ABattleEpisodeChoosesADeckByJobShowsItsDetailStartsOnceLpIsRefilledAndAPutDrawsAndTheBattleRunsToItsEnd()
 		{
 			using (var world = OnQuestMap(1))
 			{
@@ -143,6 +143,8 @@ namespace Game.Tests
 				world.Do("wait 2", "drag " + Hand + " " + Field);
 				world.RunUntil(() => BattleInstance.BattleActarray.Select(a => (Dictionary<string, object>)a["act"]).Any(a => a.ContainsKey("put") && (long)a["player"] == 1
 					&& (long)((Dictionary<string, object>)a["put"])["draw_card"] != 0));
+				// No more puts: the hand holds its other cards to the end while the CPU's cards are numbered.
+				FightUntilQuest(world, false);
 			}
 		}
 
