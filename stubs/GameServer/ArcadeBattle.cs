@@ -174,8 +174,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The seed, the side's number, both players with their decks' jobs and HP, and the side's own hand (numbered
-		/// 1 to 4 for side 1 and 5 to 8 for side 2, as the engine numbers the opening hands) and deck.
+		/// The seed, the side's number, both players with their decks' jobs and HP, and the side's own hand and deck (Deal).
 		/// </summary>
 		Dictionary<string, object> SetUp(ArcadeMatch match, int side)
 		{
@@ -192,15 +191,9 @@ namespace GameServer
 			PlayerState p = match.Sides[side - 1];
 			Dictionary<string, object> data = new Dictionary<string, object>();
 			data["result"] = 1;
-			Deal(data, p, BattleDeck(p));
+			Deal(data, p, BattleDeck(p), side);
 			data["seed"] = match.SetUps[0] == null ? data["seed"] : match.SetUps[0]["seed"];
-			data["player"] = side;
 			data["pc_status"] = status;
-			List<object> hand = (List<object>)((Dictionary<string, object>)data["hand_cards"])["cardarray"];
-			for (int i = 0; i < hand.Count; i++)
-			{
-				((Dictionary<string, object>)((Dictionary<string, object>)hand[i])["card"])["index"] = (side - 1) * HandSize + i + 1;
-			}
 			return data;
 		}
 

@@ -132,11 +132,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// What every offline battle's set-up holds beside its two sides: a new seed, the player as side 1, the clock
-		/// and the field, and the player's deck dealt, its first HandSize cards to the hand, numbered 1 to HandSize as
-		/// the engine reserves the opening hand's indexes (it numbers every later card from there).
+		/// What every battle's set-up holds beside its two sides: a new seed, the player's side (1 offline), the clock
+		/// and the field, and the player's deck dealt, its first HandSize cards to the hand, numbered as the engine
+		/// reserves the opening hands' indexes (1 to 4 for side 1, 5 to 8 for side 2; it numbers every later card from there).
 		/// </summary>
-		void Deal(Dictionary<string, object> data, PlayerState p, UserDeckData deck)
+		void Deal(Dictionary<string, object> data, PlayerState p, UserDeckData deck, int side = 1)
 		{
 			List<object> hand = new List<object>();
 			List<object> rest = new List<object>();
@@ -145,11 +145,11 @@ namespace GameServer
 				UserCardData card = p.Cards.Find(c => c.index == index);
 				if (card != null)
 				{
-					(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, hand.Count < HandSize ? hand.Count + 1 : card.index));
+					(hand.Count < HandSize ? hand : rest).Add(BattleCard(card.card_id, card.card_lv, hand.Count < HandSize ? (side - 1) * HandSize + hand.Count + 1 : card.index));
 				}
 			}
 			data["seed"] = random.Next(1, 100000);
-			data["player"] = 1;
+			data["player"] = side;
 			data["time"] = 300;
 			data["attack_speed"] = 3;
 			data["bg"] = "battle_bg_01";
