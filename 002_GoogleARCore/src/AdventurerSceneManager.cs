@@ -129,11 +129,15 @@ public class AdventurerSceneManager : SceneRoot
 						nodeData = nodeDataLEG1110;
 						done = true;
 				});
-				// ConnectLeg1110 calls back only when result == 1, so on any other result this
-				// loop keeps waiting.
+				// ConnectLeg1110 passes null when result is not 1, and setup stops here in that
+				// case.
 				while (done == false)
 				{
 						yield return null;
+				}
+				if (nodeData == null)
+				{
+						yield break;
 				}
 
 				// When the reward is not yet received and no rival has battle_status 1, the result
@@ -363,7 +367,7 @@ public class AdventurerSceneManager : SceneRoot
 		private IEnumerator Matching()
 		{
 				NodeDataLEG1110 nodeData = null;
-						// Same wait as in Setup: a non-success result never sets done.
+						// Same wait as in Setup: a non-success result passes null.
 						bool done = false;
 						this.ConnectLeg1110((nodeDataLEG1110) =>
 						{
@@ -373,6 +377,11 @@ public class AdventurerSceneManager : SceneRoot
 						while (done == false)
 						{
 								yield return null;
+						}
+
+						if (nodeData == null)
+						{
+								yield break;
 						}
 
 						// The top screen's effect is stopped before the fade to the rival list.
@@ -440,11 +449,15 @@ public class AdventurerSceneManager : SceneRoot
 
 				SingletonMonoBehaviour<NetworkManager>.Instance.Connect<NodeDataLEG1110>(ConnectionCode.leg1110, data, success =>
 						{
-								// When result is not 1 the callback is skipped, and callers that
-								// are waiting on it never resume.
+								// When result is not 1 the callback receives null, so callers that
+								// are waiting on it resume and can stop.
 								if (success.result != 1)
 								{
 										Debug.LogWarning("Leg1110 Error!");
+										if (onSucceeded != null)
+										{
+												onSucceeded(null);
+										}
 										return;
 								}
 								if (onSucceeded != null)
