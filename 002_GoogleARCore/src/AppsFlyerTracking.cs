@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Each method fills a string-to-string map and sends one rich event; every number and flag is
@@ -133,8 +134,8 @@ public static class AppsFlyerTracking {
 	public static void TrackInitiatedCheckoutEvent(float price, string content_type, string content_id, string currency, int quantity, bool payment_info_available) 
 	{
 		Dictionary<string, string> eventValue = new Dictionary<string, string>();
-		// float.ToString follows the device culture, so 199.99 may go out as "199,99".
-		eventValue.Add("af_price", price.ToString());
+		// Formatted with the invariant culture, so the decimal separator is always a dot.
+		eventValue.Add("af_price", price.ToString(CultureInfo.InvariantCulture));
 		// Dictionary accepts null values, so a null string is stored as given and no exception is
 		// thrown here.
 		eventValue.Add("af_content_type", content_type);
@@ -215,8 +216,8 @@ public static class AppsFlyerTracking {
 		// Required fields are always sent; each optional one is added only when supplied, so
 		// absent values are left out rather than sent empty.
 		Dictionary<string, string> eventValue = new Dictionary<string, string>();
-		// Same culture rule as the checkout price: the decimal separator depends on the device.
-		eventValue.Add("af_revenue", revenue.ToString());
+		// Formatted with the invariant culture, so the decimal separator is always a dot.
+		eventValue.Add("af_revenue", revenue.ToString(CultureInfo.InvariantCulture));
 		eventValue.Add("af_content_type", content_type);
 		eventValue.Add("af_content_id", content_id);
 		eventValue.Add("af_currency", currency);
@@ -309,7 +310,7 @@ public static class AppsFlyerTracking {
 	{
 		Dictionary<string, string> eventValue = new Dictionary<string, string>();
 		// Same culture rule as the checkout price applies to this value.
-		eventValue.Add("af_price", price.ToString());
+		eventValue.Add("af_price", price.ToString(CultureInfo.InvariantCulture));
 		eventValue.Add("af_content_type", content_type);
 		eventValue.Add("af_content_id", content_id);
 		eventValue.Add("af_currency", currency);
