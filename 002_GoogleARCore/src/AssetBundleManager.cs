@@ -105,6 +105,11 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
 		{
 			AssetBundle bundle = null;
 
+			if (isLoad)
+			{
+				yield break;
+			}
+
 				bool isLocalTest = SingletonMonoBehaviour<AssetBundleManager>.Instance.IsLocalTest;
 
 				// 多重ダウンロード制御
