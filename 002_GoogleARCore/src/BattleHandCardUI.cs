@@ -268,7 +268,7 @@ public class BattleHandCardUI : BattleCardUI, IBeginDragHandler, IDragHandler, I
 
 
                 var tween2 =
-                   new GoTween(mat, 0.2f, new GoTweenConfig().materialFloat(0, "_White", true));
+                   new GoTween(mat, 0.2f, new GoTweenConfig().materialFloat(0, "_White", false));
 
                 chain.append(tween2);
 
@@ -285,7 +285,7 @@ public class BattleHandCardUI : BattleCardUI, IBeginDragHandler, IDragHandler, I
 
             // エネルギー増加中は1秒アニメーション
             var tween1 =
-                new GoTween(mat, 1.0f, new GoTweenConfig().materialFloat(fvalue + fup, "_Energy", true));
+                new GoTween(mat, 1.0f, new GoTweenConfig().materialFloat(fvalue + fup, "_Energy", false));
 
             tween1.timeScale = BattleWait.timeScale;
             Go.addTween(tween1);
@@ -294,7 +294,7 @@ public class BattleHandCardUI : BattleCardUI, IBeginDragHandler, IDragHandler, I
             isFlashed = false;
             // エネルギー減少中は0.2秒で反映
             var tween1 =
-                new GoTween(mat, 0.2f, new GoTweenConfig().materialFloat(fvalue, "_Energy", true));
+                new GoTween(mat, 0.2f, new GoTweenConfig().materialFloat(fvalue, "_Energy", false));
 
             tween1.timeScale = BattleWait.timeScale;
             Go.addTween(tween1);
