@@ -3477,7 +3477,7 @@ public class BattleInstance : MonoBehaviour
                               {
                                     if (player.group != fieldCard.player.group && !fieldCard.isPlayer)
                                     {
-                                          if (upNum == fieldCard.battlePosition || downNum == fieldCard.battlePosition)
+                                          if (upNum == fieldCard.battlePosition || downNum == fieldCard.battlePosition || battlePosition == fieldCard.battlePosition)
                                           {
                                                 checkTargetCards.Add(fieldCard);
                                           }

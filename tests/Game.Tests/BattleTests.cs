@@ -116,6 +116,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACounterHitsTheEnemyCardFacingItOnceItLivesThroughAHit()
+		{
+			using (var world = StartBattle(BattleMode.VSCPU, QuestBattle("", 1004)))
+			{
+				// 盾持ちの兵士 (cost 2, 1 ATK, 5 DEF): 反撃 (ENEMY_AD), 1 damage to the enemy cards facing it and beside it.
+				world.RunUntil(() => Me.energy_f >= 2);
+				Drag(Me.handCards.Single(), "card1Rect");
+				world.RunUntil(() => Acts("skill").Any(), 60);
+				Dictionary<string, object> counter = Of(Acts("skill").First(), "skill");
+				Assert.Equal(103L, counter["skill_id"]);
+				Assert.Equal(1L, Cards(counter).Values.Single()["pos"]);
+			}
+		}
+
+		[Fact]
 		public void PauseHoldsTheBattleUntilResumedAndTappingTheHeroOpensNoStampsInAQuest()
 		{
 			using (var world = StartBattle(BattleMode.VSCPU, QuestBattle("", 1001)))
