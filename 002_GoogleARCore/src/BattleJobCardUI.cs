@@ -336,7 +336,7 @@ public class BattleJobCardUI : MonoBehaviour, IPointerClickHandler, IPointerDown
 		int animationBeginHP = (30 * player.jobCard.HPMax) / 100;
 
 		// 危険色にする時
-		if ((nowHP < animationBeginHP && animationBeginHP <= afterHP) || (isInit && nowHP < animationBeginHP))
+		if ((0 < nowHP && nowHP < animationBeginHP && animationBeginHP <= afterHP) || (isInit && nowHP < animationBeginHP))
 		{
 			// 危険色のイメージに変更
 			jobImage.sprite = jobSprite2;
