@@ -697,6 +697,7 @@ public class BattleMain : SceneRoot, IBattleCardUI, IBattleHandCardUI, IBattleSP
                         }
                         //ゴーレムバトル/その他クエストバトル/アリーナバトル
                         else if (SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.VSCPU ||
+                            SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.MULTI ||
                             SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.AIPLAYER ||
                             SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.AIARCADE)
                         {
@@ -1142,7 +1143,8 @@ public class BattleMain : SceneRoot, IBattleCardUI, IBattleHandCardUI, IBattleSP
             BattleInstance.Instance.ActManagerInput(battlePlayers[0].playerNum, iActDic, inputResponseAction);
         }
         else if (SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.ARCADE ||
-            SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.FRIEND)
+            SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.FRIEND ||
+            SingletonMonoBehaviour<UserData>.Instance.Battletype == BattleMode.MULTI)
         {
             MBT1220Done(iActDic, inputResponseAction);
         }
