@@ -401,6 +401,7 @@ public class BattleResult2 : MonoBehaviour
         // again, and the flag then lets the method go on to the scene exit.
         if (!showSurpriseGacha && gs_reward != null)
         {
+            screenButton.gameObject.SetActive(false);
             OpenSurpriseGachaPopup(gs_reward);
             showSurpriseGacha = true;
             return;
