@@ -153,12 +153,12 @@ public class CardCollectionDetailPopup : PopupBase
         btnZoomCard.onClick.AddListener(() => { zoomCardParent.SetActive(false); });
         btnLockTypeChange.onClick.AddListener(() => { someBtnActionCallBack((int)ButtonType.LockTypeChange); });
         btnSkillView.onClick.AddListener(() => { someBtnActionCallBack((int)ButtonType.ViewModeChange); });
-        // These codes continue the ButtonType numbering, so 4, 5, 6 and 7 reach the callback as
-        // the values of OpenSell, OpenLevelup and OpenCraft, one step after ViewModeChange.
-        btnStoryView.onClick.AddListener(() => { someBtnActionCallBack(4); });
-        btnOpenSellPopup.onClick.AddListener(() => { someBtnActionCallBack(5); });
-        btnOpenLevelupPopup.onClick.AddListener(() => { someBtnActionCallBack(6); });
-        btnOpenCraftPopup.onClick.AddListener(() => { someBtnActionCallBack(7); });
+        // These codes follow the ButtonType numbering, so the story view reports ViewModeChange
+        // and the action buttons report OpenSell, OpenLevelup and OpenCraft.
+        btnStoryView.onClick.AddListener(() => { someBtnActionCallBack((int)ButtonType.ViewModeChange); });
+        btnOpenSellPopup.onClick.AddListener(() => { someBtnActionCallBack((int)ButtonType.OpenSell); });
+        btnOpenLevelupPopup.onClick.AddListener(() => { someBtnActionCallBack((int)ButtonType.OpenLevelup); });
+        btnOpenCraftPopup.onClick.AddListener(() => { someBtnActionCallBack((int)ButtonType.OpenCraft); });
 
         if (flagReinforceOrCraft == true)
         {
