@@ -164,10 +164,10 @@ public class CardGrowthResultImageUI : MonoBehaviour
         afterDefText.text = afterStatus.def.ToString();
         afterChargeText.text = afterStatus.charge.ToString();
 
-        // The skill name and description come from beforeStatus, not afterStatus, though they fill
+        // The skill name and description come from afterStatus, since they fill
         // the After fields.
-        AfterSkillText.text = beforeStatus.skill.name;
-        AfterSumText.text = beforeStatus.skill.sum;
+        AfterSkillText.text = afterStatus.skill.name;
+        AfterSumText.text = afterStatus.skill.sum;
 
         // The image and the card face numbers show the grown card.
         cardImage.sprite = Resources.Load("image/" + afterStatus.mainImageName, typeof(Sprite)) as Sprite;
