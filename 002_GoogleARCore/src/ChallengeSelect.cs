@@ -25,7 +25,13 @@ public class ChallengeSelect : MonoBehaviour
 
 		// Rows with CHALLENGE_TYPE 0 go last. List.Sort is not stable, so the order of otherwise
 		// equal rows may change.
-		challengedata.Sort((a, b) => {
+		var order = new List<int>();
+		for (int i = 0; i < challengedata.Count; i++) {
+			order.Add(i);
+		}
+		order.Sort((x, y) => {
+			var a = challengedata[x];
+			var b = challengedata[y];
 			if (a.CHALLENGE_TYPE == 0) {
 				if (b.CHALLENGE_TYPE == 0) {
 					return 0;
@@ -40,15 +46,18 @@ public class ChallengeSelect : MonoBehaviour
 
 			return 0;
 		});
+		var times = order.ConvertAll(x => lefttime[x]);
+		var sorted = order.ConvertAll(x => challengedata[x]);
+		challengedata.Clear();
+		challengedata.AddRange(sorted);
 
 		for (int i = 0; i < challengedata.Count; i++) {
 			RectTransform obj = Instantiate(ChallengeNamePanel);
 			obj.SetParent (Content, false);
 			var challenge_name = obj.GetComponent<ChallengeName>();
 			challenge_name.SetController = Questmaincontroller;
-			// lefttime must line up with challengedata by index, and the sort above reorders only
-			// challengedata.
-			challenge_name.Init(lefttime[i], challengedata[i], isOpen);
+			// times is reordered together with challengedata, so the two line up by index.
+			challenge_name.Init(times[i], challengedata[i], isOpen);
 		}
 	}
 
