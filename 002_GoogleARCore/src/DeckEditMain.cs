@@ -925,11 +925,12 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler {
                 int cardId = deckAcsessor.cardStatus.cardId;
                 // Statuses are looked up again by card id after sell, level up or craft, because
                 // UserCardList was rebuilt with new objects. A card whose count fell to zero is
-                // not found, so its slot becomes null, though its image stays visible until
-                // SetActiveForCardStatus is called.
+                // not found, so its slot becomes null and its image is hidden.
                 deckAcsessor.cardStatus = UserCardList.Find(card => card.cardId == cardId);
+                deckAcsessor.SetActiveForCardStatus();
             }
         }
+        RefreshDeckCost();
     } 
 
     /// <summary>
@@ -1230,7 +1231,7 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler {
     private IEnumerator OnClickAutoButtonMainMethod()
     {
         // Writes straight into the slot images; every slot in the auto list is overwritten, and an
-        // index of 0 leaves that slot's previous status in place without clearing it.
+        // index of 0 clears that slot.
         int arrayNumber = 0;
         List<int> cardList = DeckEdit.GetAutoDeck(UserCardList, DeckJobType);
         foreach (int cardIndex in cardList)
@@ -1240,6 +1241,10 @@ public class DeckEditMain : SceneRoot, IDragObjectHandler {
             {
                 CardStatus card = UserCardList.Find(CreateCard => CreateCard.index == cardIndex);
                 deckAccessorDic[cardRoot].cardImageUI.SetStatus(card, CARD_IMAGE_TYPE.DEFAULT);
+            }
+            else
+            {
+                deckAccessorDic[cardRoot].cardStatus = null;
             }
             deckAccessorDic[cardRoot].SetActiveForCardStatus();
             arrayNumber++;
