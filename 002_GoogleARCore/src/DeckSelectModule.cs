@@ -257,6 +257,12 @@ public class DeckSelectModule : MonoBehaviour
         // 表示データ.
         var count = this.userDeckDataList[(int)this.nowViewType].Count;
 
+        // デッキが一つもない時.
+        if (count == 0)
+        {
+            return;
+        }
+
         // デッキが一つしかない時.
         if (count == 1)
         {
@@ -267,12 +273,21 @@ public class DeckSelectModule : MonoBehaviour
 
             item.btnSelect.gameObject.SetActive(true);
             item.btnSelect.onClick.RemoveAllListeners();
-            item.btnSelect.onClick.AddListener(() =>
-            {
-                ButtonEventAcceptance(ButtonType.DeckSelect, new object[] { item.userDeckData });
-            });
 
-            item.imgGrayout.gameObject.SetActive(false);
+            if (item.userDeckData.NowCardNumber() == 10)
+            {
+                item.btnSelect.onClick.AddListener(() =>
+                {
+                    ButtonEventAcceptance(ButtonType.DeckSelect, new object[] { item.userDeckData });
+                });
+                item.imgGrayout.gameObject.SetActive(false);
+                item.txtWarning.SetText(string.Empty);
+            }
+            else
+            {
+                item.imgGrayout.gameObject.SetActive(true);
+                item.txtWarning.SetText("未完成");
+            }
 
             SettingSprite(ref item.imgIcon, this.userDeckDataList[(int)this.nowViewType][0]);
 
