@@ -42,9 +42,9 @@ public class DragArea : MonoBehaviour,IPointerClickHandler, IPointerDownHandler,
                 return;
             }
 
-            // Only the upper bound is checked, so zero or negative pages are accepted; a value
+            // Pages outside 1.._pageMax are ignored; a value
             // equal to the current page leaves the objects untouched.
-            if (value <= _pageMax)
+            if (1 <= value && value <= _pageMax)
             {
                 int oldPage = _page;
 
