@@ -359,6 +359,7 @@ public class EffectController : MonoBehaviour
         PlayEffectObject p = new PlayEffectObject();
         p.script = script;
         p.effect = effectObject;
+        script.AnimationStop();
         script.FunctionPlayEnd = new Library_SpriteStudio.FunctionCallBackPlayEnd(p.PlayEnd);
         // Created hidden and not playing. StartAnimation unhides it and begins playback.
         script.FlagHideForce = true;
