@@ -438,13 +438,13 @@ public class GachaManagerVer3 : SceneRoot
                 }
 
                 
-                this.btnCrystalGachaView.gameObject.SetActive(true);
-                this.btnLimitedGachaView.gameObject.SetActive(true);
-                this.btnGoldGachaView.gameObject.SetActive(true);
+                this.btnCrystalGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 0 && data.price_type == "CRYSTAL"));
+                this.btnLimitedGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 1 && data.price_type == "G_TICKET"));
+                this.btnGoldGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 0 && data.price_type == "GOLD"));
                 this.objCrystalCount.SetActive(true);
                 CommonSettingResourcesCount(ResourcesType.Gem);
-                // The banner is read by fixed position 0 in gacha_list, not from nowGachaList.
-                StartCoroutine(LoadTextureCorutine(nodeDataGac1110.gacha_list[0].banner_url, displayObject[0].GetComponent<GachaDisplay>().rawImgBanner));
+                // The banner is read from nowGachaList.
+                StartCoroutine(LoadTextureCorutine(nowGachaList.banner_url, displayObject[0].GetComponent<GachaDisplay>().rawImgBanner));
                 this.btnCrystalGachaView.interactable = false;
                 this.btnLimitedGachaView.interactable = true;
                 this.btnGoldGachaView.interactable = true;
@@ -487,16 +487,16 @@ public class GachaManagerVer3 : SceneRoot
                     gda.btnOnceDay.interactable = false;
                 }
 
-                this.btnCrystalGachaView.gameObject.SetActive(true);
-                this.btnLimitedGachaView.gameObject.SetActive(true);
-                this.btnGoldGachaView.gameObject.SetActive(true);
+                this.btnCrystalGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 0 && data.price_type == "CRYSTAL"));
+                this.btnLimitedGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 1 && data.price_type == "G_TICKET"));
+                this.btnGoldGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 0 && data.price_type == "GOLD"));
                 this.btnCrystalGachaView.interactable = true;
                 this.btnLimitedGachaView.interactable = false;
                 this.btnGoldGachaView.interactable = true;
                 this.objCrystalCount.SetActive(true);
                 CommonSettingResourcesCount(ResourcesType.Ticket);
-                // The banner is read by fixed position 1 in gacha_list, not from nowGachaList.
-                StartCoroutine(LoadTextureCorutine(nodeDataGac1110.gacha_list[1].banner_url, displayObject[1].GetComponent<GachaDisplay>().rawImgBanner));
+                // The banner is read from nowGachaList.
+                StartCoroutine(LoadTextureCorutine(nowGachaList.banner_url, displayObject[1].GetComponent<GachaDisplay>().rawImgBanner));
                 this.btnCrystalGachaView.interactable = true;
                 this.btnLimitedGachaView.interactable = false;
                 this.btnGoldGachaView.interactable = true;
@@ -531,17 +531,17 @@ public class GachaManagerVer3 : SceneRoot
                 gda.txtOneTimes.SetText(nowGachaList.price + "G");
                 gda.txtTenTimes.SetText(nowGachaList.price_10 + "G");
 
-                this.btnCrystalGachaView.gameObject.SetActive(true);
-                this.btnLimitedGachaView.gameObject.SetActive(true);
-                this.btnGoldGachaView.gameObject.SetActive(true);
+                this.btnCrystalGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 0 && data.price_type == "CRYSTAL"));
+                this.btnLimitedGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 1 && data.price_type == "G_TICKET"));
+                this.btnGoldGachaView.gameObject.SetActive(nodeDataGac1110.gacha_list.Exists(data => data.period_type == 0 && data.price_type == "GOLD"));
                 this.btnCrystalGachaView.interactable = true;
                 this.btnLimitedGachaView.interactable = true;
                 this.btnGoldGachaView.interactable = false;
                 this.objCrystalCount.SetActive(true);
                 CommonSettingResourcesCount(ResourcesType.Gold);
-                // The banner is read by fixed position 2 in gacha_list. Gold has no Once button,
+                // The banner is read from nowGachaList. Gold has no Once button,
                 // and its prices get a "G" suffix.
-                StartCoroutine(LoadTextureCorutine(nodeDataGac1110.gacha_list[2].banner_url, displayObject[2].GetComponent<GachaDisplay>().rawImgBanner));
+                StartCoroutine(LoadTextureCorutine(nowGachaList.banner_url, displayObject[2].GetComponent<GachaDisplay>().rawImgBanner));
                 this.btnCrystalGachaView.interactable = true;
                 this.btnLimitedGachaView.interactable = true;
                 this.btnGoldGachaView.interactable = false;
