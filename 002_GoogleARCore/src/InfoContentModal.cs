@@ -55,7 +55,7 @@ public class InfoContentModal : MonoBehaviour
         {
             btn.onClick.AddListener(() => 
             { 
-                jumpAction(); 
+                jumpAction?.Invoke(); 
             });
         }
              
