@@ -176,6 +176,11 @@ public class LoginBonusSceneManager : SceneRoot
         // Advanced before the period check, so a finished list is not picked again.
         viewCount++;
 
+        if (tmpLoginBonusList == null)
+        {
+            return GetLoginBonusList();
+        }
+
         //  ログインボーナスリストの報酬から最大値を出す
         int tmpRewardListMaxValue = 0;
         foreach (var reward in tmpLoginBonusList.reward)
