@@ -77,7 +77,7 @@ public class MainPage : SceneRoot {
 			DoneHOM1210(data);
 		});
 
-		while (m_isLoaded && s_loaded)
+		while (!(m_isLoaded && s_loaded))
 		{
 			yield return null;
 		}
