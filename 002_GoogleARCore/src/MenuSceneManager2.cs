@@ -12,7 +12,7 @@ using UnityEngine.Purchasing;
 
 public class MenuSceneManager2 : SceneRoot
 {
-    [SerializeField] private Button btnBack { get => SingletonMonoBehaviour<Header>.Instance.BackButton; }
+    private Button btnBack { get => SingletonMonoBehaviour<Header>.Instance.BackButton; }
 
     private enum DisplayType
     {
