@@ -577,9 +577,12 @@ namespace PrideTor
         }
         bool CheckIsSeventy()
         {
-            // Only status 30 sets SeventyTwo. Status 50 does not, even though its name covers 72
-            // hours as well.
+            // Both 30 and 50 set SeventyTwo, since 50 covers 72 hours as well.
             if (SingletonMonoBehaviour<UserData>.Instance.Nodehead.m_status == (int)Status.SeventyTwoHoursGeneral)
+            {
+                return true;
+            }
+            if (SingletonMonoBehaviour<UserData>.Instance.Nodehead.m_status == (int)Status.SeventyTwoFifteenGeneral)
             {
                 return true;
             }
