@@ -128,7 +128,8 @@ public class ProfileModal : MonoBehaviour
     TextExtensions.SetText(this.txtTrophyCount, this.nodeDataPrf1110.grade == 11 ? this.nodeDataPrf1110.point_l : this.nodeDataPrf1110.point);
     TextExtensions.SetText(this.txtWinCount, this.nodeDataPrf1110.win_num);
     // Maps grade to the number shown beside the badge: grade 1 shows 10, grade 10 shows 1, grade
-    // 11 shows 0.
+    // 11 shows 0. Grade 0 keeps the prefab's number.
+    if (this.nodeDataPrf1110.grade != 0)
     this.numberGradeCount.Number = new List<int>()
     {
       10,
