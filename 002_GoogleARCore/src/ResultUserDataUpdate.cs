@@ -755,17 +755,14 @@ public class ResultUserDataUpdate : MonoBehaviour
 			int expTotal = 0;
 			int afterAddExpTotal = nowTotalJobExp + getJobExp;
 			// Treats list order as level order: the first cumulative total above the new total exp
-			// gives the level; reaching the last total gives the max level.
+			// gives the level; reaching the last row gives the max level.
 			for ( int i = 1 ; i <= this.jobLvDataLst.Count ; i++ )
 			{
 				expTotal += jobLvDataLst[i-1].EXP;
 				if( i == jobLvDataLst.Count )
 				{
-					if( afterAddExpTotal >= expTotal )
-					{
-						afterAddJobLv = i;
-						break;
-					}
+					afterAddJobLv = i;
+					break;
 				}
 				else if( expTotal > afterAddExpTotal )
 				{
