@@ -109,8 +109,7 @@ public class RewardConfirmation : MonoBehaviour
     private const int MAX_REWARD_NUM = 5;    //報酬最大表示数
 
     /// <summary>
-    /// Counts rewards added by InitRewardData and is never reset, so calling Init again on the same
-    /// instance keeps adding to it.
+    /// Counts rewards added by InitRewardData; it is reset each time InitRewardData runs.
     /// </summary>
     private int rewardItemNum = 0;          //受け取った報酬の個数
     /// <summary>
@@ -164,6 +163,11 @@ public class RewardConfirmation : MonoBehaviour
         // アイテム獲得時の演出開始
         m_stateMachine.AddState(kState.Start,
             () => {
+                if (rewardItemNum == 0)
+                {
+                    m_stateMachine.ChangeState(kState.End);
+                    return;
+                }
                 StartCoroutine(PlayRewardOpenAnim());
                 // The reveal coroutine runs on its own timer; WaitTap only polls the flags that
                 // the coroutine sets.
@@ -246,11 +250,12 @@ public class RewardConfirmation : MonoBehaviour
 
         // Always visits all five slots so that icons left over from a previous result are hidden;
         // rewards past the fifth are dropped.
+        rewardData.Clear();
+        rewardItemNum = 0;
         for (int i = 0; i < MAX_REWARD_NUM; i++) {
             if(i < rewardLst.Count) {
                 W_Reward reward = rewardLst[i];
-                // Entries are appended and the list is not cleared here, so the indexes only line
-                // up with the slots on the first Init.
+                // The list is cleared above, so the indexes line up with the slots on every Init.
                 rewardData.Add(new GetItemData(QuestRewardType.Clear, reward.type, reward.num , reward.id));
                 ClearRewardImageIcon[i].gameObject.SetActive(true);
                 ClearRewardNumberText[i].text = string.Empty;
