@@ -25,6 +25,7 @@ public class RotationBanner : MonoBehaviour
 	private RectTransform buttons;
 
 	private object[] data;
+	private readonly Dictionary<RotationBannerItem, string> bannerUrls = new Dictionary<RotationBannerItem, string>();
 	private const string URLBase = "";
 
 	public System.Func<object, string> ToURL
@@ -181,6 +182,7 @@ public class RotationBanner : MonoBehaviour
         }
         indicatorPoints = null;
         scrollRect.UpdateIndexAction = null;
+        bannerUrls.Clear();
 	}
 
 	private void OnUpdateItem(int itemCount, GameObject obj)
@@ -192,6 +194,7 @@ public class RotationBanner : MonoBehaviour
 		var dat = data[idx];
 		var bannerItem = obj.GetComponent<RotationBannerItem>();
 		var url = ToURL(dat);
+		bannerUrls[bannerItem] = url;
 		StartCoroutine(SetBanner(bannerItem, url));
 
         bannerItem.SetOnClick(() =>
@@ -214,7 +217,8 @@ public class RotationBanner : MonoBehaviour
 				return;
 			}
 			
-			if(bannerItem)
+			string current;
+			if(bannerItem && bannerUrls.TryGetValue(bannerItem, out current) && current == url)
 			{
 				bannerItem.SetTexture(www.textureNonReadable);
 			}
