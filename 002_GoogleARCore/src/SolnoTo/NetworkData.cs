@@ -113,7 +113,7 @@ namespace SolnoTo
             string jsonPostData = JsonMapper.ToJson(_postDataFormat);
             byte[] jsonBytes = Encoding.UTF8.GetBytes(jsonPostData);
 
-            byte[] header = CreateDataHeader((int)GetDataType(_code), IsCompressionData(_code), jsonPostData.Length);
+            byte[] header = CreateDataHeader((int)GetDataType(_code), IsCompressionData(_code), jsonBytes.Length);
 
             byte[] postData = new byte[header.Length + jsonBytes.Length];
             header.CopyTo(postData, 0);
