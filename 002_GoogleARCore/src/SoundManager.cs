@@ -168,6 +168,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     {
         if (someStopType == true)
         {
+            if (bgmFadeOutCoroutine != null)
+            {
+                StopCoroutine(bgmFadeOutCoroutine);
+            }
             bgmFadeOutCoroutine = StartCoroutine(Fadeout(audioSourceForBGM, fadeTime));
         }
         else
