@@ -97,9 +97,9 @@ public class TradeSceneManager : SceneRoot {
 		flagDisplaySetup = false;
 		flagBtnEventRun = true;
 
-		ConnectAcceptance<NodeDataSHP1110>(ConnectionCode.shp1110, (NodeDataSHP1110 succes) => {
+		ConnectAcceptance<NodeDataSHP1120>(ConnectionCode.shp1120, (NodeDataSHP1120 succes) => {
 			SingletonMonoBehaviour<UserData>.Instance.UpdateUserItems(succes.user_item_data);
-			specialShopMainData = succes;
+			specialShopDataList = succes;
 			SingletonMonoBehaviour<Header>.Instance.SettingTitleView("交換所");
 			CreateEventButton();
 			flagBtnEventRun = false;
@@ -118,8 +118,8 @@ public class TradeSceneManager : SceneRoot {
 	{
 		flagDisplaySetup = false;
 		flagBtnEventRun = true;
-		// A fresh SPShopList holds only the id, so the name in the title comes from the new
-		// object, not from the shop data received.
+		// A fresh SPShopList holds only the id; the name in the title comes from the shop data
+		// received.
 		specialShopBaseData = new NodeDataSHP1120.SPShopList ();
 		// RequestDataSetting reads this id as spshop_id for shp1110.
 		specialShopBaseData.spshop_id = mMenu;
@@ -127,6 +127,7 @@ public class TradeSceneManager : SceneRoot {
 		ConnectAcceptance<NodeDataSHP1110>(ConnectionCode.shp1110, (NodeDataSHP1110 success) => {
 			SingletonMonoBehaviour<UserData>.Instance.UpdateUserItems(success.user_item_data);
 			specialShopMainData = success;
+			specialShopBaseData.name = success.name;
 			SingletonMonoBehaviour<Header>.Instance.SettingTitleView(string.Format("{0}交換所", specialShopBaseData.name));
 			Debug.Log(specialShopBaseData.name.Red());
 			DisplaySettingAfter(TradeBuyPage);
@@ -236,7 +237,7 @@ public class TradeSceneManager : SceneRoot {
 		if (specialShopDataList.shop_list == null) {
 			GameObject preBtn = GameObject.Instantiate (tmd.prefabScrollItem, tmd.objScrollContent.transform, false);
 			GotoEventButton gev = GetScript<GotoEventButton> (preBtn);
-			gev.eventNameTxt.SetText ("{0}交換所", specialShopDataList);
+			gev.eventNameTxt.SetText ("{0}交換所", specialShopBaseData.name);
 			if (specialShopBaseData.open_data == 0 || specialShopBaseData.close_data == 0) {
 				gev.eventLimitTxt.SetText ("交換期限:無期限");
 			} else {
@@ -254,15 +255,15 @@ public class TradeSceneManager : SceneRoot {
 				GameObject preBtn = GameObject.Instantiate (tmd.prefabScrollItem, tmd.objScrollContent.transform, false);
 				GotoEventButton gev = GetScript<GotoEventButton> (preBtn);
 				gev.shopData = spd;
-				gev.eventNameTxt.SetText ("{0}交換所", specialShopDataList);
-				if (specialShopBaseData.open_data == 0 || specialShopBaseData.close_data == 0) {
+				gev.eventNameTxt.SetText ("{0}交換所", spd.name);
+				if (spd.open_data == 0 || spd.close_data == 0) {
 					gev.eventLimitTxt.SetText ("交換期限:無期限");
 				} else {
-					gev.eventLimitTxt.SetText ("交換期間:{0}~{1}", specialShopBaseData.open_data, specialShopBaseData.close_data);
+					gev.eventLimitTxt.SetText ("交換期間:{0}~{1}", spd.open_data, spd.close_data);
 				}
 				preBtn.SetActive (true);
 				ButtonAdd (gev.eventActionBtn, () => {
-						SettingTradeCommon (0);
+						SettingTradeCommon (spd.spshop_id);
 				});
 			}
 			flagBtnEventRun = true;
@@ -274,7 +275,7 @@ public class TradeSceneManager : SceneRoot {
 		DeleteChildObject (tcd.objScrollContent);
 		// Points shown are the sum of crystal and crystal_free.
 		tcd.eventPointTxt.SetText(SingletonMonoBehaviour<UserData>.Instance.Nodehead.crystal + SingletonMonoBehaviour<UserData>.Instance.Nodehead.crystal_free);
-		tcd.eventTitleTxt.SetText ("{0}交換所", specialShopDataList);
+		tcd.eventTitleTxt.SetText ("{0}交換所", specialShopBaseData.name);
 		tcd.eventLimitTxt.SetText("交換期限:{0}~{1}",specialShopBaseData.open_data, specialShopBaseData.close_data);
 
 		// An open or close value of 0 means no time limit; this overwrites the text set just

@@ -238,13 +238,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATradeLinkOpensThatExchangeShopAndExchanges()
+		public void ATradeLinkOpensThatExchangeShopAndExchanges_AndBackListsTheShopsEachOpeningItsOwn()
 		{
 			using (var world = Enter("TRADE:1", "必要ポイント:3"))
 			{
+				Assert.True(World.Showing("txtSceneName text=\"試練の塔交換所\""));
 				world.Do("tap SceneController/SceneRootObject/Trade/TradeBuyPage/objScrollContent/prefabScrollItem(Clone)#2/btnBuy", "wait 1", "tap " + Two);
 				Settle(world, "ゴールド × 1000を獲得しました");
 				Assert.Equal(GameServer.StarterKit.Medals - 3, PlayerOf(world).Items.Find(item => item.item_id == GameServer.StarterKit.MedalId).num);
+
+				world.Do("tap " + One, "wait 1", "tap " + World.Modals + "headerPrefab(Clone)/BackButton");
+				Settle(world, "eventNameTxt text=\"スペシャル交換所\"");
+				world.Do("tap SceneController/SceneRootObject/Trade/TradeMainPage/objScrollContent/prefabScrollItem(Clone)#1/eventActionBtn");
+				Settle(world, "eventTitleTxt text=\"スペシャル交換所\"");
 			}
 		}
 
