@@ -795,7 +795,7 @@ public class CardImageUI : MonoBehaviour
 		_actSpeedBarMaterial.TweensDestroy ();
 		if (animationTime > 0) {		
 			GoTween tween = new GoTween (_actSpeedBarMaterial, animationTime, new GoTweenConfig ()
-				.materialFloat (percent, "_Energy", true));
+				.materialFloat (percent, "_Energy", false));
 			tween.timeScale = BattleWait.timeScale;		
 			Go.addTween (tween);
 		} else {
