@@ -1,4 +1,4 @@
-// An example of the 001_EvraNixUnityIAP library: registers EvraNix.UnityIAP.PurchasingModule with Unity IAP, retrieves
+// An example of the store module library (src/EvraNix/UnityIAP): registers EvraNix.UnityIAP.PurchasingModule with Unity IAP, retrieves
 // the products through its Store from the payment service and asks for a purchase of the first. The module's store
 // exists only in desktop players: run with UNITY_PLATFORM=WindowsPlayer.
 using System;
