@@ -130,20 +130,20 @@ public class ProfileModal : MonoBehaviour
     // Maps grade to the number shown beside the badge: grade 1 shows 10, grade 10 shows 1, grade
     // 11 shows 0. Grade 0 keeps the prefab's number.
     if (this.nodeDataPrf1110.grade != 0)
-    this.numberGradeCount.Number = new List<int>()
-    {
-      10,
-      9,
-      8,
-      7,
-      6,
-      5,
-      4,
-      3,
-      2,
-      1,
-      0
-    }[this.nodeDataPrf1110.grade - 1];
+      this.numberGradeCount.Number = new List<int>()
+      {
+        10,
+        9,
+        8,
+        7,
+        6,
+        5,
+        4,
+        3,
+        2,
+        1,
+        0
+      }[this.nodeDataPrf1110.grade - 1];
     // A count of 0 (grade 11) hides the number and shows the legend badge instead.
     if (this.numberGradeCount.Number == 0)
     {
