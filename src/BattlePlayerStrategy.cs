@@ -48,9 +48,9 @@ public class BattlePlayerStrategy : IBattlePlayerStrategy
         {
             if (EnemyLife > 0)
             {
-                if (EnemyAttack > 0)
+                if (FriendAttack > 0)
                 {
-                    return (EnemyLife - 1) / EnemyAttack;
+                    return (EnemyLife - 1) / FriendAttack;
                 }
                 return int.MaxValue;
             }
@@ -66,9 +66,9 @@ public class BattlePlayerStrategy : IBattlePlayerStrategy
     {
         get
         {
-            if (FriendAttack > 0)
+            if (EnemyAttack > 0)
             {
-                return (PlayerLife - 1) / FriendAttack;
+                return (PlayerLife - 1) / EnemyAttack;
             }
             return int.MaxValue;
         }

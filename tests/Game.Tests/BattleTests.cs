@@ -173,6 +173,30 @@ namespace Game.Tests
 			return (long)Of(Acts("t_start").Last(a => (long)a["num"] < (long)act["num"]), "t_start")["turn"];
 		}
 
+		/// <summary>The AI's strategy with its put-card decision open to the test.</summary>
+		class Strategy : BattlePlayerStrategy
+		{
+			public Strategy() : base(max => 0) { }
+			public bool Puts() { return MotivatePutCard(); }
+		}
+
+		[Fact]
+		public void TheAIBehindInTheRacePutsItsOneCard_EachSideLastsAgainstTheOtherSidesAttack()
+		{
+			// The AI (20 life, 5 attack unopposed) against a rival (11 life, 10 attack unopposed): the rival lasts
+			// 10/5 = 2 turns and the AI 19/10 = 1, so the AI, behind, puts its one playable card.
+			var ai = new BattleInstance.BIPlayer(1) { group = 1 };
+			var rival = new BattleInstance.BIPlayer(2) { group = 2 };
+			ai.jobCard.SetPlayer(20);
+			rival.jobCard.SetPlayer(11);
+			ai.fieldCards.Add(new BattleInstance.BICard(ai) { Atk = 5, battlePosition = 1 });
+			rival.fieldCards.Add(new BattleInstance.BICard(rival) { Atk = 10, battlePosition = 2 });
+			ai.handCards.Add(new BattleInstance.BICard(ai));
+			var strategy = new Strategy();
+			strategy.Calculate(null, ai, new[] { ai, rival });
+			Assert.True(strategy.Puts());
+		}
+
 		[Fact]
 		public void TheGoblinFollowsItsScriptStepByStepWaitingAsItSays()
 		{
