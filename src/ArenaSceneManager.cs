@@ -2712,11 +2712,13 @@ public class ArenaSceneManager : SceneRoot
     {
         ConnectAcceptance<NodeDataLBY1230>(ConnectionCode.lby1230, delegate (NodeDataLBY1230 Success)
         {
-            // Result 14 is treated as a cancel that did not go through: only the cancel state is
-            // reset and the screen stays on matching.
+            // Result 14 is treated as a cancel that did not go through: the cancel state is reset,
+            // the button lock released and polling resumed, and the screen stays on matching.
             if (Success.result == 14)
             {
                 FlagDirectSetting(ref flagMatchingCancelEvent, FlagState.Stop);
+                FlagDirectSetting(ref flagLby1230Event, FlagState.Stop);
+                flagBtnEventRun = false;
             }
             else
             {
