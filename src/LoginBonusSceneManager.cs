@@ -79,6 +79,13 @@ public class LoginBonusSceneManager : SceneRoot
         ModalControl(true, ModalType.LoginBonusView);
         GetModalScript<LoginBonusViewModal>(ModalType.LoginBonusView).Init(loginBonusType, usedLoginBonusList, todayObject =>
         {
+            // A list with no reward on today's day has no cell to stamp or receive; the next list follows.
+            if (todayObject == null)
+            {
+                ModalControl(false, ModalType.LoginBonusView);
+                SettingLoginBonus();
+                return;
+            }
             StartCoroutine(Wait(0.25f, () =>
             {
                 GetModalScript<LoginBonusViewModal>(ModalType.LoginBonusView).EffectStart(todayObject.transform, () => 
