@@ -1284,7 +1284,7 @@ public class ShopSceneManagerVer2 : SceneRoot
             // The row is grayed out when no exchanges remain, or when the player cannot afford one
             // unit. For example, remaining 2, trade_count 10 and 8 points held means grayed out.
             item.grayOut.SetActive(
-                                   (data.limit - data.num <= 0 ? 1 : GetAlertFlag(data.trade_type, data.trade_id, data.trade_count) ? 0 : 1) !=
+                                   (data.limit != 0 && data.limit - data.num <= 0 ? 1 : GetAlertFlag(data.trade_type, data.trade_id, data.trade_count) ? 0 : 1) !=
                                    0);
 
             //Actionをセットすることによって、BuyCount増減する都度changeTxt(data)を実行して継続的に値が持続する
@@ -1292,7 +1292,7 @@ public class ShopSceneManagerVer2 : SceneRoot
                 // This is re-evaluated whenever the counter changes, using the total cost. For
                 // example, trade_count 10 with a count of 3 needs 30 points. If the player can
                 // afford it, only an exhausted limit grays the row out.
-                item.grayOut.SetActive(GetAlertFlag(data.trade_type, data.trade_id, data.trade_count * item.itemTradeCount) ? data.limit - data.num <= 0 : true);
+                item.grayOut.SetActive(GetAlertFlag(data.trade_type, data.trade_id, data.trade_count * item.itemTradeCount) ? data.limit != 0 && data.limit - data.num <= 0 : true);
             });
             ButtonAdd(item.btnBuy, () => {
                 EventItemSelectButton(data, item.itemTradeCount);

@@ -115,7 +115,7 @@ namespace GameServer
 			new Shop { Id = 1, Name = "試練の塔", Message = "試練のメダルを景品と交換できます", TradeType = ItemType.mItem, TradeId = StarterKit.MedalId }
 				.Item(1, ItemType.mCard, 1011, 1, ItemType.mItem, StarterKit.MedalId, 20, 1)
 				.Item(2, ItemType.mItem, 2, 1, ItemType.mItem, StarterKit.MedalId, 5, 10)
-				.Item(3, ItemType.mGold, 0, 1000, ItemType.mItem, StarterKit.MedalId, 3, 20),
+				.Item(3, ItemType.mGold, 0, 1000, ItemType.mItem, StarterKit.MedalId, 3, 0),
 			new Shop { Id = 2, Name = "スペシャル", Message = "クラフトポイントとゴールドで交換できます", TradeType = ItemType.mCraftPoint }
 				.Item(1, ItemType.mCard, 1012, 1, ItemType.mCraftPoint, 0, 40, 1)
 				.Item(2, ItemType.mItem, 2, 1, ItemType.mGold, 0, 300, 3)

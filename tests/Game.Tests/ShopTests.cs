@@ -211,6 +211,10 @@ namespace Game.Tests
 				Settle(world, "試練の塔交換所");
 				world.Do("tap " + Pages + "ShopTrade/EventTradeMain/objScrollContent/prefabScrollItem(Clone)#0/eventActionBtn");
 				Settle(world, "試練のメダル × 5");
+				// The gold row has no limit (0): neither shown nor counted up is it grayed out.
+				Assert.False(Player.GameConsole.Find(Trade + "2/grayOut").activeSelf);
+				world.Do("call " + Trade + "2/tradeCount TradeCount.LongPressCountUp");
+				Assert.False(Player.GameConsole.Find(Trade + "2/grayOut").activeSelf);
 				string count = "call " + Trade + "1/tradeCount TradeCount.LongPress";
 				world.Do(count + "CountDown");
 				Assert.Equal("1", Count());
