@@ -43,6 +43,12 @@ namespace Game.Tests
 				world.Do("wait 1", "tap " + Modes + "btnSpace", "wait 1", "touch 540 960", "wait 1");
 				Assert.False(World.Showing("ARModeSelectModal(Clone)"));
 				Assert.Equal(0f, Deck.transform.position.y, 3);
+				// The deck turned to face the camera is stood up and turned back by 180 degrees: its top points away.
+				Assert.Equal(1f, Deck.transform.up.z, 3);
+
+				// A mode change removes the deck, so the next tap places one again.
+				world.Do("tap " + Core + "/ModeChangeBtn", "wait 1", "tap " + Modes + "btnPlane", "wait 1", "touch 540 960", "wait 1");
+				Assert.Equal(-0.5f, Deck.transform.position.y, 3);
 			}
 		}
 

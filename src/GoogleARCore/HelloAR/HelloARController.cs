@@ -780,6 +780,9 @@ namespace GoogleARCore.HelloAR
         {
             // Removes the deck and the ARCore session before the mode is chosen again.
             DeckDestroy("Arcard");
+            ARDeckArea = null;
+            deckActive = false;
+            CaptchaBtn.interactable = deckActive;
             LifecycleManager.Instance.DestroySession();
             ModeChangeModal();
 
@@ -973,7 +976,7 @@ namespace GoogleARCore.HelloAR
                         // 生成したオブジェクトの親をアンカーにセットする
                         andyObject.transform.parent = anchor.transform;
                         // ポイントクラウド表示時にデッキが地面にめり込んでしまうのでわずかに回転させ、地面から離す
-                        andyObject.transform.rotation = Quaternion.Euler(90, andyObject.transform.rotation.y - 180, andyObject.transform.rotation.z);
+                        andyObject.transform.rotation = Quaternion.Euler(90, andyObject.transform.rotation.eulerAngles.y - 180, andyObject.transform.rotation.eulerAngles.z);
                         // Lifts the deck 0.5 units along world up after parenting, so the anchor
                         // stays at the hit point.
                         andyObject.transform.position += new Vector3(0, 0.5f, 0);
