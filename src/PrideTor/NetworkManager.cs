@@ -302,7 +302,7 @@ namespace PrideTor
             var a_HeaderData = SolnoTo.NetworkData.DecodeResponseHeader(a_www.bytes, ref a_HeaderLength);
             int a_StartPos = 0;
             // Data Start Pos 取得
-            if (!a_HeaderData[0].TryGetValue(SolnoTo.HeaderDataKey.DataStartPos, out a_StartPos))
+            if (a_HeaderData.Count == 0 || !a_HeaderData[0].TryGetValue(SolnoTo.HeaderDataKey.DataStartPos, out a_StartPos))
             {
                 //Set Fail
                 c_data.result = ConnectionResultType.Failure_analysis;

@@ -133,7 +133,7 @@ namespace SolnoTo
 
         /// <summary>
         /// headerLength receives the offset just past the last header read, or 0 when the first
-        /// byte is zero.
+        /// byte is not 1.
         /// </summary>
         public static List<Dictionary<string, int>> DecodeResponseHeader(byte[] _responseBytes, ref int headerLength)
         {
@@ -147,7 +147,7 @@ namespace SolnoTo
         }
 
         /// <summary>
-        /// Reads one header per call and recurses until a header's first byte is zero. With two
+        /// Reads one header per call and recurses until a header's first byte is not 1. With two
         /// headers of 10 bytes each and a zero byte after them, the return value is 20.
         /// </summary>
         static int ReadHeader(ref List<Dictionary<string, int>> _paramArray, byte[] _decodedBytes, int _address)
@@ -157,7 +157,7 @@ namespace SolnoTo
 
             //Header情報がない場合はここで終了 送られてきたデータがMcript暗号化されてない可能性もあるので、Headerの１バイト目で1だった場合のみキチンと暗号化されていて
             //Dataヘッダーを持っているという風に判断
-            if (ConvertBinaryToInt(_decodedBytes, _address, 1) == 0)
+            if (ConvertBinaryToInt(_decodedBytes, _address, 1) != 1)
             {
                 return readAddress;
             }

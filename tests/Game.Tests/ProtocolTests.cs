@@ -51,6 +51,8 @@ namespace Game.Tests
 				Assert.Equal(world.Server.Url, (string)json["node_data"]["api_url"]);
 				Assert.True(long.Parse((string)json["node_head"]["time"]) > 0);
 				int.Parse((string)json["node_head"]["did"]);
+				// A reply whose decoded first byte is not 1 is read as holding no header.
+				Assert.Empty(SolnoTo.NetworkData.DecodeResponseHeader(new Mcrypt().encode(new byte[] { 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 }, Mcrypt.ResponseCryptKey), ref headerLength));
 			}
 		}
 
